@@ -1,0 +1,49 @@
+using UnityEngine;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Wrapper for saving images to the photo roll. The guard only excludes the macOS editor, so other
+/// non-iOS platforms still reach the native calls.
+/// </summary>
+public class BindSaveImagePlugin
+{
+	[DllImport ("__Internal")]
+	private static extern bool _SaveImage( string _resName );
+
+	[DllImport ("__Internal")]
+	private static extern bool _IsSaveImage();
+
+	[DllImport ("__Internal")]
+	private static extern bool SetCamRool(string path);
+	
+	public static bool SaveImage(string resName)
+	{
+		if( Application.platform != RuntimePlatform.OSXEditor )
+		{
+			return _SaveImage(resName);	
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Polled after SaveImage to learn whether the native save has completed.
+	/// </summary>
+	public static bool IsSaveImage()
+	{
+		if( Application.platform != RuntimePlatform.OSXEditor )
+		{
+			return _IsSaveImage();
+		}
+		return false;
+	}
+
+	public static void CamRoolSet(string path)
+	{
+		if( Application.platform != RuntimePlatform.OSXEditor )
+		{
+			SetCamRool(path);
+		}
+	}
+	
+
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+using Game.Scripts.Common;
+using Game.Scripts.Common.Data;
+
+/// <summary>
+/// Holds one event character entry copied from EventCharacterMst; availability is not part of the
+/// master data and always starts false.
+/// </summary>
+public class EventCharacterInfo
+{
+    public int _eventId;
+	public int _characterId;
+	public int _kind;
+    public int _rate;
+    public int _skillRate;
+
+    public bool _isAvailable = false;
+
+    public EventCharacterInfo(EventCharacterMst mstData)
+    {
+        this._eventId = mstData.eventId;
+		this._characterId = mstData.characterId;
+		this._kind = mstData.kind;
+        this._rate = mstData.rate;
+        this._skillRate = mstData.skillRate;
+        this._isAvailable = false;
+    }
+}

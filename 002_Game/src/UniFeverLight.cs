@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class UniFeverLight : MonoBehaviour {
+	public void Display(){
+		this.gameObject.GetComponent<MovieClipBehaviour>().movieClip.gotoAndPlay("Display");
+	}
+	public void Out(){
+		this.gameObject.GetComponent<MovieClipBehaviour>().movieClip.gotoAndPlay("Out");
+	}
+
+	public bool Out_end(){
+		if (this.gameObject.GetComponent<MovieClipBehaviour>().movieClip.currentLabel == "Out_end") {
+			return true;
+		}
+		return false;
+	}
+}
