@@ -1,5 +1,4 @@
 using UnityEngine;
-using MTBilling;
 
 public class AdvertisementManager :SingletonMonoBehaviour<AdvertisementManager> {
     public const int AdvertisementHeight  = 100; 

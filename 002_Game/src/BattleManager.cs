@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BattleConst;
-using BattleConstUtil;
 using Game.Scripts.Common.Objects;
 using Framework.Base;
 
@@ -94,10 +92,10 @@ public sealed class BattleManager : MonoBehaviour {
                    "0";
 
         // animationObj is assigned from the return value while the load callback reads the field,
-        // so the coroutine sees the object only if LOAD fires after this assignment completes.
+        // so the coroutine sees the object only if LOAD_COMPLETE fires after this assignment completes.
         animationObj = CharaAnimation.CreateWithExternalSwf(int.Parse(test), battlePlayer.transform, (e, target) =>
         {
-            if (e == MovieClipBehaviourBase.MCBBEvent.LOAD)
+            if (e == MovieClipBehaviourBase.MCBBEvent.LOAD_COMPLETE)
             {
                 StartCoroutine(StartOshimatsuChange(animationObj));
             }

@@ -1,5 +1,4 @@
 using Game.Scripts.Common.Objects;
-using Game.Scripts.Utility;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,9 +6,7 @@ using UnityEngine;
 using Framework.Objects;
 using Game.Scripts.Common.Data;
 using Game.Scripts.Common.Global;
-using Game.Scripts.Common.Repositories;
 using LibUniSWF;
-using Framework.Enums;
 
 public class ClearResultInEventSecond : DialogBase
 {

@@ -7,7 +7,6 @@ using Framework.Base;
 using Game.Scripts.Common.Global;
 using Game.Scripts.Common.Data;
 using Framework.Localize;
-using Framework.Logs;
 using Framework.Objects;
 
 /// <summary>

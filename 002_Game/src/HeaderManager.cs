@@ -9,7 +9,6 @@ using Framework.Objects;
 
 using Game.Scripts.Gacha;
 using Game.Scripts.Common.Data;
-using Game.Scripts.Gacha.Data;
 using Game.Scripts.Common.Global;
 using Game.Scripts.Common.Objects.Dialog;
 using Game.Scripts.Shop;

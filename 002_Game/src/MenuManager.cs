@@ -7,11 +7,8 @@ using Game.Scripts.Common.Base;
 using Game.Scripts.Common.Global;
 using Game.Scripts.Common.Helpers;
 using Framework.Plugin;
-using Game.Scripts.PuzzleData;
 using Game.Scripts.Common;
 using Game.Scripts.Common.Data;
-using Love;
-using BattleData;
 
 /// <summary>
 /// Menu scene controller; owns the mail, friend list, ID request, option and contact dialogs inside

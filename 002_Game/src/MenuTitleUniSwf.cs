@@ -8,7 +8,6 @@ using UnityEngine;
 using Framework.Plugin;
 using Game.Scripts.Common.Global;
 using Game.Scripts.Common;
-using Game.Scripts.Common.Environment.CaptionData;
 
 /// <summary>
 /// Starts the title clip's "Display" animation on the 8th frame, after the menu slide-in starts.

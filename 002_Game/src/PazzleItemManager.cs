@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Game.Scripts.Common;
 using Game.Scripts.Common.Data;
-using Game.UI.Menu.Status;
 
 /// <summary>
 /// パズル用道具クラス

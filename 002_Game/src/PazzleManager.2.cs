@@ -29,9 +29,6 @@ public partial class PazzleManager : MonoBehaviour
 		AngelDropStatusUp2
 	}
 
-	private GameObject _turnOut;
-	private GameObject _timeUp;
-	private bool _isFreezedStsInPieceInvocation;
 
 	/// <summary>
 	/// Each selected-item entry holds a numeric string; a value that parses to more than zero turns

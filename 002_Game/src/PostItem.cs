@@ -6,7 +6,6 @@ using Game.Scripts.Common;
 using Game.Scripts.Common.Base;
 using Game.Scripts.Common.Data;
 using Game.Scripts.Common.Global;
-using Game.Scripts.Effect;
 using LibUniSWF;
 using LitJson;
 using System.Linq;

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Game.Scripts.Common.Data;
 using System;
-using Osomatsu.GameCommon;
 using Osomatsu.Manager;
 
 /// <summary>

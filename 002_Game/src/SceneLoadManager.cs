@@ -6,8 +6,6 @@ using Game.Scripts.Common.Global;
 using System.Collections.Generic;
 using Game.Scripts.Common;
 using Game.Scripts.Common.Objects;
-using Game.Scripts.Main.Data;
-using Game.Scripts.Common.Player;
 using Game.Scripts.Common.Data;
 /// <summary>
 /// Singleton that owns every scene change: fade to black, loading animation, login-bonus redirect,

@@ -3,11 +3,8 @@ using Framework.Base;
 using Game.Scripts.Common;
 using Framework.UI;
 using Framework;
-using Game.Scripts.Common.Behaviours;
 using System.Collections.Generic;
-using Game.Scripts.Common.Windows;
 using pumpkin.auth;
-using Game.Scripts.Framework.Networking.GameApi.CS.Response;
 using UnityEngine;
 using Game.Scripts.Common.Objects;
 

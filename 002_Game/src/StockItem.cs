@@ -1,7 +1,6 @@
 using UnityEngine;
 using Framework;
 using Framework.Base;
-using Framework.Base.Data;
 using Game.Scripts.Common.Data;
 using pumpkin.display;
 using pumpkin.geom;

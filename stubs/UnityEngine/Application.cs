@@ -52,6 +52,16 @@ namespace UnityEngine
 		{
 			return new ResourceRequest { _asset = Player.Asset(path, typeof(T)), isDone = true, progress = 1 };
 		}
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object
+		{
+			var all = new List<T>();
+			foreach (var go in Player.objects.ToArray())
+			{
+				if (go is T g) all.Add(g);
+				foreach (var c in go.components) if (c is T t && !c.destroyed) all.Add(t);
+			}
+			return all.ToArray();
+		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
 		public static void UnloadAsset(Object asset) { }
 	}
@@ -200,6 +210,7 @@ namespace UnityEngine
 	public sealed class TouchScreenKeyboard { }
 }
 
-namespace UnityEngine.SceneManagement { }
-namespace UnityEngine.EventSystems { }
-namespace UnityEngine.SocialPlatforms { }
+// Namespaces the code only imports: a namespace exists for another assembly only through a type in it.
+namespace UnityEngine.SceneManagement { internal static class Namespace { } }
+namespace UnityEngine.EventSystems { internal static class Namespace { } }
+namespace UnityEngine.SocialPlatforms { internal static class Namespace { } }

@@ -78,6 +78,7 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
+			WWW.Settle();
 			StartPending();
 			foreach (var b in Behaviours()) if (Live(b) && b.started) Send(b, "Update");
 			foreach (var inv in invokes.ToArray())

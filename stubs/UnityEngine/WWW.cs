@@ -15,6 +15,7 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
+		static readonly List<Task> inFlight = new List<Task>();
 
 		readonly Task task;
 		byte[] _bytes = new byte[0];
@@ -28,6 +29,18 @@ namespace UnityEngine
 		{
 			this.url = url;
 			task = url.StartsWith("file://") ? Task.Run(() => ReadFile(url.Substring(7))) : Send(postData, headers ?? new Dictionary<string, string>());
+			lock (inFlight) inFlight.Add(task);
+		}
+
+		/// <summary>
+		/// Lets the requests under way finish before the next frame: to the game a request takes no game time,
+		/// so runs at the fixed time step are repeatable and no timeout counted in frames fires early.
+		/// </summary>
+		internal static void Settle()
+		{
+			Task[] tasks;
+			lock (inFlight) { tasks = inFlight.ToArray(); inFlight.Clear(); }
+			Task.WaitAll(tasks, TimeSpan.FromSeconds(70));
 		}
 
 		void ReadFile(string path)

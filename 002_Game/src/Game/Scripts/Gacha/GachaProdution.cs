@@ -7,7 +7,6 @@ using LitJson;
 
 using Game.Scripts.Common;
 using Game.Scripts.Common.Data;
-using Game.Scripts.Common.Utils;
 using Game.Scripts.Common.Objects;
 using Game.Scripts.Common.Global;
 using Framework.Base;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Qualaro.Unity;
-using Qualaro.Unity.Mt;
 using Framework.Objects;
 using Qualaro;
 using LitJson;

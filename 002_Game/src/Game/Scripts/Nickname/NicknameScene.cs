@@ -4,12 +4,10 @@ using Framework.Utils;
 using Game.Scripts.Common;
 using Game.Scripts.Common.Base;
 using Game.Scripts.Common.Data;
-using Game.Scripts.Common.Debug;
 using Game.Scripts.Common.Global;
 using Game.Scripts.Common.Helpers;
 using Game.Scripts.Common.PlayerRepo;
 using Game.Scripts.Common.UI.Debug;
-using Game.Scripts.UI;
 using UnityEngine;
 
 namespace Game.Scripts.Nickname

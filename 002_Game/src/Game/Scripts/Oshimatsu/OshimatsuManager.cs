@@ -5,7 +5,6 @@ using UnityEngine;
 
 using Framework.Objects;
 
-using Game.Scripts.Common.Abstracts;
 using Game.Scripts.Common.Global;
 using Game.Scripts.Common.Base;
 using Game.Scripts.Common.Data;

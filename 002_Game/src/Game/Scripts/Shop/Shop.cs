@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections;
 using Framework;
 using Framework.Base;
-using Framework.Config;
 using Framework.Objects;
 using Framework.Utils;
 using Game.Scripts.Common;

@@ -11,7 +11,6 @@ using Game.Scripts.Common;
 using Game.Scripts.Common.Data;
 using Game.Scripts.Common.Global;
 using Game.Scripts.Common.Objects;
-using Game.Scripts.Menu;
 
 
 namespace Game.Scripts.TicketCharacter

@@ -6,7 +6,6 @@ using Game.Scripts.Oshimatsu;
 
 using Game.Scripts.Common.Data;
 using Game.Scripts.Common.Global;
-using Game.Scripts.Common.Global.SSDebug;
 using Game.Scripts.Common.Objects;
 
 namespace Game.Scripts.TicketCharacter

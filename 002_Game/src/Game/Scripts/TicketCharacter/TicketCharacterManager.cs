@@ -11,7 +11,6 @@ using Game.Scripts.Common.Global;
 using Game.Scripts.Common.Objects;
 
 using Game.Scripts.Gacha;
-using Game.Scripts.Menu;
 using Game.Scripts.Oshimatsu;
 
 namespace Game.Scripts.TicketCharacter

@@ -1,9 +1,6 @@
 using UnityEngine;
-using Framework.Api;
 using Framework.Base;
 using Framework.Utils;
-using Framework.CoroutineTask;
-using DG.Tweening;
 using Game.Scripts.Common.Data;
 using Game.Scripts.Common.Global;
 

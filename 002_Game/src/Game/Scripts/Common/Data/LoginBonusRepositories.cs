@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using LitJson;
-using Game.Scripts.Common.Api;
 using Framework;
 using Framework.AppUserAssets1;
 using Game.Scripts.Common.Global;

@@ -65,7 +65,7 @@ namespace Game.Scripts.Common.Objects
         }
 
         /// <summary>
-        /// Loads the animation file from local storage, then its texture. The callback gets LOADED
+        /// Loads the animation file from local storage, then its texture. The callback gets LOAD_COMPLETE
         /// only after the texture is applied, and gets LOAD_ERROR if the texture request fails.
         /// Other events are forwarded unchanged.
         /// </summary>
@@ -81,7 +81,7 @@ namespace Game.Scripts.Common.Objects
             charaAnimation.SetExternalSwf(QUALARO_AssetManager.localPathRoot + osomatsu.swfDirPath, @"Osomatsu_" + baseCharacterId,
                 (MovieClipBehaviourBase.MCBBEvent e, MovieClipBehaviourBase target) =>
                 {
-                    if (e == MovieClipBehaviourBase.MCBBEvent.LOADED)
+                    if (e == MovieClipBehaviourBase.MCBBEvent.LOAD_COMPLETE)
                     {
                         String texturePath = QUALARO_AssetManager.localPathRoot + osomatsu.swfTexFilePath;
 
@@ -98,7 +98,7 @@ namespace Game.Scripts.Common.Objects
                             OnFail = (WWW www) =>
                             {
                                 // This reuses the captured event variable so that the callback
-                                // reports the failure instead of LOADED.
+                                // reports the failure instead of LOAD_COMPLETE.
                                 e = MovieClipBehaviourBase.MCBBEvent.LOAD_ERROR;
                                 if (callback != null)
                                 {

@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Qualaro.Unity.Native;
 using Qualaro.Unity.Native.Module;
-using Qualaro.Unity.Native.Object.Type;
 using Qualaro.Unity.Native.Object;
 
 namespace Qualaro.Unity.Native.Module

@@ -2,7 +2,6 @@ using UnityEngine;
 using Framework.Objects;
 using Game.Scripts.Common.Global;
 using Game.Scripts.Common.Data;
-using Game.Scripts.Common.Layouts;
 using Game.Scripts.Libs.Support;
 
 namespace Game.Scripts.Common.Objects.Dialog

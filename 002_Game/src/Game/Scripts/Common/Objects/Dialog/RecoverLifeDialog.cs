@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
 using Framework.Objects;
-using Framework.Global;
 using Game.Scripts.Common.Data;
 using Game.Scripts.Common.Global;
 

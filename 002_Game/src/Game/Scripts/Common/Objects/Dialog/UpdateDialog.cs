@@ -2,7 +2,6 @@ using UnityEngine;
 using Framework.Objects;
 using Game.Scripts.Gacha;
 using Game.Scripts.Common.Data;
-using Framework.Struct;
 
 namespace Game.Scripts.Common.Objects.Dialog
 {

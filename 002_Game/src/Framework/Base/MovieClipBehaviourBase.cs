@@ -4,13 +4,13 @@ using pumpkin.display;
 using System.Collections.Generic;
 using pumpkin.events;
 
-namespace Qualaro.Unity.Base
+namespace Framework.Base
 {
 	/// <summary>
 	/// Plays either the built-in movieClip or a clip loaded from a URL. A static per-URL count lets
 	/// instances share a load, and the loaded clip is unloaded when that count reaches zero.
 	/// </summary>
-	public class QUALARO_MovieClipBehaviour : MovieClipBehaviour
+	public class MovieClipBehaviourBase : MovieClipBehaviour
 	{
 		//遺贈クリッピングオブジェクト
 		[SerializeField] private GameObject _crippingObject;
@@ -34,7 +34,7 @@ namespace Qualaro.Unity.Base
 		private Rect rectZero = new Rect(0,0,0,0);
 		private Rect rectNone = new Rect(0,0,1,1);
 		
-		public delegate void MCBBCallback(MCBBEvent e , QUALARO_MovieClipBehaviour target);
+		public delegate void MCBBCallback(MCBBEvent e , MovieClipBehaviourBase target);
 		/**
 		 * イベントタイプ
 		 */

@@ -1,0 +1,114 @@
+// The start: sets up the data folder, builds the first scene (Login) and runs frames, playing Unity's part.
+// Commands on standard input, one a line, replace touch and screen:
+//   click <object name or path>   type <object> <text>   wait <seconds>   show   quit
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA", Application.DataFolder);
+		Scenes.Register();
+		Player.Output = Console.WriteLine;
+		Player.LoadScene("Login");
+
+		var commands = new BlockingCollection<string>();
+		new Thread(() =>
+		{
+			string line;
+			while ((line = Console.ReadLine()) != null) commands.Add(line);
+		}) { IsBackground = true }.Start();
+
+		while (!Player.QuitRequested)
+		{
+			if (commands.TryTake(out string command, (int)(Player.FrameTime * 1000))) Execute(command.Trim());
+			else Player.Frame();
+		}
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	public static void Execute(string command)
+	{
+		string[] words = command.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return;
+		switch (words[0])
+		{
+			case "click": Click(words.Length > 1 ? string.Join(" ", words.Skip(1)) : ""); break;
+			case "type": TypeText(words[1], words.Length > 2 ? words[2] : ""); break;
+			case "wait": Player.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+			case "show": Show(); break;
+			case "quit": Player.QuitRequested = true; break;
+			default: Console.WriteLine("unknown command: " + words[0]); break;
+		}
+	}
+
+	/// <summary>An active object by name, or by the end of its path.</summary>
+	public static GameObject Lookup(string name)
+	{
+		return Objects().FirstOrDefault(g => Path(g) == name || Path(g).EndsWith("/" + name) || g.name == name);
+	}
+
+	static GameObject[] Objects()
+	{
+		return Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.activeInHierarchy).ToArray();
+	}
+
+	static string Path(GameObject g)
+	{
+		return g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
+	}
+
+	/// <summary>
+	/// What NGUI sends on a tap: OnClick to the object's scripts (UIButton, UIEventTrigger run their onClick lists).
+	/// Where the blank scene holds no such wiring, the tap goes where the scene's inspector wiring sends it:
+	/// OnClickEvent(GameObject) of the nearest script above the object that has one, else of the scene's scripts.
+	/// </summary>
+	public static void Click(string name)
+	{
+		GameObject go = Lookup(name);
+		if (go == null) { Console.WriteLine("no object " + name); return; }
+		bool handled = false;
+		foreach (var b in go.GetComponents<MonoBehaviour>())
+		{
+			if (b is UIButton button && button.onClick.Count == 0) continue;
+			if (b is UIEventTrigger trigger && trigger.onClick.Count == 0) continue;
+			if (b.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) continue;
+			Player.Send(b, "OnClick");
+			handled = true;
+		}
+		if (handled) return;
+		MonoBehaviour receiver = null;
+		for (Transform t = go.transform; t != null && receiver == null; t = t.parent)
+			receiver = t.GetComponents<MonoBehaviour>().FirstOrDefault(HasOnClickEvent);
+		receiver = receiver ?? Objects().SelectMany(g => g.GetComponents<MonoBehaviour>()).FirstOrDefault(HasOnClickEvent);
+		if (receiver == null) { Console.WriteLine("nothing takes a click on " + name); return; }
+		Player.Send(receiver, "OnClickEvent", go);
+	}
+
+	static bool HasOnClickEvent(MonoBehaviour b)
+	{
+		return b.GetType().GetMethod("OnClickEvent", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(GameObject) }, null) != null;
+	}
+
+	public static void TypeText(string name, string text)
+	{
+		GameObject go = Lookup(name);
+		if (go == null) { Console.WriteLine("no object " + name); return; }
+		go.GetComponent<UIInput>().value = text;
+	}
+
+	/// <summary>The screen: the scene's name and the text of its active labels.</summary>
+	public static void Show()
+	{
+		Console.WriteLine("scene: " + Application.loadedLevelName);
+		foreach (var g in Objects())
+			foreach (var label in g.GetComponents<UILabel>())
+				if (label.enabled && !string.IsNullOrEmpty(label.text)) Console.WriteLine(Path(g) + ": " + label.text.Replace("\n", "\\n"));
+	}
+}

@@ -1,0 +1,18 @@
+// Stand-in for UniSWF's MovieClipBehaviour: the script that holds a clip on a GameObject and plays it each frame.
+// Nothing is drawn; setUri only remembers the SWF on the clip (swfUri, "" until set).
+using pumpkin.display;
+using UnityEngine;
+
+public class MovieClipBehaviour : MonoBehaviour
+{
+	MovieClip _movieClip;
+
+	public MovieClip movieClip { get { return _movieClip ?? (_movieClip = new MovieClip()); } }
+
+	public void setUri(string uri) { movieClip.swfUri = uri; }
+
+	public virtual void Update()
+	{
+		_movieClip?.Advance();
+	}
+}
