@@ -73,7 +73,7 @@ namespace Framework.Utils
 		/// <param name="date">対象のDateTime型の日付。</param>
 		/// <param name="format">日付のフォーマット。(デフォルト:yyyy-MM-dd HH:mm:ss)</param>
 		/// <returns>指定したフォーマットの日付文字列</returns>
-		public static string DateTimeToDateString(DateTime date, string format = "yyyy-MM-dd HH:mm:ss")
+		public static string DateTimeToDateString(this DateTime date, string format = "yyyy-MM-dd HH:mm:ss")
 		{
 			// Formats with the current culture.
 			return date.ToString(format);

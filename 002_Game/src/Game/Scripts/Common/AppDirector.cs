@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Framework.Net;
+using Qualaro.Unity.Net;
 using Framework.Utils;
 using Game.Scripts.Common;
 using Game.Scripts.Common.Data;
@@ -43,7 +44,7 @@ public class AppDirector : SingletonMonoBehaviour<AppDirector>
 	float _lastTimeForLeaveVoice;
 	float _totalTime;
 
-	ConnectManager _connectManager;
+	QUALARO_ConnectManager _connectManager;
 
 	TakeOverState _status;
 
@@ -99,7 +100,7 @@ public class AppDirector : SingletonMonoBehaviour<AppDirector>
 
 		_totalTime = _lastTimeForSecond = _lastTimeForMinute = 0.0f;
 
-		_connectManager = new ConnectManager();
+		_connectManager = new QUALARO_ConnectManager();
 
 		_debugDateString = string.Empty;
 	}
@@ -325,7 +326,7 @@ public class AppDirector : SingletonMonoBehaviour<AppDirector>
 	/// Gets the connect manager.
 	/// </summary>
 	/// <value>The connect manager.</value>
-	public ConnectManager connectManager 
+	public QUALARO_ConnectManager connectManager 
 	{
 		get
 		{
