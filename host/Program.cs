@@ -13,6 +13,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA", Application.DataFolder);
+		Natives.Install(typeof(BindAdTool).Assembly);
 		Scenes.Register();
 		Player.Output = Console.WriteLine;
 		Player.LoadScene("Login");
