@@ -28,7 +28,7 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			task = url.StartsWith("file://") ? Task.Run(() => ReadFile(url.Substring(7))) : Send(postData, headers ?? new Dictionary<string, string>());
+			task = url.StartsWith("file://") ? Task.Run(() => ReadFile(url.Substring(7).Split('?')[0])) : Send(postData, headers ?? new Dictionary<string, string>());
 			lock (inFlight) inFlight.Add(task);
 		}
 
