@@ -183,7 +183,7 @@ public class ATFieldPiece : PieceBase
         blastCollider.size *= BlastMagnification;
         blastCollider.enabled = true;
 
-        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE((int)CommonSE.SEList.ATFAttack);
+        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_GOSUN);
 
         //アニメーション開始
         SetSpecialPieceAnimation(PieceAnimation.Out_ATF);

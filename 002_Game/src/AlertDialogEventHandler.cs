@@ -130,7 +130,7 @@ public class AlertDialogEventHandler : MonoBehaviour
 		GameObject alert = GameObject.Find( "YesButton" );
 		UI2DSprite dialog = alert.GetComponent<UI2DSprite>();
 		dialog.transform.localScale = new Vector3( 1f, 1f, 1f);
-        CommonSE.Instance.ChangeSE( CommonSE.SEType.CansellOff );
+        CommonSE.Instance.ChangeSE( CommonSE.SE_BTNRELEASE );
     }
 
     /// <summary>
@@ -158,7 +158,7 @@ public class AlertDialogEventHandler : MonoBehaviour
 		UI2DSprite dialog = alert.GetComponent<UI2DSprite>();
 		dialog.transform.localScale = new Vector3( 1.2f, 1.2f, 1.2f);
         // Unlike OnTouchDownYes, the No press plays the Select sound.
-        CommonSE.Instance.ChangeSE( CommonSE.SEType.Select );
+        CommonSE.Instance.ChangeSE( CommonSE.SE_BTNPUSH );
     }
 
 	public void onTouchUpNo()
@@ -166,7 +166,7 @@ public class AlertDialogEventHandler : MonoBehaviour
 		GameObject alert = GameObject.Find( "NoButton" );
 		UI2DSprite dialog = alert.GetComponent<UI2DSprite>();
 		dialog.transform.localScale = new Vector3( 1f, 1f, 1f);
-        CommonSE.Instance.ChangeSE( CommonSE.SEType.CansellOff );
+        CommonSE.Instance.ChangeSE( CommonSE.SE_BTNRELEASE );
     }
     public void onTapNo()
 	{
@@ -187,7 +187,7 @@ public class AlertDialogEventHandler : MonoBehaviour
         GameObject alert = GameObject.Find( "closeButton" );
 		UI2DSprite dialog = alert.GetComponent<UI2DSprite>();
 		dialog.transform.localScale = new Vector3( 1.2f, 1.2f, 1.2f);
-        CommonSE.Instance.ChangeSE( CommonSE.SEType.Select );
+        CommonSE.Instance.ChangeSE( CommonSE.SE_BTNPUSH );
     }
 
 	public void onTouchUpClose()
@@ -195,7 +195,7 @@ public class AlertDialogEventHandler : MonoBehaviour
 		GameObject alert = GameObject.Find( "closeButton" );
 		UI2DSprite dialog = alert.GetComponent<UI2DSprite>();
 		dialog.transform.localScale = new Vector3( 1f, 1f, 1f);
-        CommonSE.Instance.ChangeSE( CommonSE.SEType.CansellOff );
+        CommonSE.Instance.ChangeSE( CommonSE.SE_BTNRELEASE );
     }
 
 
@@ -219,7 +219,7 @@ public class AlertDialogEventHandler : MonoBehaviour
 		GameObject alert = GameObject.Find( "OkButton" );
 		UI2DSprite dialog = alert.GetComponent<UI2DSprite>();
 		dialog.transform.localScale = new Vector3( 1.2f, 1.2f, 1.2f);
-        CommonSE.Instance.ChangeSE( CommonSE.SEType.Select );
+        CommonSE.Instance.ChangeSE( CommonSE.SE_BTNPUSH );
     }
 
 	public void onTouchUpOk()
@@ -227,7 +227,7 @@ public class AlertDialogEventHandler : MonoBehaviour
 		GameObject alert = GameObject.Find( "OkButton" );
 		UI2DSprite dialog = alert.GetComponent<UI2DSprite>();
 		dialog.transform.localScale = new Vector3( 1f, 1f, 1f);
-        CommonSE.Instance.ChangeSE( CommonSE.SEType.CansellOff );
+        CommonSE.Instance.ChangeSE( CommonSE.SE_BTNRELEASE );
     }
 
 	public void onTapOk()

@@ -78,7 +78,7 @@ public class BeamPiece : PieceBase
             blastCollider.enabled = true;
 
             SetMainEvent(Event_Explosion);
-            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE((int)CommonSE.SEList.BeamAttack);
+            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_GOEMI);
         }
         else
         {

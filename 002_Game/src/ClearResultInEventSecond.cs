@@ -475,7 +475,7 @@ public class ClearResultInEventSecond : DialogBase
         float beforevalue = 0.0f;
         if (dearpass != 0)
         {
-            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE((int)CommonSE.SE_TYPE.SE_GAGUE);
+            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_STAR2);
         }
         while (timer <= 0.5f)
         {

@@ -105,7 +105,7 @@ public class IdPetitionDialog : DialogBase
         switch (obj.name)
         {
             case "IdCopyBtn":
-                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE((int)CommonSE.SE.MENU_SELECT);
+                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                 // The length checked is BonusManager's user ID, but the value copied is
                 // player.playerId. The long branch copies 9 characters starting at index 3 and
                 // needs a playerId of at least 12 characters.
@@ -126,7 +126,7 @@ public class IdPetitionDialog : DialogBase
                 break;
 
             case "PetitionBtn":
-                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE((int)CommonSE.SE.MENU_SELECT);
+                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                 
                 UIInput input = _inputObject.GetComponent<UIInput>();
                 // Empty input sends no request and shows no message.

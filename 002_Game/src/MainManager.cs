@@ -266,11 +266,11 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 			// case here.
 			switch(obj.gameObject.name){
 				case "FriendBtn" :
-					SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.Type.CANCEL);
+					SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNCANCEL);
 					rankingList.RankingControl(true);
 					break;
 				case "PlayerBtn" :
-					SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.Type.CANCEL);
+					SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNCANCEL);
 					rankingList.RankingControl(false);
 					break;
 				case "PlayBtn":

@@ -41,7 +41,7 @@ public class Pause : MonoBehaviour {
 
 	public void PushPause (Action onRetry, Action onChangeMap, Action onChangeBGM, Action onChangeSE) {
 
-		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SEType.Decision);
+		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SE_BTNPUSH);
 
 		// Callbacks are kept from the first call where both exist; later arguments are ignored
 		// once retry and map change are set.
@@ -86,19 +86,19 @@ public class Pause : MonoBehaviour {
 		if (isPause) {
 			return;
 		}
-		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SEType.Decision);
+		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SE_BTNPUSH);
 		PauseButtons.GetComponent<Animator> ().SetTrigger ("pauseEnd");
 		PauseButtons.GetComponent<Animator> ().enabled = true;
 		isPause = false;
 	}
 
 	public void PushContinue (){
-		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SEType.Decision);
+		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SE_BTNPUSH);
 		PushPauseEnd ();
 	}
 
 	public void PushRetry (){
-		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SEType.Decision);
+		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SE_BTNPUSH);
 		if (Singleton<LifeRepositories>.Instance.GetAvailableLifeCount() > 0) {
 			onRetry ();
 		} else {
@@ -110,7 +110,7 @@ public class Pause : MonoBehaviour {
 	}
 
 	public void PushChangeMap (){
-		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SEType.Decision);
+		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SE_BTNPUSH);
 		if (!pManager.GetNotFlick ()) {
 		}
 		// Both branches run the callback; the only difference is the NoLifeRetry marker.
@@ -123,7 +123,7 @@ public class Pause : MonoBehaviour {
 	}
 
 	public void PushBGM(){
-		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SEType.Decision);
+		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SE_BTNPUSH);
 		// The switch shows the value opposite to the current option, because onChangeBGM is
 		// expected to flip it afterwards.
 		if (Singleton<OptionRepositories>.Instance.GetBGMOption ()) {
@@ -135,7 +135,7 @@ public class Pause : MonoBehaviour {
 	}
 
 	public void PushSE(){
-		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SEType.Decision);
+		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SE_BTNPUSH);
 		if (Singleton<OptionRepositories>.Instance.GetSEOption ()) {
 			seSwitch.transform.FindChild ("Swf").GetComponent<MovieClipBehaviour> ().movieClip.gotoAndStop ("OFF");
 		} else {
@@ -145,7 +145,7 @@ public class Pause : MonoBehaviour {
 	}
 
 	public void PushClose(){
-		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SEType.Decision);
+		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SE_BTNPUSH);
 		closeButton.GetComponent<MovieClipBehaviour> ().movieClip.gotoAndPlay ("Click");
 		PushPauseEnd ();
 	}

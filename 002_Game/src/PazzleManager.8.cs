@@ -36,7 +36,7 @@ public partial class PazzleManager : MonoBehaviour {
         telopscale.from = Vector3.zero;
         telopscale.to = Vector3.one;
         telopscale.enabled = true;
-        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.Voice.SEType.PUZZLE_5COL);
+        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_PUZZLE_DEVIDE);
         // Walks the board one row of seven at a time, from the last row back to the first: i =
         // 0..6 gives indices 42..48, and i = 8 gives 5*7+1 = 36. Only Normal pieces that are not
         // firing and are in Wait or Fallen are collected, and each is set to the wait animation.
@@ -503,7 +503,7 @@ public partial class PazzleManager : MonoBehaviour {
 		if (HasLastBonus()) {
 			ShowStageClear();
 
-			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.Voice.SEType.PUZZLE_CLEAR);
+			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_PUZZLE_BONUS);
 			
 			SetGameProgressManagementEvent(()=> GameProgressManagementEvent_InShowLastBonus());
 		} else {
@@ -693,7 +693,7 @@ public partial class PazzleManager : MonoBehaviour {
 			setResultBeamPieceWaitTimeCount += Time.deltaTime;
 			return;
 		} else if (setResultBeamPieceWaitTimeCount >= setResultBeamPieceWaitTime) {
-			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.Voice.SEType.SKILL2_3);
+			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_SKILLFLUSH);
 
 			SkillIconManager.Instance.SkillStockCount --;
 

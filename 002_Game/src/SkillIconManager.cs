@@ -119,7 +119,7 @@ public class SkillIconManager : SingletonMonoBehaviour<SkillIconManager> {
     {
 		//発動演出
 		MainSkillWindow.transform.Find("SkillFlush").GetComponent<uniSkillFlush>().DisPlay();
-        CommonSE.Instance.ChangeSE((int)COMMON_SE_LIST.SKILLSTART);//任意スキル発動
+        CommonSE.Instance.ChangeSE(CommonSE.SE_SKILLFLUSH);//任意スキル発動
 	}
 
 	public bool IsSkillCount ()
