@@ -9,7 +9,6 @@ using Game.Scripts.Common.Data;
 using Game.Scripts.Common.Global;
 using Framework.Objects;
 using Framework.Utils;
-using Game.Scripts.View;
 using LitJson;
 
 namespace Game.Scripts.Gacha
