@@ -201,7 +201,7 @@ public class LogoManager : MonoBehaviour {
 		bool IDFlag = false;
 		while (true)
 		{
-			if(MainteController.GetStatus() != MaintenanceRepositories.CurrentStatus.PROCESS)
+			if(MainteController.GetStatus() != MaintenanceRepositories.CurrentStatus.IN_CONNECTING)
 			{
 				if(MainteController.GetStatus() == MaintenanceRepositories.CurrentStatus.ERROR)
 				{

@@ -176,11 +176,11 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 		}
 
 		if (_eventData != null) {
-			if (_eventData.kind != EventData.Kind.SPECIAL_EVENT) {
+			if (_eventData.kind != (int)EventData.Kind.SPECIAL_EVENT) {
 				// When setup fails, the whole step is retried by calling _CompleteGetEventData
 				// again, with no limit on the number of tries.
 				_eventViewObj.GetComponent<EventView>().Setup((result) => {
-					if (result == (int)OverrideTopScene.Result.Success) {
+					if (result == (int)API.Result.Success) {
 						_OnSetuped();
 					} else {
 						_CompleteGetEventData();
@@ -188,7 +188,7 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 				});
 			} else {
 				_specialEventViewObj.GetComponent<SpecialEventView>().Setup((result) => {
-					if (result == (int)OverrideTopScene.Result.Success) {
+					if (result == (int)API.Result.Success) {
 						// Refreshes the character panel so the event skill line follows the
 						// special event that was just loaded.
 						osomatsuDetails.SetParamater();
@@ -231,7 +231,7 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 	private void _SetEventBtn(bool display) {
 		if(display) {
 			// During a tutorial the off button is shown even while an event is running.
-			if(_eventData == null || TutorialController.nowStage != TutorialData.Stage.ID.NON) {
+			if(_eventData == null || TutorialController.nowStage != TutorialController.TutorialStage.NONE) {
 				//EventOffBtnのラベルを切り替え
 				eventOffBtn.SetActive(true);
 				eventBtn.SetActive(false);
@@ -276,13 +276,13 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 				case "PlayBtn":
 					// During a tutorial, item select is skipped and the puzzle loads straight away
 					// after the voice ends.
-					if(TutorialController.nowStage != TutorialData.Stage.ID.NON) {
+					if(TutorialController.nowStage != TutorialController.TutorialStage.NONE) {
 						//チュートリアル中はアイテムセレクトは表示せず松画面へ持っていく
 						TouchInterceptor.Lock();
 						AppSound.PlayVoiceForPlayPuzzle((QUALARO_AudioEventType type, QUALARO_AudioEventTarget target) => {
 							if (type == QUALARO_AudioEventType.ENDED) {
 								TouchInterceptor.Unlock();
-								SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadStart(OverrideTopScene.SN_PUZZLE, SceneLoadManager.AnimMode.Normal);
+								SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadStart(MtSceneBase.SN_PUZZLE, SceneLoadManager.AnimMode.Normal);
 							}
 						});
 					} else 	{
@@ -297,12 +297,12 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 						DialogType.SIZE_S_OC, "ショップへ移動しますか？",
 						(result) => {
 							if (result == DialogResult.OK) {
-								SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadStart(OverrideTopScene.SN_SHOP, SceneLoadManager.AnimMode.Normal);
+								SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadStart(MtSceneBase.SN_SHOP, SceneLoadManager.AnimMode.Normal);
 							}
 						});
 					break;
 				case "GoPazzleBtn":
-					if(TutorialController.nowStage == TutorialData.Stage.ID.NON) {
+					if(TutorialController.nowStage == TutorialController.TutorialStage.NONE) {
 						//パズル開始記録作成リクエスト
 						API.UpdateForStartPuzzle();
 					} else {
@@ -312,7 +312,7 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 					AppSound.PlayVoiceForPlayPuzzle((QUALARO_AudioEventType type, QUALARO_AudioEventTarget target) => {
 						if (type == QUALARO_AudioEventType.ENDED) {
 							TouchInterceptor.Unlock();
-							SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadStart(OverrideTopScene.SN_PUZZLE, SceneLoadManager.AnimMode.Normal);
+							SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadStart(MtSceneBase.SN_PUZZLE, SceneLoadManager.AnimMode.Normal);
 						}
 					});
 					break;
@@ -329,7 +329,7 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 				case "EventBtn":
 					// This depends on _eventData being non-null, which holds while only the event
 					// button is shown for a live event.
-					if(_eventData.kind == EventData.Kind.SPECIAL_EVENT) {
+					if(_eventData.kind == (int)EventData.Kind.SPECIAL_EVENT) {
 						ChangeView(ViewType.SPECIAL_EVENT);
 					} else {
 						ChangeView(ViewType.EVENT);
@@ -340,7 +340,7 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 					if (_eventViewState == EventViewState.TOP) {
 						ChangeView(ViewType.NORMAL);
 					} else {
-						if (_eventData.kind == EventData.Kind.SPECIAL_EVENT) {
+						if (_eventData.kind == (int)EventData.Kind.SPECIAL_EVENT) {
 							ChangeView(ViewType.SPECIAL_EVENT);
 						} else {
 							ChangeView(ViewType.EVENT);
@@ -372,7 +372,7 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 								Singleton<TestGlobalData>.Instance.isPuzzleEvent = true;
 								Singleton<TestGlobalData>.Instance.eventId = _eventData.eventId;
 								API.UpdateForStartPuzzle();
-								SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadStart(OverrideTopScene.SN_PUZZLE, SceneLoadManager.AnimMode.Normal);
+								SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadStart(MtSceneBase.SN_PUZZLE, SceneLoadManager.AnimMode.Normal);
 							}
 						});
 					}
@@ -534,7 +534,7 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 				{
 					//ライフがない場合は
 					//nolifeDialogを開く
-					if (_eventData.kind != EventData.Kind.SPECIAL_EVENT) {
+					if (_eventData.kind != (int)EventData.Kind.SPECIAL_EVENT) {
 						ChangeView(ViewType.EVENT);
 					} else {
 						ChangeView(ViewType.SPECIAL_EVENT);
@@ -547,7 +547,7 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 					OsomatsuInfo info = SingletonMonoBehaviour<OsomatsuRepositories>.Instance.GetMyOshimatsu();
 					// Ordinary events require the chosen character to match the event's kindSub;
 					// special events skip this check.
-					if(_eventData.kindSub != info.masterData.type && _eventData.kind != EventData.Kind.SPECIAL_EVENT){
+					if(_eventData.kindSub != info.masterData.type && _eventData.kind != (int)EventData.Kind.SPECIAL_EVENT){
 						CommonDialog.Open(DialogType.SIZE_L_OK, "イベントに参加するには\n" + "推し松を「" + OsomatsuRepositories.GetMatsuName(_eventData.kindSub) + "」に\n設定してください。");
 						return;
 					}
@@ -567,7 +567,7 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 					_eventViewObj.SetActive(false);
 					_specialEventViewObj.SetActive(false);
 
-					if(_eventData.kind == EventData.Kind.SPECIAL_EVENT) {
+					if(_eventData.kind == (int)EventData.Kind.SPECIAL_EVENT) {
 						// eventType is set to 1 only for special events and reset to 0 by
 						// BackNormalBtn.
 						itemSelect.eventType = 1;

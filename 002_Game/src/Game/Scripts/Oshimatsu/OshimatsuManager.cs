@@ -56,7 +56,7 @@ namespace Game.Scripts.Oshimatsu
 			OshimatsuDetailDialog.PreloadOriginalData();
 
 			// プレハブをロード
-			ResourcseLoader.LoadObject( "Oshimatsu/OsomatsuListItem" );
+			ResourcseLoader.LoadObject( "Oshimatsu/OsomatsuListItem", typeof(GameObject) );
 
 			if( _oshimatsuDetail == null ) _oshimatsuDetail = GameObject.Find( "OsomatsuDetails" );
 			UpdateOshimatsuDetail();

@@ -708,14 +708,14 @@ namespace Game.Scripts.Common.Data
             {
                 _pastScoreAttackRankings.Add(day, new Dictionary<int, ScoreAttackRankingData>());
             }
-            Debug.WriteLogToFile("通信\u3000：： " + data.Count, string.Empty);
+            Qualaro.Unity.Utils.QUALARO_Debug.WriteLogToFile("通信\u3000：： " + data.Count, string.Empty);
             Debug.Log("_pastScoreAttackRankings[day].count\u3000：： " + _pastScoreAttackRankings[day].Count);
             int count = data.Count;
             for (int i = 0; i < count; i++)
             {
                 int index = start + i;
-                Debug.WriteLogToFile("取得Index\u3000:: " + index, string.Empty);
-                Debug.WriteLogToFile("被ってる？？\u3000:: " + _pastScoreAttackRankings[day].ContainsKey(index), string.Empty);
+                Qualaro.Unity.Utils.QUALARO_Debug.WriteLogToFile("取得Index\u3000:: " + index, string.Empty);
+                Qualaro.Unity.Utils.QUALARO_Debug.WriteLogToFile("被ってる？？\u3000:: " + _pastScoreAttackRankings[day].ContainsKey(index), string.Empty);
                 if (!_pastScoreAttackRankings[day].ContainsKey(index))
                 {
                     ScoreAttackRankingData setData = new ScoreAttackRankingData();

@@ -1,3 +1,4 @@
+using UnityEngine;
 using System.Collections.Generic;
 using Game.Scripts.Common.Data;
 using Qualaro.Unity.Utils;

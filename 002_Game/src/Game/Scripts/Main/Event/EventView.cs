@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using Game.Scripts.Common;
 using Game.Scripts.Common.Global;
+using Global = Game.Scripts.Common.Global;
 using Game.Scripts.Common.Data;
 using Framework.Net;
 using Framework.Utils;

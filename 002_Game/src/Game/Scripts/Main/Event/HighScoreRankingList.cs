@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Game.Scripts.Common;
 using Game.Scripts.Common.Data;
 using Game.Scripts.Common.Global;
+using Global = Game.Scripts.Common.Global;
 using Framework.Utils;
 
 namespace Game.Scripts.Main.Event

@@ -5,6 +5,7 @@ using Game.Scripts.Common;
 using Game.Scripts.Common.Data;
 using Framework.Utils;
 using Game.Scripts.Common.Global;
+using Global = Game.Scripts.Common.Global;
 
 namespace Game.Scripts.Main.Event
 {

@@ -176,7 +176,7 @@ namespace Game.Scripts.Main.SpecialEvent
 						
 					foreach(int id in downKeys )
 					{
-						Debug.WriteLogToFile("消す対象？　::　key　=>　"+id, string.Empty);
+						Qualaro.Unity.Utils.QUALARO_Debug.WriteLogToFile("消す対象？　::　key　=>　"+id, string.Empty);
 							
 						sakujyo = false;
 						if( id < sakujyoMin + Constant.SCOREATTACK_RANKINGLIMIT_RANKING && _type == 0 ) 
@@ -263,7 +263,7 @@ namespace Game.Scripts.Main.SpecialEvent
 			bool sakujyo = false;
 			foreach(int key in keys )
 			{
-				Debug.WriteLogToFile("消す対象？　::　key　=>　"+key, string.Empty);
+				Qualaro.Unity.Utils.QUALARO_Debug.WriteLogToFile("消す対象？　::　key　=>　"+key, string.Empty);
 					
 				sakujyo = false;
 				if( key < _minWork ) 
@@ -577,8 +577,8 @@ namespace Game.Scripts.Main.SpecialEvent
 				}
 				_listDic.Add( rankingData[i].id, listObject.GetComponent<SpecialHighScoreRankingListItem>() );
 			}
-			Debug.WriteLogToFile("_listDicに追加終わったよ :: "+_listDic.Count, string.Empty);
-			Debug.WriteLogToFile("------------------------------------------------------", string.Empty);
+			Qualaro.Unity.Utils.QUALARO_Debug.WriteLogToFile("_listDicに追加終わったよ :: "+_listDic.Count, string.Empty);
+			Qualaro.Unity.Utils.QUALARO_Debug.WriteLogToFile("------------------------------------------------------", string.Empty);
 			// Assumes rankingData is non-empty. Both callers return before this point on an empty
 			// list.
 			_minWork = rankingData[0].id;

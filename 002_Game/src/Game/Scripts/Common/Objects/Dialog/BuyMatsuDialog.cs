@@ -201,7 +201,7 @@ namespace Game.Scripts.Common.Objects.Dialog
         /// The dialog is created only after the shop list request succeeds. If the request fails,
         /// nothing opens and the callback is never invoked.
         /// </summary>
-        public static void Open(DialogActionResult callback)
+        public static void Open(DialogActionResult callback = null)
         {
         Debug.LogError("OpenOpenOpenOpen");
             API.GetShopItemList((API.Result result, JsonData data) => {
