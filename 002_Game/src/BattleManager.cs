@@ -559,9 +559,9 @@ public sealed class BattleManager : MonoBehaviour {
     {
         while (true)
         {
-            if (battlePlayer.transform.GetChild(0).GetComponent<UniYurushito>().P_Attack_end())
+            if (battlePlayer.transform.GetChild(0).GetComponent<UniYurushitoDynamic>().P_Attack_end())
             {
-                battlePlayer.transform.GetChild(0).GetComponent<UniYurushito>().P_Idling();
+                battlePlayer.transform.GetChild(0).GetComponent<UniYurushitoDynamic>().P_Idling();
 
                 break;
             }

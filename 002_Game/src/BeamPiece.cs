@@ -128,7 +128,7 @@ public class BeamPiece : PieceBase
         if (IsDuringInvocation() == false)
         {
             // Tutorial stages use a shorter 0.2 s sweep so the demo moves on quickly.
-            if (TutorialController.nowStage != TutorialController.Stage.None)
+            if (TutorialController.nowStage != TutorialController.TutorialStage.NONE)
             {
                 explosionDuration = 0.2f;
             }

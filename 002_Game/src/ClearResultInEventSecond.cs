@@ -293,7 +293,7 @@ public class ClearResultInEventSecond : DialogBase
                 var previewBonusOshimatsu = _previewOshimatsuPrefabClone.GetComponent<PreviewBonusOshimatsu>();
                 try
                 {
-                    SingletonMonoBehaviour<AlertDialog>.Instance.OpenDialog((result) => { msgClosed = true; }, buttons,
+                    SingletonMonoBehaviour<AlertDialog>.Instance.OpenDialog((result, buttonIndex) => { msgClosed = true; return true; }, buttons,
                         msg);
                 }
                 catch (Exception e)

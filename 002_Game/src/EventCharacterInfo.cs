@@ -9,6 +9,17 @@ using Game.Scripts.Common.Data;
 /// </summary>
 public class EventCharacterInfo
 {
+    /// <summary>
+    /// Bonus kinds of the event character master's kind codes: a six-brothers bonus character
+    /// (before evolution, perfect or evening version) or a skill bonus character.
+    /// </summary>
+    public enum BonusKind
+    {
+        ParfectBeforeEvolution = 1,
+        EveningBeforeEvolution,
+        Skill,
+    }
+
     public int _eventId;
 	public int _characterId;
 	public int _kind;

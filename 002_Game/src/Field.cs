@@ -68,7 +68,7 @@ public class Field : MonoBehaviour {
 		SetHindranceFieldAnimator();
 	}
 
-	public void Initialize( int index, List<int> fieldTypeList, PazzleManager manager, CornerType? corner )
+	public void Initialize( int index, List<int> fieldTypeList, PazzleManager manager, CornerType? corner = null )
 	{
 		// The corner enum values are the Z rotation in degrees applied to the corner sprite.
 		if( corner != null ) {

@@ -398,7 +398,7 @@ public class OptionEventHandler : MonoBehaviour
                 // The new data is applied first and then reloaded from the repository, before the
                 // result dialog opens.
                 DataDownloader.Instance.UpdateData();
-                YurushitoRepositories.Instance.AllLoadYurushitoData();
+                YurushitoRepositories.Instance.AllLoadYurushitoData(null);
                 SingletonMonoBehaviour<AlertDialog>.Instance.OpenDialog(
                     AlertDialogCloseCallback,
                     AlertDialog.ButtonType.OK,

@@ -571,9 +571,9 @@ public partial class PazzleManager : MonoBehaviour {
         if (type == SpecialPieceType.Beam)
         {
             // DeleteFlag picks the beam axis: a value below 20 gives Vertical and 20 or more gives
-            // Horizontal, so a flag of 13 yields a vertical beam and 21 a horizontal one.
+            // Horizon, so a flag of 13 yields a vertical beam and 21 a horizontal one.
             createPiece.GetComponent<BeamPiece>().direction = originPiece.DeleteFlag < 20 ? BeamPiece.Direction.Vertical
-                                                                                          : BeamPiece.Direction.Horizontal;
+                                                                                          : BeamPiece.Direction.Horizon;
         }
 
         // 最初からあるピースを作成する場合はリストに追加しない

@@ -27,7 +27,7 @@ public partial class PazzleManager : MonoBehaviour
     /// </summary>
     /// <param name="impactIndex">激重の位置.</param>
     /// <param name="isSuperATF">スーパー激重フラグ.</param>
-    private void DeleteConcreteOrErosionATF( int impactIndex, bool isSuperATF )
+    private void DeleteConcreteOrErosionATF( int impactIndex, bool isSuperATF = false )
     {
         int index = 0;
 
@@ -95,7 +95,7 @@ public partial class PazzleManager : MonoBehaviour
     /// </summary>
     /// <param name="beamIndex">ビームを発射した地点.</param>
     /// <param name="direction">発射方向(true=横方向/false=縦方向).</param>
-    private void DeleteConcreteOrErosionBeam( int beamIndex, bool direction )
+    private void DeleteConcreteOrErosionBeam( int beamIndex, bool direction = false )
     {
         int index = 0;
 
@@ -145,7 +145,7 @@ public partial class PazzleManager : MonoBehaviour
     /// </summary>
     /// <param name="beamIndex">ビームを発射した地点. </param>
     /// <param name="isTripleCross">トリプルクロスビームのフラグ.</param>
-    private void DeleteConcreteOrErosionCrossBeam( int beamIndex, bool isTripleCross )
+    private void DeleteConcreteOrErosionCrossBeam( int beamIndex, bool isTripleCross = false )
     {
         int index = 0;
 
@@ -262,7 +262,7 @@ public partial class PazzleManager : MonoBehaviour
     {
         // Hints run only while TutorialController.nowStage equals DROP_TUTORIAL_START; in any
         // other state the timer does not advance at all.
-        if( TutorialController.nowStage != TutorialController.Tutorial.DROP_TUTORIAL_START )
+        if( TutorialController.nowStage != TutorialController.TutorialStage.DROP_TUTORIAL_START )
         {
             return;
         }
@@ -1430,7 +1430,7 @@ public partial class PazzleManager : MonoBehaviour
         }
         
         // Outside DROP_TUTORIAL_START the counter neither counts down nor times out.
-        if(TutorialController.nowStage != TutorialController.Tutorial.DROP_TUTORIAL_START )
+        if(TutorialController.nowStage != TutorialController.TutorialStage.DROP_TUTORIAL_START )
         {
             return;
         }

@@ -378,9 +378,9 @@ public partial class PazzleManager : MonoBehaviour {
 
 	private void GameProgressManagementEvent_AddSpecialPieceBySkill() {
 		SetGameProgressManagementEvent(()=> Event_None());
-		// Invoke by name delays AddSpecialPieceBySkill by the same delay used before special
-		// pieces fire.
-		Invoke("AddSpecialPieceBySkill", _waitStartExistingSpecialPieceInvocation);
+		// Invoke by name delays the firing of the skill's special pieces by the same delay used
+		// before special pieces fire.
+		Invoke("BeginStartExistingSpecialPieceInvocationFromLastBonusBySkill", _waitStartExistingSpecialPieceInvocation);
 	}
 
 	private bool HasSpecialPieceBySkill() {

@@ -592,7 +592,7 @@ public partial class PazzleManager : MonoBehaviour
 
 			}
 			
-			// An ATField piece is awaited only until its explosion phase reaches IntensifyLoop.
+			// An ATField piece is awaited only until its explosion phase reaches Second.
 			// Other pieces reset the freeze counters first and wait for Break.
 			if (existSpecialPieceList.Count > 0 && piece.SpecialPieceType == SpecialPieceType.ATField) {
 				yield return StartCoroutine(ATFieldCheckFirstExplosionFinish(piece.GetComponent<ATFieldPiece>()));
@@ -670,7 +670,7 @@ public partial class PazzleManager : MonoBehaviour
 	{
 		while (piece != null) {
 			// The comparison follows the declared order of ExplosionPhase values.
-			if (piece.explosionPhase >= ATFieldPiece.ExplosionPhase.IntensifyLoop) {
+			if (piece.explosionPhase >= ATFieldPiece.ExplosionPhase.Second) {
 				break;
 			}
 			

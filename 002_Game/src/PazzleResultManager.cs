@@ -125,6 +125,17 @@ public class PazzleResultManager : Singleton<PazzleResultManager>
         public string _remunerationName;
 
         public int _itemCount;
+
+        // Character shown as a preview for this bonus (type 0: none) and the points it brought.
+        public int previewOshimatsuTypeNo;
+
+        public int previewOshimatsuRareNo;
+
+        public int previewOshimatsuRareIndex;
+
+        public int previewOshimatsuEvolutionNo;
+
+        public int points;
     }
 
 

@@ -46,21 +46,21 @@ public class PlayerObject : ShitoObject
             obj.layer = 9;
         if (Application.loadedLevelName == "Pazzle" || Application.loadedLevelName == "Pazzle_Boss")
         {
-            obj.GetComponent<UniYurushito>().NormalAction();
+            obj.GetComponent<UniYurushitoDynamic>().NormalAction();
             // Character 3 is shifted 60 units left only in the puzzle scenes.
             if(id==3)
                 obj.transform.localPosition-=new Vector3(60f,0f,0f);
         }
         else
         {
-            obj.GetComponent<UniYurushito>().M_Idling();
+            obj.GetComponent<UniYurushitoDynamic>().M_Idling();
         }
     }
 
     public void changePlayer(int id)
     {
         GameObject obj = GameObject.FindGameObjectWithTag("Player");
-        UniYurushito uniyurishto = obj.GetComponent<UniYurushito>();
+        UniYurushitoDynamic uniyurishto = obj.GetComponent<UniYurushitoDynamic>();
         if (Application.loadedLevelName == "Pazzle" || Application.loadedLevelName == "Pazzle_Boss")
         {
             StartCoroutine(uniyurishto.SetYurushitoPlayer(YurushitoData.YurushitoMotion.Battle_Wait));

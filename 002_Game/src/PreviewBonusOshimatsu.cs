@@ -115,6 +115,20 @@ public class PreviewBonusOshimatsu : MonoBehaviour
 	/// おみくじの結果演出を終了するコールバックです。
 	/// </summary>
 	public delegate void OnComplete ();
+
+	/// <summary>
+	/// The carousel of a bonus preview, which calls back once the player has gone through it.
+	/// </summary>
+	public Carousel Carousel {
+		get { return GetComponentInChildren<Carousel>(); }
+	}
+
+	/// <summary>
+	/// Shows the bonus character's thumbnail (a sprite name) as the preview.
+	/// </summary>
+	public void SetPreviewOshimatsu(string resName) {
+		transform.Find("Panel_Result/Chara").GetComponent<UISprite>().spriteName = resName;
+	}
 	
 	
 	/// <summary>

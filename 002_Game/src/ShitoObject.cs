@@ -76,7 +76,7 @@ public class ShitoObject : MonoBehaviour
 	}
 
 	YurushitoMotion nowMotion;
-	public void SetMotion (YurushitoMotion motion, UniYurushito shito, bool player = true)
+	public void SetMotion (YurushitoMotion motion, UniYurushitoDynamic shito, bool player = true)
 	{
 		// 今再生してるのとおんなじやつはやらない
 		if (nowMotion == motion)

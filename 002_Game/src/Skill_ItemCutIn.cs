@@ -137,12 +137,12 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
         switch (nowanimtype)
         {
             case animationtype.None:
-                if(TutorialController.nowStage == TutorialController.Stage.None)
+                if(TutorialController.nowStage == TutorialController.TutorialStage.NONE)
                 {
                     // The character cut-in opens only outside the tutorial. During a tutorial the
                     // state stays at None until OnAnimGo moves it straight to Go, so every item
                     // and Ready step is skipped.
-                    OnOshimatsuCutIn(Framework.Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource - 1);
+                    OnOshimatsuCutIn(Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource - 1);
 
                     this.nowanimtype = animationtype.Oshimatsucut;
                 }
@@ -170,7 +170,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
                     }
 
                     nowanimtype = animationtype.OshimatsucutAnim;
-                    OffOshimatsuCutIn(Framework.Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource - 1);
+                    OffOshimatsuCutIn(Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource - 1);
                 }
 
                 break;
@@ -180,9 +180,9 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
                 // zero-based while that number starts at 1. This state waits for the fade-out
                 // tween begun in OffOshimatsuCutIn to finish; NGUI disables a tween on its own
                 // when it completes, so enabled == false means the fade is done.
-                if (!SkillCutinBack[Framework.Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource - 1].transform.Find("CutinBack").GetComponent<TweenAlpha>().enabled)
+                if (!SkillCutinBack[Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource - 1].transform.Find("CutinBack").GetComponent<TweenAlpha>().enabled)
                 {
-                    SkillCutinBack[Framework.Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource - 1].SetActive(false);
+                    SkillCutinBack[Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource - 1].SetActive(false);
 
                     // Order after the character cut-in: the event bonus window when _isEvent is
                     // set; otherwise the score item when one was brought; otherwise it goes
@@ -456,7 +456,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
                 {
                     // Resource type 3 triggers SkillIconManager.SkillFlushOn just before this
                     // object is destroyed.
-                    if(Framework.Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource == 3)
+                    if(Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource == 3)
                     {
                         SingletonMonoBehaviour<SkillIconManager>.Instance.SkillFlushOn();
                     }
@@ -466,7 +466,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
 
                 // In a tutorial, OnGoCutIn does nothing and no tween is started, so the object is
                 // destroyed right away rather than waiting on the tween.
-                if(TutorialController.nowStage != TutorialController.Stage.None)
+                if(TutorialController.nowStage != TutorialController.TutorialStage.NONE)
                 {
                     UnityEngine.GameObject.Destroy(this.gameObject);
                 }
@@ -477,7 +477,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
     //演出もちものおしまつ開始
     public void OnReadyCutIn()
     {
-        if (TutorialController.nowStage == TutorialController.Stage.None)
+        if (TutorialController.nowStage == TutorialController.TutorialStage.NONE)
         {
             // animationObj is created in OnOshimatsuCutIn, so this relies on the character cut-in
             // having run first; outside the tutorial it always has.
@@ -501,7 +501,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
     //演出もちものおしまつ開始
     public void OnGoCutIn()
     {
-        if (TutorialController.nowStage == TutorialController.Stage.None)
+        if (TutorialController.nowStage == TutorialController.TutorialStage.NONE)
         {
 
             ReadyGoCutIn.transform.Find("ReadySprite").gameObject.SetActive(false);
@@ -524,8 +524,8 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
         string ave_skill = string.Empty;
         // The skill value is looked up by the 1-based type number, so Oshimatsu + 1 undoes the
         // minus one applied by the caller.
-        float ave_duration = Framework.Singleton<PazzleSkillManager>.Instance.GetOshimatsuSkillValue(Oshimatsu + 1);
-        float ave_score = Framework.Singleton<PazzleSkillManager>.Instance.GetScoreUpValue();
+        float ave_duration = Singleton<PazzleSkillManager>.Instance.GetOshimatsuSkillValue(Oshimatsu + 1);
+        float ave_score = Singleton<PazzleSkillManager>.Instance.GetScoreUpValue();
 
         if (ave_duration != 0)
         {
@@ -578,9 +578,9 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
         // Builds the SWF id by joining type, rarity and index-in-rarity digits and adding a
         // trailing "0". For example, 3, 2 and 1 give "3210", which int.Parse reads as 3210. The id
         // stays correct only while each part is a single digit.
-        string strIndex = Framework.Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource.ToString()
-                            + Framework.Singleton<PazzleResultManager>.Instance._oshimatsuRareNoForeResource.ToString()
-                            + Framework.Singleton<PazzleResultManager>.Instance._oshimatsuIndexInRareForeResource.ToString() + "0";
+        string strIndex = Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource.ToString()
+                            + Singleton<PazzleResultManager>.Instance._oshimatsuRareNoForeResource.ToString()
+                            + Singleton<PazzleResultManager>.Instance._oshimatsuIndexInRareForeResource.ToString() + "0";
 
         // The callback runs when the external SWF is ready. It positions the clip through a
         // coroutine and sets _isShownAnimationObj, which gates the first tap.
@@ -601,7 +601,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
         SkillWindow.SetActive(true);
         SkillWindow.transform.Find("Skill1/Skill1_Label").GetComponent<UILabel>().text = ave_skill;
         SkillWindow.transform.Find("Skill2/Skill2_Label").GetComponent<UILabel>().text = "基本スコア+" + ave_score.ToString("0") + "%";
-        SkillWindow.transform.Find("Oshimatsu_Name").GetComponent<UILabel>().text = Framework.Singleton<PazzleResultManager>.Instance._oshimatsuName;
+        SkillWindow.transform.Find("Oshimatsu_Name").GetComponent<UILabel>().text = Singleton<PazzleResultManager>.Instance._oshimatsuName;
         // Types 3 and up have a separate skill window on the effect. It is hidden when there is no
         // skill value and otherwise shows the count.
         if (Oshimatsu >= 3 && ave_duration == 0)
@@ -638,7 +638,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
         var character = player.GetComponent<Game.Scripts.Common.Objects.CharaAnimation>();
         var AnimationMC = character.wwwMovieClip;
 
-        AnimationMC.gotoAndStop("Stop" + (Framework.Singleton<PazzleResultManager>.Instance._oshimatsuEvolutionNoForResource + 1).ToString());
+        AnimationMC.gotoAndStop("Stop" + (Singleton<PazzleResultManager>.Instance._oshimatsuEvolutionNoForResource + 1).ToString());
         yield return new WaitForSeconds(0.1f);
         player.transform.localPosition = new Vector3(0.0f, 162.0f, 0.0f);
         player.transform.localScale = new Vector3(1.5f, 1.5f, 1.0f);
@@ -808,16 +808,16 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
         SkillWindow.transform.Find("OsomatsuImage7").gameObject.SetActive(true);
 
         // With no total bonus, the value label is moved to 0,300 and the up arrow is hidden.
-        if (Framework.Singleton<PazzleResultManager>.Instance._bonusTotalUpPoint <= 0)
+        if (Singleton<PazzleResultManager>.Instance._bonusTotalUpPoint <= 0)
         {
             SkillWindow.transform.Find("EventBonusUpValue").transform.localPosition = new Vector3(0.0f, 300.0f, 0.0f);
             SkillWindow.transform.Find("EventBonusUpUp").gameObject.SetActive(false);
         }
 
-        SkillWindow.transform.Find("EventBonusUpValue").GetComponent<UILabel>().text = "" + Framework.Singleton<PazzleResultManager>.Instance._bonusTotalUpPoint + "%";
-        SkillWindow.transform.Find("EventSkill1/EventSkill1_Value").GetComponent<UILabel>().text = "" + Framework.Singleton<PazzleResultManager>.Instance._bonusPointUpBySkill + "%";
-        SkillWindow.transform.Find("EventSkill2/EventSkill2_Value").GetComponent<UILabel>().text = "" + Framework.Singleton<PazzleResultManager>.Instance._bonusPointUpBySixBrothers + "%";
-        SkillWindow.transform.Find("EventSkill2/EventSkill2_Count").GetComponent<UILabel>().text = "x" + Framework.Singleton<PazzleResultManager>.Instance._bonusPointUpBySixBrothersCount;
+        SkillWindow.transform.Find("EventBonusUpValue").GetComponent<UILabel>().text = "" + Singleton<PazzleResultManager>.Instance._bonusTotalUpPoint + "%";
+        SkillWindow.transform.Find("EventSkill1/EventSkill1_Value").GetComponent<UILabel>().text = "" + Singleton<PazzleResultManager>.Instance._bonusPointUpBySkill + "%";
+        SkillWindow.transform.Find("EventSkill2/EventSkill2_Value").GetComponent<UILabel>().text = "" + Singleton<PazzleResultManager>.Instance._bonusPointUpBySixBrothers + "%";
+        SkillWindow.transform.Find("EventSkill2/EventSkill2_Count").GetComponent<UILabel>().text = "x" + Singleton<PazzleResultManager>.Instance._bonusPointUpBySixBrothersCount;
 
         // Must run before the slots are filled so that a full row of six is laid out before its
         // images are set.
@@ -825,17 +825,17 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
 
         int charId;
 
-        if(Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 0)
+        if(Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 0)
         {
             Debug.LogError("PazzleResultManager.Instance._sixBrothersEventBonusCharaList.Count > 0");
             SkillWindow.transform.Find("OsomatsuImage1").gameObject.SetActive(true);
 
             var osomatsuImage = SkillWindow.transform.Find("OsomatsuImage1").GetComponent<OsomatsuThumbnail>();
-            charId = Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[0]._characterId;
+            charId = Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[0]._characterId;
 
             osomatsuImage.SetCharacterImage(charId, OsomatsuThumbnail.ImageType.THUMBNAIL);
 
-            if(Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[0]._isAvailable)
+            if(Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[0]._isAvailable)
             {
             }
             else
@@ -848,16 +848,16 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
             SkillWindow.transform.Find("OsomatsuImage1").gameObject.SetActive(false);
         }
 
-        if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 1)
+        if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 1)
         {
             SkillWindow.transform.Find("OsomatsuImage2").gameObject.SetActive(true);
 
             var osomatsuImage = SkillWindow.transform.Find("OsomatsuImage2").GetComponent<OsomatsuThumbnail>();
-            charId = Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[1]._characterId;
+            charId = Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[1]._characterId;
 
             osomatsuImage.SetCharacterImage(charId, OsomatsuThumbnail.ImageType.THUMBNAIL);
 
-            if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[1]._isAvailable)
+            if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[1]._isAvailable)
             {
             }
             else
@@ -870,16 +870,16 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
             SkillWindow.transform.Find("OsomatsuImage2").gameObject.SetActive(false);
         }
 
-        if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 2)
+        if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 2)
         {
             SkillWindow.transform.Find("OsomatsuImage3").gameObject.SetActive(true);
 
             var osomatsuImage = SkillWindow.transform.Find("OsomatsuImage3").GetComponent<OsomatsuThumbnail>();
-            charId = Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[2]._characterId;
+            charId = Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[2]._characterId;
 
             osomatsuImage.SetCharacterImage(charId, OsomatsuThumbnail.ImageType.THUMBNAIL);
 
-            if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[2]._isAvailable)
+            if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[2]._isAvailable)
             {
             }
             else
@@ -892,16 +892,16 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
             SkillWindow.transform.Find("OsomatsuImage3").gameObject.SetActive(false);
         }
 
-        if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 3)
+        if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 3)
         {
             SkillWindow.transform.Find("OsomatsuImage4").gameObject.SetActive(true);
 
             var osomatsuImage = SkillWindow.transform.Find("OsomatsuImage4").GetComponent<OsomatsuThumbnail>();
-            charId = Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[3]._characterId;
+            charId = Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[3]._characterId;
 
             osomatsuImage.SetCharacterImage(charId, OsomatsuThumbnail.ImageType.THUMBNAIL);
 
-            if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[3]._isAvailable)
+            if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[3]._isAvailable)
             {
             }
             else
@@ -914,16 +914,16 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
             SkillWindow.transform.Find("OsomatsuImage4").gameObject.SetActive(false);
         }
 
-        if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 4)
+        if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 4)
         {
             SkillWindow.transform.Find("OsomatsuImage5").gameObject.SetActive(true);
 
             var osomatsuImage = SkillWindow.transform.Find("OsomatsuImage5").GetComponent<OsomatsuThumbnail>();
-            charId = Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[4]._characterId;
+            charId = Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[4]._characterId;
 
             osomatsuImage.SetCharacterImage(charId, OsomatsuThumbnail.ImageType.THUMBNAIL);
 
-            if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[4]._isAvailable)
+            if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[4]._isAvailable)
             {
             }
             else
@@ -936,16 +936,16 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
             SkillWindow.transform.Find("OsomatsuImage5").gameObject.SetActive(false);
         }
 
-        if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 5)
+        if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 5)
         {
             SkillWindow.transform.Find("OsomatsuImage6").gameObject.SetActive(true);
 
             var osomatsuImage = SkillWindow.transform.Find("OsomatsuImage6").GetComponent<OsomatsuThumbnail>();
-            charId = Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[5]._characterId;
+            charId = Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[5]._characterId;
 
             osomatsuImage.SetCharacterImage(charId, OsomatsuThumbnail.ImageType.THUMBNAIL);
 
-            if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[5]._isAvailable)
+            if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[5]._isAvailable)
             {
             }
             else
@@ -958,16 +958,16 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
             SkillWindow.transform.Find("OsomatsuImage6").gameObject.SetActive(false);
         }
 
-        if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 6)
+        if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count > 6)
         {
             SkillWindow.transform.Find("OsomatsuImage7").gameObject.SetActive(true);
 
             var osomatsuImage = SkillWindow.transform.Find("OsomatsuImage7").GetComponent<OsomatsuThumbnail>();
-            charId = Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[6]._characterId;
+            charId = Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[6]._characterId;
 
             osomatsuImage.SetCharacterImage(charId, OsomatsuThumbnail.ImageType.THUMBNAIL);
 
-            if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[6]._isAvailable)
+            if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList[6]._isAvailable)
             {
             }
             else
@@ -988,7 +988,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
     {
         // Only exactly six characters get a custom layout: slots 1 to 6 are spaced 90 units apart
         // from x = -220 to 230 at 0.7 scale. Other counts keep their scene positions.
-        if (Framework.Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count == 6)
+        if (Singleton<PazzleResultManager>.Instance._sixBrothersEventBonusCharaList.Count == 6)
         {
             GameObject image1 = SkillWindow.transform.Find("OsomatsuImage1").gameObject;
             GameObject image2 = SkillWindow.transform.Find("OsomatsuImage2").gameObject;

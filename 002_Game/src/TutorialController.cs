@@ -36,6 +36,11 @@ public class TutorialController : Singleton<TutorialController>
         STAGE17,
         STAGE31 = 31,
         STAGE51 = 51,
+        // Names the puzzle scene gives the no-tutorial state: normal play (pause button, timer,
+        // counter display, hints) runs when the stage is one of them.
+        T_PAUSE = NONE,
+        FIN = NONE,
+        DROP_TUTORIAL_START = NONE,
     }
 
     private static TutorialStage _nowStage;

@@ -345,7 +345,7 @@ public class YurushitoRepositories : Singleton<YurushitoRepositories> {
 		}
 		catch (Exception e) {
 			// This message is logged for base data failures too.
-			Debug.LogError( "After Merge EnemyData: Exception throw:" + e.ToString() );
+			UnityEngine.Debug.LogError( "After Merge EnemyData: Exception throw:" + e.ToString() );
 		}
 	}
 

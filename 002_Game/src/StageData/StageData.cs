@@ -131,4 +131,63 @@ namespace StageData {
 		public QuestType QuestType;
 		public List<QuestParameter> QuestParameterList;
 	}
+
+	/// <summary>
+	/// Colour of a piece. The six plain colours are 1 to 6 and come from casting the stage's piece
+	/// kind (PazzleManager draws them with Random.Range(1, 7)); the named values mark pieces that
+	/// do not match by colour.
+	/// </summary>
+	public enum PieceAttribute {
+		Impact = 7,
+		Charge,
+		DropPiece,
+		DividePiece,
+		SecondImpactPiece,
+	}
+
+	/// <summary>
+	/// Kind of a board cell. The values are one-based positions in Field's flag list
+	/// (DeadZone 0x1, Normal 0x2, Galss 0x4, Amber 0x8, Concrete 0x10, Erosion 0x20), and the
+	/// stage's FieldList gives them as type, durability pairs.
+	/// </summary>
+	public enum FieldType {
+		DeadZone = 1,
+		Normal,
+		Galss,
+		Amber,
+		Concrete,
+		Erosion,
+	}
+
+	/// <summary>
+	/// Stage rule: StageParameter is a number of turns or of seconds.
+	/// </summary>
+	public enum StageType {
+		MoveLimit = 1,
+		TimeLimit,
+	}
+
+	/// <summary>
+	/// Main quest kind; QuestProgressManager picks its gauge prefab at the value minus 1.
+	/// </summary>
+	public enum QuestType {
+		GoalScore = 1,
+		SubQuestMix,
+	}
+
+	/// <summary>
+	/// Sub-quest kind; 0 marks an empty slot of a SubQuestMix quest.
+	/// </summary>
+	public enum SubQuestType {
+		TargetPieceDelete = 1,
+		DeleteHindranceField,
+		DropPiece,
+	}
+
+	/// <summary>
+	/// Prefab kind of a drop piece: PazzleManager's baseDropPiece holds the prefab of value n at
+	/// n - 1, so the values start at 1.
+	/// </summary>
+	public enum DropPieceType {
+	}
 }

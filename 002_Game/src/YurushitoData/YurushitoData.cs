@@ -305,4 +305,23 @@ namespace YurushitoData {
         /// </summary>
 		public int Rarity;
 	}
+
+	/// <summary>
+	/// Whether the player has met or captured a yurushito.
+	/// </summary>
+	public enum YurushitoCapturedType {
+		UnKnown,
+		Meeted,
+		Captured,
+	}
+
+	/// <summary>
+	/// Motion a yurushito plays: waiting, attacking or being hit in battle, walking on the map.
+	/// </summary>
+	public enum YurushitoMotion {
+		Battle_Wait,
+		Battle_Attack,
+		Battle_UnderAttack,
+		Map_Walk,
+	}
 }
