@@ -1,4 +1,5 @@
-// The start: sets up the data folder, builds the first scene (Login) and runs frames, playing Unity's part.
+// The start: sets up the data folder, makes sure the game's server stand-in runs (unless http_proxy already points
+// the game's hosts at one), builds the first scene (Login) and runs frames, playing Unity's part.
 // Commands on standard input, one a line, replace touch and screen:
 //   click <object name or path>   type <object> <text>   wait <seconds>   show   quit
 using System;
@@ -13,6 +14,11 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA", Application.DataFolder);
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy")))
+		{
+			var server = GameServer.Start(0, Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? "server-data");
+			Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
+		}
 		Natives.Install(typeof(BindAdTool).Assembly);
 		Scenes.Register();
 		Player.Output = Console.WriteLine;

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: answers each "mode" that the game's API class posts, from the request, the stored
-// state and the master data (master.json). Replies are JSON objects whose "result" is "OK" or "NG" (ExecGacha puts
+// state and the master data (master.json). Replies are JSON objects whose "status" is "OK" or "NG" (ExecGacha puts
 // its drawn rows in "result"); numbers the client parses from strings are sent as strings.
 using System.Globalization;
 using System.Text.Encodings.Web;
@@ -87,7 +87,7 @@ class Api
 
 	JsonObject Ok(User u = null, params (string key, JsonNode value)[] fields)
 	{
-		var reply = new JsonObject { ["result"] = "OK" };
+		var reply = new JsonObject { ["status"] = "OK" };
 		if (u != null) reply["user_info"] = UserInfo(u);
 		foreach (var (key, value) in fields) reply[key] = value;
 		return reply;
@@ -95,7 +95,7 @@ class Api
 
 	static JsonObject Ng(params (string key, JsonNode value)[] fields)
 	{
-		var reply = new JsonObject { ["result"] = "NG" };
+		var reply = new JsonObject { ["status"] = "NG" };
 		foreach (var (key, value) in fields) reply[key] = value;
 		return reply;
 	}

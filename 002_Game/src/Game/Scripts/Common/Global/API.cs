@@ -12,7 +12,7 @@ namespace Game.Scripts.Common.Global
 	///
 	/// Every call posts a form to URL.API_URL with "mode" (the call's name), "user_id" (the stored user ID)
 	/// and the call's own fields, through AppDirector's request queue. The server answers a JSON object whose
-	/// "result" is "OK" or "NG"; the client's repositories are filled from the answer before the callback runs.
+	/// "status" is "OK" or "NG"; the client's repositories are filled from the answer before the callback runs.
 	/// Numbers in master and user records arrive as strings, as the repositories read them.
 	/// </summary>
 	public static class API
@@ -105,7 +105,7 @@ namespace Game.Scripts.Common.Global
 						data = new JsonData();
 						data.SetJsonType(JsonType.Object);
 					}
-					Result result = (data.Keys.Contains("result") && (string)data["result"] == "OK") ? Result.OK : Result.ERROR;
+					Result result = (data.Keys.Contains("status") && (string)data["status"] == "OK") ? Result.OK : Result.ERROR;
 					if (onResponse != null) onResponse(result, data);
 				}).AddRequestQueue();
 		}
@@ -678,9 +678,25 @@ namespace Game.Scripts.Common.Global
 						if (data.Keys.Contains("gacha_step")) {
 							Singleton<GachaDataRepositories>.Instance.SetGachaStepInfoJsonData(data["gacha_step"]);
 						}
+						for (int i = 0; i < data["result"].Count; i++) {
+							_GetCharacter(int.Parse((string)data["result"][i]["character_id"]));
+							Singleton<PlayerRepositories>.Instance.itemTicketCount += int.Parse((string)data["result"][i]["ticketCount"]);
+						}
 					}
 					_Callback(callback, result, data);
 				});
+		}
+
+		/// <summary>
+		/// A drawn or exchanged character becomes the player's.
+		/// </summary>
+		private static void _GetCharacter(int characterId)
+		{
+			var repositories = SingletonMonoBehaviour<OsomatsuRepositories>.Instance;
+			OsomatsuInfo info = repositories.GetOsomatsuInfoAtId(characterId);
+			if (info == null || info.enabled) return;
+			info.enabled = true;
+			repositories.Save(info);
 		}
 
 		/// <summary>
@@ -689,6 +705,7 @@ namespace Game.Scripts.Common.Global
 		public static void ExecChangeCharaTicket(int characterId)
 		{
 			Singleton<PlayerRepositories>.Instance.charaTicketCount -= 1;
+			_GetCharacter(characterId);
 			_Request("ExecChangeCharaTicket", _Param("character_id", characterId.ToString()), null);
 		}
 
