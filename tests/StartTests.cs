@@ -3,6 +3,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
+[Collection("game")]
 public class StartTests
 {
 	[Fact]
