@@ -74,12 +74,20 @@ public static class Program
 	/// <summary>
 	/// What NGUI sends on a tap: OnClick to the object's scripts (UIButton, UIEventTrigger run their onClick lists).
 	/// Where the blank scene holds no such wiring, the tap goes where the scene's inspector wiring sends it:
-	/// OnClickEvent(GameObject) of the nearest script above the object that has one, else of the scene's scripts.
+	/// OnClickEvent(GameObject) of the nearest script above the object that has one, else of the scene's manager.
+	/// A button the blank scene does not hold is made under the scene's manager, as the scene would hold it.
 	/// </summary>
 	public static void Click(string name)
 	{
 		GameObject go = Lookup(name);
-		if (go == null) { Console.WriteLine("no object " + name); return; }
+		GameObject root = Lookup(Scenes.Root(Application.loadedLevelName) ?? "");
+		MonoBehaviour manager = root == null ? null : root.GetComponents<MonoBehaviour>().FirstOrDefault(HasOnClickEvent);
+		if (go == null)
+		{
+			if (manager == null) { Console.WriteLine("no object " + name); return; }
+			go = new GameObject(name);
+			go.transform.parent = manager.transform;
+		}
 		bool handled = false;
 		foreach (var b in go.GetComponents<MonoBehaviour>())
 		{
@@ -93,7 +101,7 @@ public static class Program
 		MonoBehaviour receiver = null;
 		for (Transform t = go.transform; t != null && receiver == null; t = t.parent)
 			receiver = t.GetComponents<MonoBehaviour>().FirstOrDefault(HasOnClickEvent);
-		receiver = receiver ?? Objects().SelectMany(g => g.GetComponents<MonoBehaviour>()).FirstOrDefault(HasOnClickEvent);
+		receiver = receiver ?? manager;
 		if (receiver == null) { Console.WriteLine("nothing takes a click on " + name); return; }
 		Player.Send(receiver, "OnClickEvent", go);
 	}
