@@ -74,19 +74,25 @@ public static class Program
 	/// <summary>
 	/// What NGUI sends on a tap: OnClick to the object's scripts (UIButton, UIEventTrigger run their onClick lists).
 	/// Where the blank scene holds no such wiring, the tap goes where the scene's inspector wiring sends it:
-	/// OnClickEvent(GameObject) of the nearest script above the object that has one, else of the scene's manager.
-	/// A button the blank scene does not hold is made under the scene's manager, as the scene would hold it.
+	/// OnClickEvent(GameObject) of the nearest script above the object that has one, else of the dialog opened last
+	/// (a prefab instance, which covers the screen), else of the scene's manager. A button the blank scene does not
+	/// hold is made under that receiver, as the scene would hold it.
 	/// </summary>
 	public static void Click(string name)
 	{
 		GameObject go = Lookup(name);
+		MonoBehaviour receiver = null;
+		for (Transform t = go == null ? null : go.transform; t != null && receiver == null; t = t.parent)
+			receiver = t.GetComponents<MonoBehaviour>().FirstOrDefault(HasOnClickEvent);
 		GameObject root = Lookup(Scenes.Root(Application.loadedLevelName) ?? "");
-		MonoBehaviour manager = root == null ? null : root.GetComponents<MonoBehaviour>().FirstOrDefault(HasOnClickEvent);
+		receiver = receiver
+			?? Objects().Where(g => g.transform.root.name.EndsWith("(Clone)")).SelectMany(g => g.GetComponents<MonoBehaviour>()).LastOrDefault(HasOnClickEvent)
+			?? (root == null ? null : root.GetComponents<MonoBehaviour>().FirstOrDefault(HasOnClickEvent));
 		if (go == null)
 		{
-			if (manager == null) { Console.WriteLine("no object " + name); return; }
+			if (receiver == null) { Console.WriteLine("no object " + name); return; }
 			go = new GameObject(name);
-			go.transform.parent = manager.transform;
+			go.transform.parent = receiver.transform;
 		}
 		bool handled = false;
 		foreach (var b in go.GetComponents<MonoBehaviour>())
@@ -98,10 +104,6 @@ public static class Program
 			handled = true;
 		}
 		if (handled) return;
-		MonoBehaviour receiver = null;
-		for (Transform t = go.transform; t != null && receiver == null; t = t.parent)
-			receiver = t.GetComponents<MonoBehaviour>().FirstOrDefault(HasOnClickEvent);
-		receiver = receiver ?? manager;
 		if (receiver == null) { Console.WriteLine("nothing takes a click on " + name); return; }
 		Player.Send(receiver, "OnClickEvent", go);
 	}

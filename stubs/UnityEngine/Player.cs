@@ -20,6 +20,9 @@ namespace UnityEngine
 		/// <summary>Exceptions thrown by the project's code inside messages, coroutines and callbacks.</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
 		public static Action<string> Output;
+		/// <summary>Called for each component as it is added, before its Awake: the host fills in the inspector values of
+		/// the scene or prefab that would hold it.</summary>
+		public static Action<Component> Adding;
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -157,6 +160,7 @@ namespace UnityEngine
 		internal static void Added(Component c)
 		{
 			if (!(c is MonoBehaviour b) || c.gameObject.isAsset) return;
+			Adding?.Invoke(c);
 			pendingAwake.Add(b);
 			if (building == 0) AwakePending();
 		}

@@ -16,7 +16,7 @@ namespace Game.Scripts.Common.Base
 		public const string SN_NICKNAME = "Nickname";
 		public const string SN_LOGINBONUS = "LoginBonus";
 		public const string SN_MAIN = "Main";
-		public const string SN_OSOMATSU = "Osomatsu";
+		public const string SN_OSOMATSU = "Oshimatsu";
 		public const string SN_GACHA = "Gacha";
 		public const string SN_SHOP = "Shop";
 		public const string SN_MENU = "Menu";
