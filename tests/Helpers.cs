@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -58,6 +59,7 @@ public sealed class DataFolder : IDisposable
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
 		};
 		start.Environment["GAME_DATA"] = Path;
+		start.Environment["GAME_SEED"] = "1";
 		if (proxy != null) start.Environment["http_proxy"] = proxy;
 		using (var p = Process.Start(start))
 		{
@@ -70,9 +72,19 @@ public sealed class DataFolder : IDisposable
 		}
 	}
 
+	/// <summary>The commands that take a new player from the start to the nickname screen.</summary>
+	public static readonly string[] ToNickname = { "wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 8" };
+
+	/// <summary>The commands that take a new player from the start to Main, with the given nickname.</summary>
+	public static string[] ToMain(string nickname)
+	{
+		return ToNickname.Concat(new[] { "type _inputObject " + nickname, "click OkButton", "wait 2", "click _okButton", "wait 15" }).ToArray();
+	}
+
 	/// <summary>A value the game stored in its PlayerPrefs file.</summary>
 	public string Pref(string key)
 	{
+		Environment.SetEnvironmentVariable("GAME_DATA", Path);
 		Player.Reset();
 		return PlayerPrefs.GetString(key, PlayerPrefs.GetInt(key, int.MinValue) == int.MinValue ? null : PlayerPrefs.GetInt(key, 0).ToString());
 	}

@@ -57,7 +57,7 @@ public class LoginTests
 			Assert.Equal(PlayerPrefs.GetString("__User_ID__", ""), player.playerId);
 			Assert.Equal(1, Singleton<PlayerRepositories>.Instance.matsuStatus);
 			Assert.Equal("MATSU", SingletonMonoBehaviour<ItemDataRepositories>.Instance.GetItemMasterById(99).itemName);
-			Assert.Empty(Player.Errors.FindAll(e => !(e is System.ArgumentOutOfRangeException)));
+			Assert.Empty(Player.Errors);
 		}
 	}
 }

@@ -48,7 +48,9 @@ class Api
 					"GetMyUserData" => GetMyUserData(u),
 					"GetShopItemList" => Ok(null, ("pay_item", _m["pay_item"].DeepClone())),
 					"GetChangeItemList" => Ok(null, ("change_matsu", _m["change_matsu"].DeepClone()), ("change_ticket", _m["change_ticket"].DeepClone())),
-					"GetMaintenance" => Ok(null, ("maintenance", "0")),
+					"GetMaintenance" => _server.MaintenanceUntil > _server.Now
+						? Ok(null, ("maintenance", "1"), ("start_date", _server.Now.ToString(DateFormat, Inv)), ("end_date", _server.MaintenanceUntil.Value.ToString(DateFormat, Inv)))
+						: Ok(null, ("maintenance", "0")),
 					"UpdateLoginBonus" => UpdateLoginBonus(f, u),
 					"GetRankingList" => Ok(null, ("friend_ranking", Ranking(Friends(u).Append(u), x => x.Score)), ("all_ranking", Ranking(_state.Users.Values, x => x.Score))),
 					"GetFriendList" => Ok(null, ("friends", FriendRows(u.Friends)), ("approval", FriendRows(u.Approval)), ("petition", FriendRows(u.Petition))),
@@ -214,6 +216,7 @@ class Api
 			reply["sp_item"] = _m["login_bonus"]["sp_item"].DeepClone();
 		}
 		reply["login_date"] = _server.Now.ToString(DateFormat, Inv);
+		reply["app_version"] = _server.AppVersion;
 		reply["user_info"] = UserInfo(u);
 		return reply;
 	}

@@ -26,6 +26,12 @@ public class GameServer
 
 	internal DateTime Now => DateTime.Now.AddDays(DayOffset);
 
+	/// <summary>While set and still ahead of the server's clock, the server is in maintenance until then.</summary>
+	public DateTime? MaintenanceUntil { get; set; }
+
+	/// <summary>The newest version of the app; an older app is asked to update at login.</summary>
+	public string AppVersion { get; set; } = "1.0.0";
+
 	/// <summary>Starts the server on 127.0.0.1 (port 0: any free port), with its state kept in stateFolder/state.json.</summary>
 	public static GameServer Start(int port, string stateFolder)
 	{

@@ -177,11 +177,16 @@ namespace Game.Scripts.Common.Global
 
 		/// <summary>
 		/// Logs the user in. On the first login of a day the reply also holds the day's login bonus ("item"),
-		/// which becomes today's login bonus history, and the login count moves on.
+		/// which becomes today's login bonus history, and the login count moves on. When the server serves a
+		/// newer app ("app_version"), the update dialog opens and the login fails.
 		/// </summary>
 		public static void Login(ResponseCallback callback)
 		{
 			_Request("Login", _Param(), (Result result, JsonData data) => {
+				if (result == Result.OK && AppDirector.checkVersion((string)data["app_version"]) != 0) {
+					Game.Scripts.Common.Objects.Dialog.UpdateDialog.Open();
+					result = Result.ERROR;
+				}
 				if (result == Result.OK) {
 					_SetUserInfo(data);
 					PlayerPrefs.SetString(PrefKey.LAST_LOGIN_DATE, (string)data["login_date"]);
