@@ -86,7 +86,7 @@ public class ContactDialog : DialogBase
         }
 
         isControl = true;
-        SingletonMonoBehaviour<API>.Instance.GetGameData(this._OnCreateUser);
+        API.GetGameData(this._OnCreateUser);
     }
     
     private void _OnCreateUser(API.Result result, JsonData data)
