@@ -1,27 +1,14 @@
-using UnityEngine;
 using Framework.Base;
+using Qualaro.Unity.Base;
 
 /// <summary>
-/// Component singleton: the one in the scene, else one made on a new object kept across scenes.
+/// Component singleton: the one in the scene, else one made on a new object kept across scenes (the framework's
+/// QUALARO_SingletonMonoBehaviour finds or makes it). Unlike that class, a scene's own instance is not kept.
 /// </summary>
-public class SingletonMonoBehaviour<T> : MonoBehaviourBase where T : MonoBehaviour
+public class SingletonMonoBehaviour<T> : MonoBehaviourBase where T : QUALARO_MonoBehaviour
 {
-	private static T _instance;
-
 	public static T Instance
 	{
-		get {
-			if (_instance == null) {
-				_instance = GameObject.FindObjectOfType<T>();
-
-				if (_instance == null) {
-					var obj = new GameObject( typeof(T).ToString() );
-					_instance = obj.AddComponent<T>();
-					GameObject.DontDestroyOnLoad(obj);
-				}
-			}
-
-			return _instance;
-		}
+		get { return QUALARO_SingletonMonoBehaviour<T>.instance; }
 	}
 }
