@@ -1,6 +1,7 @@
 // Stand-in for Unity's bridge to Android Java (AndroidJavaObject, AndroidJavaClass). Calls go by name to small
 // C# stand-ins of the Java classes the code names (stubs/Android), found by their [JavaClass] name.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
@@ -25,10 +26,12 @@ namespace UnityEngine
 			target = Activator.CreateInstance(type, args.Select(Unwrap).ToArray());
 		}
 
+		static readonly Dictionary<string, Type> javaTypes = typeof(AndroidJavaObject).Assembly.GetTypes()
+			.Where(x => x.GetCustomAttribute<JavaClassAttribute>() != null).ToDictionary(x => x.GetCustomAttribute<JavaClassAttribute>().Name);
+
 		internal static Type JavaType(string className)
 		{
-			var t = typeof(AndroidJavaObject).Assembly.GetTypes().FirstOrDefault(x => x.GetCustomAttribute<JavaClassAttribute>()?.Name == className);
-			if (t == null) throw new Exception("java.lang.ClassNotFoundException: " + className);
+			if (!javaTypes.TryGetValue(className, out var t)) throw new Exception("java.lang.ClassNotFoundException: " + className);
 			return t;
 		}
 
