@@ -128,6 +128,7 @@ public class TitleTests
 			data.Host("wait 40");
 			UnityEngine.PlayerPrefs.SetString("__PlayerRepositories__Receipt__", "com.example.matsu_5#order-1");
 			UnityEngine.PlayerPrefs.SetString("__PlayerRepositories__ReceiptSendTime__", "1");
+			UnityEngine.PlayerPrefs.Save();
 			data.Host("wait 40");
 			Assert.Equal("", data.Pref("__PlayerRepositories__Receipt__"));
 			Assert.Equal("0", data.Pref("__PlayerRepositories__ReceiptSendTime__"));

@@ -85,15 +85,12 @@ namespace UnityEngine
 
 		internal static void Reload() { values = null; }
 
-		static void Set(string key, object value)
-		{
-			Values[key] = JsonSerializer.SerializeToElement(value);
-			Save();
-		}
+		static void Set(string key, object value) { Values[key] = JsonSerializer.SerializeToElement(value); }
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
+		public static void DeleteKey(string key) { Values.Remove(key); }
+		public static void DeleteAll() { Values.Clear(); }
+		/// <summary>Writes the file, as the device does on Save and when the app quits (the host saves at quit).</summary>
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.DataFolder);
