@@ -72,7 +72,7 @@ public static class Program
 	}
 
 	/// <summary>
-	/// What NGUI sends on a tap: OnClick to the object's scripts (UIButton, UIEventTrigger run their onClick lists).
+	/// A tap: the mouse button goes down and up (for code that polls Input), and what NGUI sends: OnClick to the object's scripts (UIButton, UIEventTrigger run their onClick lists).
 	/// Where the blank scene holds no such wiring, the tap goes where the scene's inspector wiring sends it:
 	/// OnClickEvent(GameObject) of the nearest script above the object that has one, else of the dialog opened last
 	/// (a prefab instance, which covers the screen), else of the scene's manager. A button the blank scene does not
@@ -80,6 +80,8 @@ public static class Program
 	/// </summary>
 	public static void Click(string name)
 	{
+		Input.Press(Input.mousePosition);
+		Input.Release(Input.mousePosition);
 		GameObject go = Lookup(name);
 		MonoBehaviour receiver = null;
 		for (Transform t = go == null ? null : go.transform; t != null && receiver == null; t = t.parent)
@@ -120,12 +122,16 @@ public static class Program
 		go.GetComponent<UIInput>().value = text;
 	}
 
-	/// <summary>The screen: the scene's name and the text of its active labels.</summary>
+	/// <summary>The screen: the scene's name, the text of its active labels and the names of the sprites the code set.</summary>
 	public static void Show()
 	{
 		Console.WriteLine("scene: " + Application.loadedLevelName);
 		foreach (var g in Objects())
+		{
 			foreach (var label in g.GetComponents<UILabel>())
 				if (label.enabled && !string.IsNullOrEmpty(label.text)) Console.WriteLine(Path(g) + ": " + label.text.Replace("\n", "\\n"));
+			foreach (var sprite in g.GetComponents<UISprite>())
+				if (sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) Console.WriteLine(Path(g) + ": [" + sprite.spriteName + "]");
+		}
 	}
 }

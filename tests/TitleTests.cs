@@ -53,7 +53,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void On_a_new_day_the_way_to_Main_goes_through_the_login_bonus_and_the_drawn_items_are_added()
+	public void On_a_new_day_the_way_to_Main_goes_through_the_login_bonus_its_calendar_and_the_drawn_items_are_added()
 	{
 		using (var data = new DataFolder())
 		{
@@ -61,8 +61,12 @@ public class TitleTests
 			try
 			{
 				server.Server.DayOffset = 1;
-				string output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 10", "show", "click LoginBonusItem0", "wait 5", "show");
-				Assert.Contains("scene: LoginBonus", output);
+				string output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 10", "click LoginBonusItem0", "wait 2", "show", "wait 5", "show", "click TouchText", "wait 10", "show");
+				string[] screens = output.Split("scene: ");
+				Assert.StartsWith("LoginBonus", screens[1]);
+				Assert.Contains("ResultObject/ItemGrid1/ItemIcon: [07_", screens[1]);
+				Assert.Contains("CalendarItem15/Label: 15", screens[2]);
+				Assert.StartsWith("Main", screens[3]);
 			}
 			finally
 			{

@@ -1,9 +1,11 @@
-// Stand-in for UniSWF's display list (pumpkin.display, pumpkin.swf, pumpkin.text): clips that keep the frame and label
-// the code sets, with no SWF content. A blank clip has one empty frame (totalFrames 1); a child that the code asks for
-// by name and the clip does not hold is made blank on the spot, as the loaded SWF would have held it.
+// Stand-in for UniSWF's display list (pumpkin.display, pumpkin.swf, pumpkin.text): clips with no SWF content. A blank
+// clip keeps the frame and label the code sets, on one empty frame; a clip that timelines.txt names plays through that
+// placeholder timeline of labels on blank frames. A child that the code asks for by name and the clip does not hold is
+// made blank on the spot, as the loaded SWF would have held it.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using pumpkin.events;
 using pumpkin.swf;
 using UnityEngine;
@@ -163,40 +165,95 @@ namespace pumpkin.swf
 {
 	using pumpkin.display;
 
-	/// <summary>A clip's playhead. Frames and labels are kept exactly as set: gotoAndX(int) sets the frame and keeps
-	/// the label, gotoAndX(string) sets the label. A playing clip moves on once a frame and stops at its last frame,
-	/// so a blank clip stops on the frame after gotoAndPlay, still on the label the code set.</summary>
+	/// <summary>A clip's playhead. A clip that the placeholder timelines (timelines.txt) name plays through that timeline:
+	/// its labels in order, each on a few blank frames; a playing clip moves on once a frame, stops on a frame marked
+	/// "stop" and goes back to frame 1 after its last. A clip they do not name is blank: it keeps the frame and label
+	/// the code sets, with one frame, so a playing blank clip stops on the frame after gotoAndPlay.</summary>
 	public class MovieClipPlayer : DisplayObjectContainer
 	{
 		public static bool _dev_enable_legacySetFrame;
 
 		internal int frame = 1;
+		string label;
 
-		public string currentLabel { get; private set; }
-		public int totalFrames { get { return 1; } }
+		public string currentLabel { get { var t = Timeline.Of(name); return t == null ? label : t.LabelAt(frame); } }
+		public int totalFrames { get { return Timeline.Of(name)?.Total ?? 1; } }
 		public bool isPlaying { get; private set; }
 		public string swfUri { get; internal set; } = "";
 
 		/// <summary>Drops a loaded SWF from the cache; there is no cache here.</summary>
 		public static void unloadSwf(string uri) { }
 
-		public void gotoAndPlay(object frameOrLabel) { Goto(frameOrLabel); isPlaying = true; }
+		public void gotoAndPlay(object frameOrLabel) { isPlaying = true; Goto(frameOrLabel); }
 		public void gotoAndStop(object frameOrLabel) { Goto(frameOrLabel); isPlaying = false; }
 		public void setFrame(int frame) { this.frame = frame; }
 		public void stop() { isPlaying = false; }
 
 		void Goto(object to)
 		{
-			if (to is string label) currentLabel = label;
-			else if (to != null) frame = Convert.ToInt32(to);
+			var timeline = Timeline.Of(name);
+			if (to is string l)
+			{
+				int start = timeline == null ? -1 : timeline.Start(l);
+				if (start < 0) label = l;
+				else Enter(start, timeline);
+			}
+			else if (to != null) Enter(Convert.ToInt32(to), timeline);
+		}
+
+		void Enter(int to, Timeline timeline)
+		{
+			frame = timeline == null ? to : Math.Max(1, Math.Min(to, timeline.Total));
+			if (timeline != null && timeline.Stops(frame)) isPlaying = false;
 		}
 
 		internal void Step()
 		{
 			if (!isPlaying) return;
-			if (frame < totalFrames) frame++;
+			var timeline = Timeline.Of(name);
+			if (timeline != null) Enter(frame < timeline.Total ? frame + 1 : 1, timeline);
+			else if (frame < totalFrames) frame++;
 			else isPlaying = false;
 		}
+	}
+
+	/// <summary>A placeholder timeline from timelines.txt (beside Stubs.dll): one line a clip,
+	/// "name: Label Label*frames Label stop ...", a label on 3 blank frames unless "*frames" says otherwise, and "stop"
+	/// after a label for a stop() on that label's last frame.</summary>
+	sealed class Timeline
+	{
+		static Dictionary<string, Timeline> all;
+		readonly List<(string label, int start)> labels = new List<(string, int)>();
+		readonly HashSet<int> stops = new HashSet<int>();
+		internal int Total;
+
+		internal static Timeline Of(string name)
+		{
+			if (all == null)
+			{
+				all = new Dictionary<string, Timeline>();
+				string file = Path.Combine(Path.GetDirectoryName(typeof(Timeline).Assembly.Location), "timelines.txt");
+				foreach (string line in File.Exists(file) ? File.ReadAllLines(file) : new string[0])
+				{
+					int colon = line.IndexOf(':');
+					if (line.StartsWith("#") || colon < 0) continue;
+					var t = new Timeline();
+					foreach (string word in line.Substring(colon + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+					{
+						if (word == "stop") { t.stops.Add(t.Total); continue; }
+						string[] parts = word.Split('*');
+						t.labels.Add((parts[0], t.Total + 1));
+						t.Total += parts.Length > 1 ? int.Parse(parts[1]) : 3;
+					}
+					all[line.Substring(0, colon).Trim()] = t;
+				}
+			}
+			return name != null && all.TryGetValue(name, out var found) ? found : null;
+		}
+
+		internal int Start(string label) { return labels.FindIndex(l => l.label == label) is int i && i >= 0 ? labels[i].start : -1; }
+		internal bool Stops(int frame) { return stops.Contains(frame); }
+		internal string LabelAt(int frame) { return labels.LastOrDefault(l => l.start <= frame).label; }
 	}
 }
 

@@ -1,5 +1,6 @@
 // Stand-in for UniSWF's MovieClipBehaviour: the script that holds a clip on a GameObject and plays it each frame.
-// Nothing is drawn; setUri only remembers the SWF on the clip (swfUri, "" until set).
+// Nothing is drawn; setUri only remembers the SWF on the clip (swfUri, "" until set). The clip bears its object's name,
+// which keys its placeholder timeline (timelines.txt).
 using pumpkin.display;
 using UnityEngine;
 
@@ -7,7 +8,7 @@ public class MovieClipBehaviour : MonoBehaviour
 {
 	MovieClip _movieClip;
 
-	public MovieClip movieClip { get { return _movieClip ?? (_movieClip = new MovieClip()); } }
+	public MovieClip movieClip { get { return _movieClip ?? (_movieClip = new MovieClip { name = name }); } }
 
 	public void setUri(string uri) { movieClip.swfUri = uri; }
 

@@ -160,10 +160,18 @@ namespace UnityEngine
 
 	public static class Input
 	{
+		static bool held;
+		static int downFrame = -1, upFrame = -1;
+
 		public static Vector3 mousePosition { get; set; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && (held || Time.frameCount == downFrame); }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == downFrame; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == upFrame; }
+
+		/// <summary>The host's touch: the button goes down at the given screen point on the next frame.</summary>
+		public static void Press(Vector3 at) { mousePosition = at; held = true; downFrame = Time.frameCount; }
+		/// <summary>The touch ends at the given point on the next frame (the frame after the press, at the soonest).</summary>
+		public static void Release(Vector3 at) { mousePosition = at; held = false; upFrame = Math.Max(Time.frameCount, downFrame + 1); }
 	}
 
 	public static class Screen
