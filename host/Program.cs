@@ -1,7 +1,7 @@
 // The start: sets up the data folder, makes sure the game's server stand-in runs (unless http_proxy already points
 // the game's hosts at one), builds the first scene (Login) and runs frames, playing Unity's part.
 // Commands on standard input, one a line, replace touch and screen:
-//   click <object name or path>   type <object> <text>   wait <seconds>   show   quit
+//   click <object name or path>   type <object> <text>   drag <object> <object>   wait <seconds>   show   quit
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
@@ -48,6 +48,7 @@ public static class Program
 		{
 			case "click": Click(words.Length > 1 ? string.Join(" ", words.Skip(1)) : ""); break;
 			case "type": TypeText(words[1], words.Length > 2 ? words[2] : ""); break;
+			case "drag": Drag(words[1], words.Length > 2 ? words[2] : ""); break;
 			case "wait": Player.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
 			case "show": Show(); break;
 			case "quit": Player.QuitRequested = true; break;
@@ -72,7 +73,7 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A tap: the mouse button goes down and up (for code that polls Input), and what NGUI sends: OnClick to the object's scripts (UIButton, UIEventTrigger run their onClick lists).
+	/// A tap: the mouse button goes down and up on the object (for code that polls Input), and what NGUI sends: OnClick to the object's scripts (UIButton, UIEventTrigger run their onClick lists).
 	/// Where the blank scene holds no such wiring, the tap goes where the scene's inspector wiring sends it:
 	/// OnClickEvent(GameObject) of the nearest script above the object that has one, else of the dialog opened last
 	/// (a prefab instance, which covers the screen), else of the scene's manager. A button the blank scene does not
@@ -80,9 +81,10 @@ public static class Program
 	/// </summary>
 	public static void Click(string name)
 	{
-		Input.Press(Input.mousePosition);
-		Input.Release(Input.mousePosition);
 		GameObject go = Lookup(name);
+		Vector3 at = go == null ? Input.mousePosition : go.transform.position;
+		Input.Press(at);
+		Input.Release(at);
 		MonoBehaviour receiver = null;
 		for (Transform t = go == null ? null : go.transform; t != null && receiver == null; t = t.parent)
 			receiver = t.GetComponents<MonoBehaviour>().FirstOrDefault(HasOnClickEvent);
@@ -115,6 +117,23 @@ public static class Program
 		return b.GetType().GetMethod("OnClickEvent", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(GameObject) }, null) != null;
 	}
 
+	/// <summary>
+	/// A drag: the mouse button goes down on the first object, moves to the second a few frames later and is released there,
+	/// read through Input as the puzzle reads it (screen points are world points here: the camera stand-in maps them as they are).
+	/// </summary>
+	public static void Drag(string from, string to)
+	{
+		GameObject a = Lookup(from), b = Lookup(to);
+		if (a == null || b == null) { Console.WriteLine("no object " + (a == null ? from : to)); return; }
+		Vector3 start = a.transform.position, end = b.transform.position;
+		Input.Press(start);
+		Player.Frame(); Player.Frame();
+		Input.mousePosition = end;
+		Player.Frame(); Player.Frame();
+		Input.Release(end);
+		Player.Frame();
+	}
+
 	public static void TypeText(string name, string text)
 	{
 		GameObject go = Lookup(name);
@@ -122,7 +141,8 @@ public static class Program
 		go.GetComponent<UIInput>().value = text;
 	}
 
-	/// <summary>The screen: the scene's name, the text of its active labels and the names of the sprites the code set.</summary>
+	/// <summary>The screen: the scene's name, the text of its active labels, the names of the sprites the code set, and a
+	/// puzzle board's pieces by their names ("index_colour", the special ones with their kind), top row first.</summary>
 	public static void Show()
 	{
 		Console.WriteLine("scene: " + Application.loadedLevelName);
@@ -133,5 +153,13 @@ public static class Program
 			foreach (var sprite in g.GetComponents<UISprite>())
 				if (sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) Console.WriteLine(Path(g) + ": [" + sprite.spriteName + "]");
 		}
+		var board = UnityEngine.Object.FindObjectOfType<PazzleManager>();
+		if (board == null) return;
+		int width = (int)typeof(PazzleManager).GetField("fieldWidth", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(board);
+		var pieces = Objects().SelectMany(g => g.GetComponents<PieceBase>())
+			.Where(p => p.name.Contains('_') && int.TryParse(p.name.Substring(0, p.name.IndexOf('_')), out _))
+			.Select(p => (index: p.GetIndex(), text: p.name + (p is NormalPiece ? "" : "(" + p.GetType().Name + ")"))).OrderBy(p => p.index).ToArray();
+		foreach (var row in pieces.GroupBy(p => p.index / Math.Max(width, 1)).OrderByDescending(r => r.Key))
+			Console.WriteLine("board row " + row.Key + ": " + string.Join(" ", row.Select(p => p.text)));
 	}
 }

@@ -198,7 +198,27 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public static Collider2D OverlapPoint(Vector2 point) { return null; }
+		/// <summary>The enabled 2D box under the point (its object's position, the box scaled by the object's scale); where
+		/// boxes overlap, the one whose centre is nearest.</summary>
+		public static Collider2D OverlapPoint(Vector2 point)
+		{
+			BoxCollider2D hit = null;
+			float best = float.MaxValue;
+			foreach (var go in Player.objects)
+			{
+				if (!go.activeInHierarchy) continue;
+				foreach (var box in go.GetComponents<BoxCollider2D>())
+				{
+					if (!box.enabled) continue;
+					Vector3 scale = go.transform.lossyScale, at = go.transform.position;
+					float dx = Math.Abs(point.x - at.x - box.offset.x * scale.x), dy = Math.Abs(point.y - at.y - box.offset.y * scale.y);
+					if (dx > Math.Abs(box.size.x * scale.x) / 2 || dy > Math.Abs(box.size.y * scale.y) / 2 || dx * dx + dy * dy >= best) continue;
+					best = dx * dx + dy * dy;
+					hit = box;
+				}
+			}
+			return hit;
+		}
 	}
 
 	public class UnityException : Exception

@@ -72,7 +72,7 @@ namespace UnityEngine
 	}
 	public class BoxCollider2D : Collider2D
 	{
-		public Vector2 size { get; set; }
+		public Vector2 size { get; set; } = Vector2.one;
 		public Vector2 offset { get; set; }
 	}
 	public class Rigidbody : Component { }

@@ -376,7 +376,17 @@ namespace UnityEngine
 			return go.AddComponent(type);
 		}
 
+		/// <summary>The scripts whose fields are being filled: a field of one of their types refers back to it (a cycle of
+		/// references in the scene), not to a new object.</summary>
+		static readonly List<MonoBehaviour> filling = new List<MonoBehaviour>();
+
 		static void FillFields(MonoBehaviour b)
+		{
+			filling.Add(b);
+			try { FillFieldsOf(b); } finally { filling.Remove(b); }
+		}
+
+		static void FillFieldsOf(MonoBehaviour b)
 		{
 			foreach (var f in SerializedFields(b.GetType()))
 			{
@@ -386,6 +396,7 @@ namespace UnityEngine
 				else if (t.IsArray) f.SetValue(b, Array.CreateInstance(t.GetElementType(), 0));
 				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(b, Activator.CreateInstance(t));
 				else if (t == typeof(GameObject)) f.SetValue(b, Blank(f.Name, b.transform));
+				else if (filling.LastOrDefault(t.IsInstanceOfType) is MonoBehaviour owner) f.SetValue(b, owner);
 				else if (typeof(Component).IsAssignableFrom(t)) f.SetValue(b, t == typeof(Transform) ? Blank(f.Name, b.transform).transform : Fill(Blank(f.Name, b.transform), t));
 				else if (typeof(Object).IsAssignableFrom(t) && !t.IsAbstract) { var o = (Object)Activator.CreateInstance(t, true); o.name = f.Name; f.SetValue(b, o); }
 			}
@@ -427,7 +438,7 @@ namespace UnityEngine
 					root = Blank(parts[0], null);
 				}
 				Transform t = root.transform.Find(parts[1]);
-				return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+				return t != null ? t.gameObject : null; // under an active root, a path finds an inactive child too, as in Unity
 			}
 			var named = objects.Where(g => g.name == path && !g.destroyed).ToList();
 			var found = named.FirstOrDefault(g => g.activeInHierarchy);
