@@ -23,6 +23,8 @@ namespace UnityEngine
 		/// <summary>Called for each component as it is added, before its Awake: the host fills in the inspector values of
 		/// the scene or prefab that would hold it.</summary>
 		public static Action<Component> Adding;
+		/// <summary>Serialized fields ("Class.field") that the scene leaves empty: they are not filled with blank objects.</summary>
+		public static readonly HashSet<string> LeftEmpty = new HashSet<string>();
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -390,7 +392,7 @@ namespace UnityEngine
 		{
 			foreach (var f in SerializedFields(b.GetType()))
 			{
-				if (f.GetValue(b) != null) continue;
+				if (f.GetValue(b) != null || LeftEmpty.Contains(b.GetType().Name + "." + f.Name)) continue;
 				Type t = f.FieldType;
 				if (t == typeof(string)) f.SetValue(b, "");
 				else if (t.IsArray) f.SetValue(b, Array.CreateInstance(t.GetElementType(), 0));
@@ -434,7 +436,7 @@ namespace UnityEngine
 				GameObject root = roots.FirstOrDefault(g => g.activeInHierarchy);
 				if (root == null)
 				{
-					if (roots.Count > 0) return null;
+					if (roots.Count > 0 || parts[0].EndsWith("(Clone)")) return null;
 					root = Blank(parts[0], null);
 				}
 				Transform t = root.transform.Find(parts[1]);
@@ -443,7 +445,8 @@ namespace UnityEngine
 			var named = objects.Where(g => g.name == path && !g.destroyed).ToList();
 			var found = named.FirstOrDefault(g => g.activeInHierarchy);
 			if (found != null || named.Count > 0) return found;
-			return Blank(path, null);
+			// A copy made by Instantiate is never part of a scene: asking for one that is not there finds nothing.
+			return path.EndsWith("(Clone)") ? null : Blank(path, null);
 		}
 
 		// ---- Instantiate ---------------------------------------------------------------------------------------
