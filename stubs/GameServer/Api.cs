@@ -61,6 +61,7 @@ class Api
 					"GetScoreAttackEventRankingData" => GetScoreAttackEventRankingData(f, u),
 					"UpdateForStartPuzzle" => UpdateForStartPuzzle(f, u),
 					"UpdateForStartPuzzleInTutorial" => Ok(),
+					"UpdateAtFinishedPuzzle" or "FinishEventPuzzle" when _server.RefuseResults => Ng(),
 					"UpdateAtFinishedPuzzle" => FinishPuzzle(f, u),
 					"FinishEventPuzzle" => FinishEventPuzzle(f, u),
 					"RecoverLifeByMatsu" => Spend(u, (int)_m["recover_life_matsu"]) ? Ok(u) : Ng(),

@@ -32,6 +32,9 @@ public class GameServer
 	/// <summary>The newest version of the app; an older app is asked to update at login.</summary>
 	public string AppVersion { get; set; } = "1.0.0";
 
+	/// <summary>While set, the server refuses every puzzle result sent (UpdateAtFinishedPuzzle, FinishEventPuzzle).</summary>
+	public bool RefuseResults { get; set; }
+
 	/// <summary>Starts the server on 127.0.0.1 (port 0: any free port), with its state kept in stateFolder/state.json.</summary>
 	public static GameServer Start(int port, string stateFolder)
 	{

@@ -1,0 +1,214 @@
+// Tests of the puzzle, played through the host's own commands (Program.Execute) from a new player's start, each on a
+// fresh copy of the program loaded apart in this process (the game keeps static state, as a process does). The board
+// is random, so a test first colours the pieces through their own code (no line stands, then the cells it needs) and
+// drags as a user does.
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Xunit;
+
+[Collection("game")]
+public class PuzzleTests
+{
+	readonly ServerFixture server;
+
+	public PuzzleTests(ServerFixture server)
+	{
+		this.server = server;
+	}
+
+	/// <summary>A copy of the engine stand-in, the game and the host, started as the host starts them.</summary>
+	sealed class Copy : AssemblyLoadContext
+	{
+		readonly Assembly host, game, stubs;
+
+		public Copy()
+		{
+			host = LoadFromAssemblyName(new AssemblyName("Host"));
+			game = LoadFromAssemblyName(new AssemblyName("Game"));
+			stubs = LoadFromAssemblyName(new AssemblyName("Stubs"));
+			using (EnterContextualReflection())
+			{
+				stubs.GetType("Natives").GetMethod("Install").Invoke(null, new object[] { game });
+				host.GetType("Scenes").GetMethod("Register").Invoke(null, null);
+				Static("UnityEngine.Player", "LoadScene", "Login");
+			}
+		}
+
+		protected override Assembly Load(AssemblyName name)
+		{
+			string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+			return new[] { "Host", "Game", "Stubs", "LitJSON" }.Contains(name.Name, StringComparer.OrdinalIgnoreCase) ? LoadFromAssemblyPath(path) : null;
+		}
+
+		public object Static(string type, string method, params object[] args)
+		{
+			Type t = game.GetType(type) ?? stubs.GetType(type);
+			return t.GetMethod(method, args.Select(a => a.GetType()).ToArray()).Invoke(null, args);
+		}
+
+		/// <summary>Runs host commands; returns what they printed.</summary>
+		public string Run(params string[] commands)
+		{
+			var output = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(output);
+			try { foreach (string command in commands) host.GetType("Program").GetMethod("Execute").Invoke(null, new object[] { command }); }
+			finally { Console.SetOut(console); }
+			return output.ToString();
+		}
+
+		public dynamic Find(string type) { return Static("UnityEngine.Object", "FindObjectOfType", game.GetType(type)); }
+
+		public dynamic Singleton(string type) { return game.GetType("Singleton`1").MakeGenericType(game.GetType(type)).GetProperty("Instance").GetValue(null); }
+
+		/// <summary>The board's pieces by index.</summary>
+		public object[] Pieces()
+		{
+			object board = Find("PazzleManager");
+			return ((IList)board.GetType().GetField("pieces", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(board)).Cast<object>().ToArray();
+		}
+
+		/// <summary>Colours the 7x7 board so that no line stands (colour (x + 2y) mod 6 + 1) and one move is left on the right
+		/// (41 down to 34 makes a line of 1, so the board is not shuffled), then the given cells.</summary>
+		public object[] Colour(params (int index, int colour)[] cells)
+		{
+			object[] pieces = Pieces();
+			var colours = Enumerable.Range(0, pieces.Length).Select(i => i == 33 || i == 41 ? 1 : (i % 7 + 2 * (i / 7)) % 6 + 1).ToArray();
+			foreach (var (index, colour) in cells) colours[index] = colour;
+			for (int i = 0; i < pieces.Length; i++)
+			{
+				((dynamic)pieces[i]).ChangePieceAtrribute(colours[i]);
+				((dynamic)pieces[i]).SetPieceName(i);
+			}
+			return pieces;
+		}
+	}
+
+	/// <summary>From the start to a normal puzzle's board: the tutorial's puzzle skipped, Main's play button, item
+	/// select's GoPazzleBtn, the cut-in tapped away.</summary>
+	static Copy ToBoard(string nickname)
+	{
+		var copy = new Copy();
+		copy.Run(DataFolder.ToMain(nickname));
+		copy.Run("click _closeButton", "wait 1", "click PlayBtn", "wait 10", "click TutorialSkipButton", "wait 1", "click _okButton", "wait 10",
+			"click _closeButton", "wait 1", "click PlayBtn", "wait 1", "click GoPazzleBtn", "wait 10", "click Skill_ItemCutIn", "wait 3", "click Skill_ItemCutIn", "wait 5");
+		Assert.Contains("scene: Pazzle", copy.Run("show"));
+		return copy;
+	}
+
+	/// <summary>The server's state of the player of the given nickname.</summary>
+	System.Text.Json.JsonElement User(string nickname)
+	{
+		var state = System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(server.State, "state.json")));
+		return state.RootElement.GetProperty("Users").EnumerateObject().Select(u => u.Value).Single(u => u.GetProperty("Nickname").GetString() == nickname);
+	}
+
+	/// <summary>True once the piece's object is destroyed (an engine object then compares equal to null).</summary>
+	static bool Gone(dynamic piece) { return piece == null; }
+
+	[Fact]
+	public void A_drag_that_makes_a_line_of_three_clears_it_the_pieces_above_fall_and_new_ones_fill_the_top()
+	{
+		using (new DataFolder())
+		{
+			Copy game = ToBoard("Three");
+			object[] before = game.Colour((1, 1), (9, 1));
+			string output = game.Run("drag 9_1 2_3", "wait 3", "show");
+			object[] after = game.Pieces();
+			Assert.True(Gone(before[0]) && Gone(before[1]));
+			Assert.Same(before[7], after[0]);
+			Assert.Same(before[8], after[1]);
+			Assert.Same(before[2], after[2]);
+			Assert.Equal(49, after.Count(p => !Gone(p)));
+			Assert.DoesNotContain(after.Skip(42).Take(3), before.Contains);
+			Assert.Matches("scoreLabel: [1-9]", output);
+		}
+	}
+
+	[Fact]
+	public void A_line_of_four_leaves_a_beam_piece()
+	{
+		using (new DataFolder())
+		{
+			Copy game = ToBoard("Four");
+			game.Colour((1, 1), (3, 1), (9, 1));
+			string output = game.Run("drag 9_1 2_3", "wait 3", "show");
+			Assert.Single(game.Pieces(), p => p.GetType().Name == "BeamPiece");
+			Assert.Contains("(BeamPiece)", output);
+		}
+	}
+
+	[Fact]
+	public void A_drag_that_makes_no_line_swaps_back()
+	{
+		using (new DataFolder())
+		{
+			Copy game = ToBoard("Back");
+			object[] before = game.Colour();
+			string output = game.Run("drag 0_1 1_2", "wait 3", "show");
+			Assert.Equal(before, game.Pieces());
+			Assert.Contains("board row 0: 0_1 1_2 2_3", output);
+			Assert.DoesNotContain("scoreLabel", output);
+		}
+	}
+
+	[Fact]
+	public void At_time_up_the_result_of_a_known_score_is_worked_out_sent_shown_and_Main_shows_it()
+	{
+		using (new DataFolder())
+		{
+			Copy game = ToBoard("Known");
+			game.Colour((1, 1), (9, 1));
+			game.Find("ScoreManager").Add(1000, 1);
+			game.Run("drag 9_1 2_3", "wait 70");
+			string result = game.Run("wait 10", "show");
+			int score = game.Find("ScoreManager").Score, total = score + (int)(score * 5 / 100f);
+			dynamic values = game.Singleton("PazzleResultManager");
+			Assert.InRange(score, 1003, 1100);
+			Assert.Equal(score, (int)values._baseScore);
+			Assert.Equal(0, values._rankBonus);
+			Assert.Equal(5, values._oshimatsuBonus);
+			Assert.Equal(total, values._resultScore);
+			Assert.Equal(10, values._userExperienceTotalAfter);
+			Assert.Equal(1, values._userRankAfter);
+			Assert.Equal(0, values._userGetMatsuCountAfter);
+			Assert.Contains("TotalScore/TotalScore_Math: " + total.ToString("#,0"), result);
+			Assert.Equal(10, User("Known").GetProperty("Exp").GetInt32());
+			Assert.Equal(total, User("Known").GetProperty("Score").GetInt32());
+			string main = game.Run("click BtnChangeMap", "wait 15", "show");
+			Assert.Contains("scene: Main", main);
+			Assert.Contains("ScoreLabel: " + total.ToString("#,0"), main);
+		}
+	}
+
+	[Fact]
+	public void A_refused_result_offers_retry_and_discard_and_discard_goes_to_Main_with_nothing_kept()
+	{
+		using (new DataFolder())
+		{
+			Copy game = ToBoard("Refused");
+			game.Colour((1, 1), (9, 1));
+			server.Server.RefuseResults = true;
+			try
+			{
+				game.Run("drag 9_1 2_3", "wait 70");
+				string refused = game.Run("wait 10", "show");
+				string again = game.Run("click _okButton", "wait 5", "show");
+				string main = game.Run("click _cancelButton", "wait 15", "show");
+				Assert.Contains("通信に失敗しました", refused);
+				Assert.Contains("通信に失敗しました", again);
+				Assert.Contains("scene: Main", main);
+				Assert.Equal(0, User("Refused").GetProperty("Score").GetInt32());
+				Assert.Equal(0, User("Refused").GetProperty("Exp").GetInt32());
+			}
+			finally
+			{
+				server.Server.RefuseResults = false;
+			}
+		}
+	}
+}
