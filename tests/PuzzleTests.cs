@@ -130,15 +130,25 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void A_line_of_four_leaves_a_beam_piece()
+	public void A_line_of_four_leaves_a_beam_piece_that_clears_its_column_when_it_is_in_a_line()
 	{
 		using (new DataFolder())
 		{
 			Copy game = ToBoard("Four");
 			game.Colour((1, 1), (3, 1), (9, 1));
 			string output = game.Run("drag 9_1 2_3", "wait 3", "show");
-			Assert.Single(game.Pieces(), p => p.GetType().Name == "BeamPiece");
-			Assert.Contains("(BeamPiece)", output);
+			object[] beamed = game.Pieces();
+			Assert.Equal("BeamPiece", beamed[2].GetType().Name);
+			Assert.Contains("2_1(BeamPiece)", output);
+			foreach (var (index, colour) in new[] { (3, 1), (4, 5), (11, 1) })
+			{
+				((dynamic)beamed[index]).ChangePieceAtrribute(colour);
+				((dynamic)beamed[index]).SetPieceName(index);
+			}
+			game.Run("drag 11_1 4_5", "wait 5");
+			Assert.All(Enumerable.Range(0, 7), row => Assert.True(Gone(beamed[2 + 7 * row])));
+			Assert.DoesNotContain(game.Pieces(), p => p.GetType().Name == "BeamPiece");
+			Assert.Equal(49, game.Pieces().Count(p => !Gone(p)));
 		}
 	}
 

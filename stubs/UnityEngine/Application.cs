@@ -1,8 +1,10 @@
-// Stand-in for Unity's Application, Resources, PlayerPrefs, Time, Debug, Random, Input, Screen and device facts.
+// Stand-in for Unity's Application, Resources, PlayerPrefs, Time, Debug, Random, Input, Screen, 2D hit tests and trigger messages
+// (Physics2D, no forces) and device facts.
 // The data folder comes from the GAME_DATA environment variable (default: ./data), so each run can start clean.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -198,26 +200,73 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		/// <summary>The enabled 2D box under the point (its object's position, the box scaled by the object's scale); where
-		/// boxes overlap, the one whose centre is nearest.</summary>
+		/// <summary>The enabled 2D box under the point; where boxes overlap, the one whose centre is nearest.</summary>
 		public static Collider2D OverlapPoint(Vector2 point)
 		{
 			BoxCollider2D hit = null;
 			float best = float.MaxValue;
-			foreach (var go in Player.objects)
+			foreach (var box in Boxes())
 			{
-				if (!go.activeInHierarchy) continue;
-				foreach (var box in go.GetComponents<BoxCollider2D>())
-				{
-					if (!box.enabled) continue;
-					Vector3 scale = go.transform.lossyScale, at = go.transform.position;
-					float dx = Math.Abs(point.x - at.x - box.offset.x * scale.x), dy = Math.Abs(point.y - at.y - box.offset.y * scale.y);
-					if (dx > Math.Abs(box.size.x * scale.x) / 2 || dy > Math.Abs(box.size.y * scale.y) / 2 || dx * dx + dy * dy >= best) continue;
-					best = dx * dx + dy * dy;
-					hit = box;
-				}
+				var (at, half) = Extent(box);
+				float dx = Math.Abs(point.x - at.x), dy = Math.Abs(point.y - at.y);
+				if (dx > half.x || dy > half.y || dx * dx + dy * dy >= best) continue;
+				best = dx * dx + dy * dy;
+				hit = box;
 			}
 			return hit;
+		}
+
+		static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
+
+		/// <summary>
+		/// The physics step (no forces): a trigger box that comes to overlap a box of another object (not its own parent or
+		/// child) sends OnTriggerEnter2D to the scripts of both objects.
+		/// </summary>
+		internal static void Step()
+		{
+			var boxes = Boxes().ToList();
+			if (!boxes.Any(b => b.isTrigger)) { touching.Clear(); return; }
+			var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
+			foreach (var a in boxes.Where(b => b.isTrigger))
+				foreach (var b in boxes)
+					if (a != b && !now.Contains((b, a)) && !Related(a.transform, b.transform) && Overlap(a, b)) now.Add((a, b));
+			foreach (var (a, b) in now.Where(pair => !touching.Contains(pair)).ToList())
+			{
+				foreach (var s in b.GetComponents<MonoBehaviour>()) Player.Send(s, "OnTriggerEnter2D", a);
+				foreach (var s in a.GetComponents<MonoBehaviour>()) Player.Send(s, "OnTriggerEnter2D", b);
+			}
+			touching = now;
+		}
+
+		static IEnumerable<BoxCollider2D> Boxes()
+		{
+			BoxCollider2D.all.RemoveAll(box => box.destroyed);
+			return BoxCollider2D.all.Where(box => box.enabled && box.gameObject.activeInHierarchy).ToList();
+		}
+
+		/// <summary>A box's centre and half size in the world: its object's position, the box scaled by the object's scale,
+		/// turned a quarter where the object is.</summary>
+		static (Vector3 at, Vector2 half) Extent(BoxCollider2D box)
+		{
+			Vector3 scale = box.transform.lossyScale, at = box.transform.position;
+			var half = new Vector2(Math.Abs(box.size.x * scale.x) / 2, Math.Abs(box.size.y * scale.y) / 2);
+			float turn = box.transform.eulerAngles.z % 180;
+			if (Math.Abs(turn - 90) < 45) half = new Vector2(half.y, half.x);
+			return (new Vector3(at.x + box.offset.x * scale.x, at.y + box.offset.y * scale.y, at.z), half);
+		}
+
+		static bool Overlap(BoxCollider2D a, BoxCollider2D b)
+		{
+			var (pa, ha) = Extent(a);
+			var (pb, hb) = Extent(b);
+			return Math.Abs(pa.x - pb.x) < ha.x + hb.x && Math.Abs(pa.y - pb.y) < ha.y + hb.y;
+		}
+
+		static bool Related(Transform a, Transform b)
+		{
+			for (Transform t = a; t != null; t = t.parent) if (t == b) return true;
+			for (Transform t = b; t != null; t = t.parent) if (t == a) return true;
+			return false;
 		}
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for Unity's assets and built-in components: blank art (sprites, textures, materials, clips), colliders,
 // renderers, camera, animator and audio. Nothing is drawn or heard; a sound that plays is recorded (Player.Events).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -72,6 +73,10 @@ namespace UnityEngine
 	}
 	public class BoxCollider2D : Collider2D
 	{
+		/// <summary>Every box made, for the 2D physics stand-in (destroyed ones are dropped as it meets them).</summary>
+		internal static readonly List<BoxCollider2D> all = new List<BoxCollider2D>();
+		public BoxCollider2D() { all.Add(this); }
+
 		public Vector2 size { get; set; } = Vector2.one;
 		public Vector2 offset { get; set; }
 	}
