@@ -167,18 +167,21 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void At_time_up_the_result_of_a_known_score_is_worked_out_sent_shown_and_Main_shows_it()
+	public void At_time_up_the_last_bonus_fires_the_beam_left_and_the_result_of_the_score_is_worked_out_sent_shown_and_Main_shows_it()
 	{
 		using (new DataFolder())
 		{
 			Copy game = ToBoard("Known");
-			game.Colour((1, 1), (9, 1));
+			game.Colour((1, 1), (3, 1), (9, 1));
 			game.Find("ScoreManager").Add(1000, 1);
-			game.Run("drag 9_1 2_3", "wait 70");
-			string result = game.Run("wait 10", "show");
+			game.Run("drag 9_1 2_3", "wait 3");
+			int played = game.Find("ScoreManager").Score;
+			string result = game.Run("wait 67", "wait 20", "show");
 			int score = game.Find("ScoreManager").Score, total = score + (int)(score * 5 / 100f);
 			dynamic values = game.Singleton("PazzleResultManager");
-			Assert.InRange(score, 1003, 1100);
+			Assert.InRange(played, 1004, 1100);
+			Assert.True(score > played);
+			Assert.DoesNotContain(game.Pieces(), p => p.GetType().Name == "BeamPiece");
 			Assert.Equal(score, (int)values._baseScore);
 			Assert.Equal(0, values._rankBonus);
 			Assert.Equal(5, values._oshimatsuBonus);
