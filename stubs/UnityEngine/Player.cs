@@ -23,6 +23,9 @@ namespace UnityEngine
 		/// <summary>Called for each component as it is added, before its Awake: the host fills in the inspector values of
 		/// the scene or prefab that would hold it.</summary>
 		public static Action<Component> Adding;
+		/// <summary>Called for each prefab as Resources first makes it (blank, by its path): the host adds what the prefab
+		/// holds that the code cannot run without.</summary>
+		public static Action<string, GameObject> Prefab;
 		/// <summary>Serialized fields ("Class.field") that the scene leaves empty: they are not filled with blank objects.</summary>
 		public static readonly HashSet<string> LeftEmpty = new HashSet<string>();
 
@@ -423,6 +426,8 @@ namespace UnityEngine
 			else if (typeof(Component).IsAssignableFrom(type)) o = Fill(new GameObject(name, true, true), type);
 			else if (type.IsAbstract) return null;
 			else { o = (Object)Activator.CreateInstance(type, true); o.name = name; }
+			if (o is GameObject prefab) Prefab?.Invoke(path, prefab);
+			else if (o is Component c) Prefab?.Invoke(path, c.gameObject);
 			return assets[key] = o;
 		}
 
