@@ -56,6 +56,8 @@ class Api
 					"GetFriendList" => Ok(null, ("friends", FriendRows(u.Friends)), ("approval", FriendRows(u.Approval)), ("petition", FriendRows(u.Petition))),
 					"GetUserData" => GetUserData(f, u),
 					"ExecFriend" => ExecFriend(f, u),
+					"GetPostList" => Ok(null, ("post", new JsonArray(u.Posts.Where(x => !x.Received).Select(PostRow).ToArray()))),
+					"ReceivePost" => ReceivePost(f, u),
 					"GetEventMaster" => Ok(null, ("events", new JsonArray(_m["events"].AsArray().Select(EventRow).ToArray()))),
 					"GetScoreAttackEventData" => GetScoreAttackEventData(f, u),
 					"GetScoreAttackEventRankingData" => GetScoreAttackEventRankingData(f, u),
@@ -203,9 +205,16 @@ class Api
 		return Ok(u, ("user_id", id));
 	}
 
-	/// <summary>The first login of a server day after the last login day counts a login and hands out that day's login bonus.</summary>
+	/// <summary>
+	/// The first login of a server day after the last login day counts a login and hands out that day's login bonus. The
+	/// master's presents in their period go to the present box, once each.
+	/// </summary>
 	JsonObject Login(User u)
 	{
+		foreach (var p in _m["presents"].AsArray().Where(InPeriod)) {
+			int id = Int((string)p["present_id"]);
+			if (!u.Posts.Any(x => x.PresentId == id)) u.Posts.Add(new Post { Id = u.Posts.Count + 1, PresentId = id });
+		}
 		var reply = Ok();
 		if (string.CompareOrdinal(u.LastLogin, Today) < 0) {
 			u.LastLogin = Today;
@@ -388,6 +397,44 @@ class Api
 			return Ng(("reason", 1));
 		}
 		return Ok(null, ("reason", 0));
+	}
+
+	#endregion
+
+	#region Presents
+
+	JsonNode Present(int presentId) => Row(_m["presents"], "present_id", presentId);
+
+	/// <summary>A present of the box as PostData reads it: present_typeN / present_countN from the master's items, empty past them.</summary>
+	JsonNode PostRow(Post post)
+	{
+		var p = Present(post.PresentId);
+		var row = Dated(p);
+		row["id"] = S(post.Id);
+		row["type"] = "0";
+		row["user_id"] = "";
+		row["register_date"] = row["start_date"].DeepClone();
+		row["loss_flg"] = "0";
+		var items = p["items"].AsObject().ToList();
+		for (int i = 1; i <= 10; i++) {
+			row["present_type" + i] = i <= items.Count ? items[i - 1].Key : "";
+			row["present_count" + i] = i <= items.Count ? S((int)items[i - 1].Value) : "";
+		}
+		return row;
+	}
+
+	/// <summary>Receives a present of the box once: its items (MATSU: free matsu) are given and listed.</summary>
+	JsonObject ReceivePost(Dictionary<string, string> f, User u)
+	{
+		var post = u.Posts.FirstOrDefault(x => x.Id == Int(f, "id") && x.PresentId == Int(f, "present_id") && !x.Received);
+		if (post == null) return Ng();
+		post.Received = true;
+		var given = new JsonArray();
+		foreach (var item in Present(post.PresentId)["items"].AsObject()) {
+			var row = _m["item"].AsArray().FirstOrDefault(r => (string)r["item_name"] == item.Key);
+			if (row != null) Give(u, Int((string)row["item_id"]), (int)item.Value, given);
+		}
+		return Ok(u, ("items", given));
 	}
 
 	#endregion

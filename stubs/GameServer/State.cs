@@ -44,6 +44,14 @@ public class User
 	/// <summary>Friends; requests received (approval) and sent (petition), by user id.</summary>
 	public List<string> Friends = new(), Approval = new(), Petition = new();
 	public Dictionary<int, EventEntry> Events = new();
+	/// <summary>The present box: the master's presents handed out at login, by present id, and whether each was received.</summary>
+	public List<Post> Posts = new();
+}
+
+public class Post
+{
+	public int Id, PresentId;
+	public bool Received;
 }
 
 public class EventEntry

@@ -507,6 +507,33 @@ namespace Game.Scripts.Common.Global
 			_Request("ExecFriend", _Param("target_user_id", playerId, "type", type.ToString()), callback);
 		}
 
+		/// <summary>
+		/// The presents in the player's present box not yet received ("post").
+		/// </summary>
+		public static void GetPostList(ResponseCallback callback)
+		{
+			_Request("GetPostList", _Param(), (Result result, JsonData data) => {
+				if (result == Result.OK) Singleton<PostRepositories>.Instance.SetPostMasterWithJsonData(data["post"]);
+				_Callback(callback, result, data);
+			});
+		}
+
+		/// <summary>
+		/// Receives a present: its items are added and it is kept as received.
+		/// </summary>
+		public static void ReceivePost(ResponseCallback callback, PostData post)
+		{
+			_Request("ReceivePost", _Param("id", post.id.ToString(), "present_id", post.present_id.ToString()), (Result result, JsonData data) => {
+				if (result == Result.OK) {
+					_SetUserInfo(data);
+					_AddItems(data);
+					Singleton<PostRepositories>.Instance.Receive(post);
+					PlayerPrefs.Save();
+				}
+				_Callback(callback, result, data);
+			});
+		}
+
 		#endregion
 
 		#region Events
