@@ -183,7 +183,7 @@ public class MainMenuTests
 				PlayerPrefs.SetInt("__TestGlobalData__IsTutorialFin__", 1);
 				PlayerPrefs.SetString("__LifeRepositories__full_recover_time__", DateTime.Now.AddHours(1).ToString("yyyy-MM-dd HH:mm:ss"));
 				PlayerPrefs.Save();
-				string[] screens = data.HostWith("http://127.0.0.1:" + own.Port, Run(Start, new[] { "click PlayBtn", "wait 2", "click _noLifeDialogObj/BtnMatsu", "wait 2",
+				string[] screens = data.HostWith("http://127.0.0.1:" + own.Port, Run(Start, new[] { "click headerObject/BtnLife", "wait 2", "click RecoverLifeDialog(Clone)/_selectButton", "wait 2",
 					"click DialogS_OC(Clone)/_okButton", "wait 2", "show", "click DialogS_OC(Clone)/_okButton", "wait 3", "show",
 					"click BtnMenu", "wait 10", "click IdFriendBtn", "wait 2", "type Input 100000007", "click PetitionBtn", "wait 2",
 					"click Panel_FriendDetial/OKBtn", "wait 3", "show" })).Split("scene: ");
