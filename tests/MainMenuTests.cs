@@ -53,21 +53,26 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void A_present_received_lands_in_the_item_counts_and_an_item_chosen_is_held_and_shown_as_chosen()
+	public void A_present_received_lands_in_the_item_counts_a_life_item_gives_a_life_and_an_item_chosen_is_held_and_shown_as_chosen()
 	{
 		using (var data = new DataFolder())
 		{
 			NewPlayer(data, "ぷれぜ");
+			NoLives(data);
 			string[] screens = data.Host(Run(ToMenu, new[] { "click PostBtn", "wait 3", "click ConfirmationBtn", "wait 2", "click ReceiveBtn", "wait 3", "show",
 				"click DialogS_OK(Clone)/_okButton", "wait 1", "click BtnMain", "wait 15", "click _closeButton", "wait 1",
+				"click PlayBtn", "wait 2", "click _noLifeDialogObj/BtnLife", "wait 2", "click DialogS_OC(Clone)/_okButton", "wait 2", "show",
+				"click DialogS_OK(Clone)/_okButton", "wait 1",
 				"click PlayBtn", "wait 2", "click SCORE_POINT_UP", "wait 1", "click EXTEND_FEVER_TIME", "wait 1", "show" })).Split("scene: ");
-			Assert.Contains("DialogS_OK(Clone)/_labelBody: Score up x3\\nTime extension x2", screens[1]);
+			Assert.Contains("DialogS_OK(Clone)/_labelBody: Score up x3\\nTime extension x2\\nLife x1", screens[1]);
 			Assert.DoesNotContain("PostListItem", screens[1]);
 			Assert.Contains("\"count\":3", data.Pref("__ItemDataRepositories__item_info_2"));
-			Assert.Contains("SCORE_POINT_UP/Thumbnail: [01_item_icon_a_on]", screens[2]);
-			Assert.Contains("SCORE_POINT_UP/Numbers: ×2", screens[2]);
-			Assert.Contains("EXTEND_TIME/Numbers: ×2", screens[2]);
-			Assert.Contains("フィーバー延長を持っていません。\\nショップへ移動しますか？", screens[2]);
+			Assert.Contains("ライフが1つ回復しました。", screens[2]);
+			Assert.Contains("_lifeLabel: 1", screens[2]);
+			Assert.Contains("SCORE_POINT_UP/Thumbnail: [01_item_icon_a_on]", screens[3]);
+			Assert.Contains("SCORE_POINT_UP/Numbers: ×2", screens[3]);
+			Assert.Contains("EXTEND_TIME/Numbers: ×2", screens[3]);
+			Assert.Contains("フィーバー延長を持っていません。\\nショップへ移動しますか？", screens[3]);
 		}
 	}
 
@@ -121,7 +126,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void A_friend_request_by_id_is_approved_by_the_other_user_and_both_list_the_friend_and_an_unknown_id_is_not_found()
+	public void A_friend_request_by_id_is_approved_by_the_other_user_both_list_the_friend_who_can_be_removed_and_an_unknown_id_is_not_found()
 	{
 		using (var first = new DataFolder())
 		using (var second = new DataFolder())
@@ -144,7 +149,11 @@ public class MainMenuTests
 			Assert.Contains("ひとりさんと\\nフレンドになりました。", screens[1]);
 			Assert.Contains("FriendList/Lists/FriendListItem/NameLabel: ひとり", screens[2]);
 
-			Assert.Contains("FriendList/Lists/FriendListItem/NameLabel: ふたり", first.Host(Run(ToMenu, new[] { "click FriendBtn", "wait 3", "show" })));
+			output = first.Host(Run(ToMenu, new[] { "click FriendBtn", "wait 3", "show",
+				"click FriendList/Lists/FriendListItem/RemoveBtn", "wait 2", "click Panel_FriendDetial/OKBtn", "wait 3", "show" }));
+			Assert.Contains("FriendList/Lists/FriendListItem/NameLabel: ふたり", output.Split("scene: ")[1]);
+			Assert.Contains("フレンドを解除しました。", output.Split("scene: ")[2]);
+			Assert.DoesNotContain("FriendListItem", output.Split("scene: ")[2]);
 		}
 	}
 
