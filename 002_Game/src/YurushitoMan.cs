@@ -14,17 +14,17 @@ public class YurushitoMan
     }
 
     //--------------------------------------//
-    public static void Add(UniYurushito yurushito)
+    public static void Add(UniYurushitoDynamic yurushito)
     {
         _yurushitoList.Clear();
         _yurushitoList.Add(yurushito);
     }
 
     //--------------------------------------//
-    public static UniYurushito Get(int index)
+    public static UniYurushitoDynamic Get(int index)
     {
         // Any index other than 0, or an empty list, throws ArgumentOutOfRangeException.
-        return (UniYurushito)_yurushitoList[index];
+        return (UniYurushitoDynamic)_yurushitoList[index];
     }
 
     //--------------------------------------//
