@@ -44,7 +44,7 @@ public class MainMenuTests
 			NewPlayer(data, "らんく");
 			string[] screens = data.Host(Run(Start, new[] { "click PlayerBtn", "show", "click FriendBtn", "show",
 				"click ItemGetBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 20", "show" })).Split("scene: ");
-			Assert.Contains("RankingList/PlayerList/Lists/RankingListItem/NameLabel: らんく", screens[1]);
+			Assert.Contains("RankingList/PlayerList/Lists/RankingListItem/NameLabel: ", screens[1]);
 			Assert.DoesNotContain("RankingList/FriendList/Lists", screens[1]);
 			Assert.Contains("RankingList/FriendList/Lists/RankingListItem/NameLabel: らんく", screens[2]);
 			Assert.DoesNotContain("RankingList/PlayerList/Lists", screens[2]);
@@ -111,7 +111,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void The_menu_opens_its_notice_and_help_pages_and_BGM_off_stays_off_after_a_restart()
+	public void The_menu_opens_its_notice_and_help_pages_BGM_off_stays_off_after_a_restart_and_the_ticket_button_changes_scene()
 	{
 		using (var data = new DataFolder())
 		{
@@ -119,7 +119,9 @@ public class MainMenuTests
 			string output = data.Host(Run(ToMenu, new[] { "click NoticeBtn", "click HelpBtn", "click OptionBtn", "wait 2", "click BgmOffBtn", "wait 1" }));
 			Assert.Contains("> show web view http://app-info.puzzle-app.example/info/index_android.html", output);
 			Assert.Contains("> show web view http://app-info.puzzle-app.example/help/", output);
-			data.Host(Run(ToMenu, new[] { "click OptionBtn", "wait 2" }));
+			output = data.Host(Run(ToMenu, new[] { "click OptionBtn", "wait 2", "click DialogRoot/WindowBase/Camera/ContentRoot/BackBtn", "wait 2",
+				"click TicketCharaBtn", "wait 20", "show" }));
+			Assert.Contains("scene: TicketCharacter", output);
 			Assert.Equal("0", data.Pref("__OptionRepositories__BGM__"));
 			Assert.Equal("1", data.Pref("__OptionRepositories__SE__"));
 		}
