@@ -96,7 +96,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void The_event_view_shows_its_points_its_rankings_and_its_rules()
+	public void The_event_view_shows_its_points_its_rankings_and_its_rules_and_after_the_event_the_off_button_says_so()
 	{
 		using (var data = new DataFolder())
 		{
@@ -107,6 +107,17 @@ public class MainMenuTests
 			Assert.Contains("_eventViewObj/PointList/List/Grid/EventPointListItem/ItemLabel: タイム延長x3", screens[1]);
 			Assert.Contains("ScoreAttackPastRankingDialog(Clone)/_contentRoot/MyRankingData/RankLabel: 未参加", screens[2]);
 			Assert.Contains("> show web view http://app-info.puzzle-app.example/event/details/", output);
+			try
+			{
+				server.Server.DayOffset = 30;
+				output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 10", "click LoginBonusItem0", "wait 7",
+					"click TouchText", "wait 15", "click EventOffBtn", "wait 1", "show");
+			}
+			finally
+			{
+				server.Server.DayOffset = 0;
+			}
+			Assert.Contains("次回イベント開催までおまちください。", output);
 		}
 	}
 
