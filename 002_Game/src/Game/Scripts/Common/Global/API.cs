@@ -627,7 +627,7 @@ namespace Game.Scripts.Common.Global
 
 		/// <summary>
 		/// As UpdateAtFinishedPuzzle, for an event puzzle: the reply also holds the event points
-		/// ("puzzle_result", "remunerations", "event_user_info").
+		/// ("puzzle_result", "remunerations", "event_user_info"), kept as TestGlobalData's eventPuzzleResult.
 		/// </summary>
 		public static void FinishEventPuzzle(ResponseCallback callback, int oshimatsuLevelAfter, int oshimatsuGetLevelCountAfter,
 			int userRankAfter, int userExperienceTotalAfter, int osomatsuGetMatsuCount, int scoreMaxAll)
@@ -657,6 +657,11 @@ namespace Game.Scripts.Common.Global
 						info.level = oshimatsuLevelAfter;
 						info.getCount = oshimatsuGetLevelCountAfter;
 						SingletonMonoBehaviour<OsomatsuRepositories>.Instance.Save(info);
+					}
+					if (mode == "FinishEventPuzzle") {
+						var eventResult = new EventPuzzleResult();
+						eventResult.SetData(data);
+						Singleton<TestGlobalData>.Instance.eventPuzzleResult = eventResult;
 					}
 					PlayerPrefs.Save();
 				}
