@@ -167,13 +167,14 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void At_time_up_the_last_bonus_fires_the_beam_left_and_the_result_of_the_score_is_worked_out_sent_shown_and_Main_shows_it()
+	public void At_time_up_the_last_bonus_fires_the_beam_left_and_the_result_is_worked_out_sent_shown_and_Main_shows_the_new_rank_and_matsu()
 	{
 		using (new DataFolder())
 		{
 			Copy game = ToBoard("Known");
 			game.Colour((1, 1), (3, 1), (9, 1));
 			game.Find("ScoreManager").Add(1000, 1);
+			game.Singleton("PazzleResultManager")._userExperienceBefore = 95; // as for a player with 95 exp from earlier plays
 			game.Run("drag 9_1 2_3", "wait 3");
 			int played = game.Find("ScoreManager").Score;
 			string result = game.Run("wait 67", "wait 20", "show");
@@ -186,14 +187,19 @@ public class PuzzleTests
 			Assert.Equal(0, values._rankBonus);
 			Assert.Equal(5, values._oshimatsuBonus);
 			Assert.Equal(total, values._resultScore);
-			Assert.Equal(10, values._userExperienceTotalAfter);
-			Assert.Equal(1, values._userRankAfter);
-			Assert.Equal(0, values._userGetMatsuCountAfter);
+			Assert.Equal(105, values._userExperienceTotalAfter);
+			Assert.Equal(2, values._userRankAfter);
+			Assert.Equal(1, values._userGetMatsuCountAfter);
 			Assert.Contains("TotalScore/TotalScore_Math: " + total.ToString("#,0"), result);
-			Assert.Equal(10, User("Known").GetProperty("Exp").GetInt32());
+			Assert.Equal(105, User("Known").GetProperty("Exp").GetInt32());
+			Assert.Equal(2, User("Known").GetProperty("Level").GetInt32());
+			Assert.Equal(11, User("Known").GetProperty("MatsuFree").GetInt32());
 			Assert.Equal(total, User("Known").GetProperty("Score").GetInt32());
+			Assert.Contains("Rank: 1 → 2", game.Run("click BtnChangeMap", "wait 5", "show"));
 			string main = game.Run("click BtnChangeMap", "wait 15", "show");
 			Assert.Contains("scene: Main", main);
+			Assert.Contains("_rankLabel: 2", main);
+			Assert.Contains("_matsuLabel: 11", main);
 			Assert.Contains("ScoreLabel: " + total.ToString("#,0"), main);
 		}
 	}
