@@ -76,15 +76,16 @@ public static class Program
 	/// Where the blank scene holds no such wiring, the tap goes where the scene's inspector wiring sends it:
 	/// OnClickEvent(GameObject) of the nearest script above the object that has one, else of the dialog opened last
 	/// (a prefab instance, which covers the screen), else of the scene's manager. A button the blank scene does not
-	/// hold is made under that receiver, as the scene would hold it.
+	/// hold is made under that receiver (or under the object its path names), as the scene would hold it.
 	/// </summary>
 	public static void Click(string name)
 	{
 		Input.Press(Input.mousePosition);
 		Input.Release(Input.mousePosition);
 		GameObject go = Lookup(name);
+		GameObject parent = go == null && name.Contains('/') ? Lookup(name.Substring(0, name.LastIndexOf('/'))) : null;
 		MonoBehaviour receiver = null;
-		for (Transform t = go == null ? null : go.transform; t != null && receiver == null; t = t.parent)
+		for (Transform t = go != null ? go.transform : parent?.transform; t != null && receiver == null; t = t.parent)
 			receiver = t.GetComponents<MonoBehaviour>().FirstOrDefault(HasOnClickEvent);
 		GameObject root = Lookup(Scenes.Root(Application.loadedLevelName) ?? "");
 		receiver = receiver
@@ -93,8 +94,8 @@ public static class Program
 		if (go == null)
 		{
 			if (receiver == null) { Console.WriteLine("no object " + name); return; }
-			go = new GameObject(name);
-			go.transform.parent = receiver.transform;
+			go = new GameObject(parent == null ? name : name.Substring(name.LastIndexOf('/') + 1));
+			go.transform.parent = parent == null ? receiver.transform : parent.transform;
 		}
 		bool handled = false;
 		foreach (var b in go.GetComponents<MonoBehaviour>())

@@ -589,13 +589,13 @@ class Api
 		return Ok(u, ("items", given));
 	}
 
-	/// <summary>"items": "&lt;shop item id&gt;:&lt;count&gt;", comma-separated; the client keeps the tickets and has used them already.</summary>
+	/// <summary>"items": "&lt;shop item id&gt;:&lt;tickets used on it&gt;", comma-separated; the client keeps the tickets and has used them already.</summary>
 	JsonObject ExchangeItemTicket(Dictionary<string, string> f, User u)
 	{
 		foreach (string pair in f.GetValueOrDefault("items", "").Split(',', StringSplitOptions.RemoveEmptyEntries)) {
 			string[] parts = pair.Split(':');
 			var row = Row(_m["change_ticket"], "id", Int(parts[0]));
-			if (row != null && parts.Length > 1) Give(u, Int((string)row["item_id"]), Int((string)row["num"]) * Int(parts[1]), null);
+			if (row != null && parts.Length > 1) Give(u, Int((string)row["item_id"]), Int((string)row["num"]) * (Int(parts[1]) / Math.Max(1, Int((string)row["ticket"]))), null);
 		}
 		return Ok();
 	}

@@ -137,6 +137,7 @@ public class GameServer
 				for (int n = 1; n <= (int)key.Value; n++) paths.Add($"4ZuD/{t + 1}/{types[t]}_{key.Key}_{n:00}");
 			}
 		}
+		paths.Add("textures/thumbnail/character_0_$pftype$.unity3d");  // type 0: the unknown (not owned) characters' atlas
 		var assets = new JsonObject();
 		foreach (string p in paths.Distinct()) assets["server_assets/" + p] = new JsonObject { ["v"] = 1, ["url"] = p };
 		return new JsonObject { ["version"] = "1.0.0", ["rdmqry"] = "1", ["assets"] = assets }.ToJsonString();

@@ -373,7 +373,9 @@ namespace UnityEngine
 		internal static Component Fill(GameObject go, Type type)
 		{
 			if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
-			return go.AddComponent(type);
+			var c = go.AddComponent(type);
+			if (c is MonoBehaviour b && !b.awoken) FillFields(b);  // on an inactive object: its values are there before Awake
+			return c;
 		}
 
 		static void FillFields(MonoBehaviour b)

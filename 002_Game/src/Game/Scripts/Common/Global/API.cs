@@ -737,7 +737,8 @@ namespace Game.Scripts.Common.Global
 		}
 
 		/// <summary>
-		/// Item tickets are exchanged for items: the tickets are used and the items added at once.
+		/// Item tickets are exchanged for items: the tickets are used and the items added at once. An option's count is
+		/// the tickets used on that item (the shop's arrows step by its cost).
 		/// </summary>
 		public static void ExchangeItemTicket(List<ExchangeSelectData> options)
 		{
@@ -747,10 +748,10 @@ namespace Game.Scripts.Common.Global
 			foreach (ExchangeSelectData option in options) {
 				ShopItemData shopItem = shop.GetChangeTicketItemMasterById(option.shopItemId);
 				if (shopItem == null) continue;
-				Singleton<PlayerRepositories>.Instance.itemTicketCount -= shopItem.consume * option.count;
+				Singleton<PlayerRepositories>.Instance.itemTicketCount -= option.count;
 				ItemInfo info = repositories.GetItemInfoAtId(shopItem.itemId);
 				if (info != null) {
-					info.count += shopItem.num * option.count;
+					info.count += shopItem.num * (option.count / shopItem.consume);
 					repositories.Save(info);
 				}
 				selected.Add(option.shopItemId + ":" + option.count);

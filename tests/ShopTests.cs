@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using Game.Scripts.Common.Data;
+using UnityEngine;
+using Xunit;
+
+[Collection("game")]
+public class ShopTests
+{
+	readonly ServerFixture server;
+
+	public ShopTests(ServerFixture server)
+	{
+		this.server = server;
+	}
+
+	/// <summary>The server's record of the data folder's user.</summary>
+	static JsonNode User(string stateFolder, DataFolder data)
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(stateFolder, "state.json")))["Users"][data.Pref("__User_ID__")];
+	}
+
+	static string[] Then(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
+
+	[Fact]
+	public void The_characters_are_listed_a_detail_opens_and_the_favourite_picked_is_kept_and_shown_in_Main()
+	{
+		using (var data = new DataFolder())
+		{
+			string output = data.Host(Then(DataFolder.ToMain("いちろう"), "click BtnOshimatsu", "wait 15", "show",
+				"click OsomatsuListPage_2/IconScrollView/OsomatsuListItem", "wait 5", "show", "click BtnSelect", "wait 2", "click _selectButton", "wait 3",
+				"click BtnMain", "wait 15", "show"));
+			string[] screens = output.Split("scene: ");
+			Assert.StartsWith("Oshimatsu", screens[1]);
+			Assert.Contains("OsomatsuListPage_6/IconScrollView/OsomatsuListItem/_osomatsuImage/_imageCharacter: [osomatsu_thumbnail_6100]", screens[1]);
+			Assert.Contains("OsomatsuListItem/_osomatsuImage/_imageClosed: [unknown_thumbnail_0400]", screens[1]);
+			Assert.Contains("OsomatsuDetailDialog(Clone)(Clone)/_labelName: Type2 Normal A", screens[2]);
+			Assert.StartsWith("Main", screens[3]);
+			Assert.Contains("OsomatsuDetails/NameLabel: Type2 Normal A", screens[3]);
+			Assert.Equal(2100, (int)User(server.State, data)["CharacterId"]);
+		}
+	}
+
+	[Fact]
+	public void A_single_gacha_spends_matsu_and_adds_the_drawn_character_and_too_few_matsu_for_ten_ends_in_an_unpaid_purchase()
+	{
+		using (var data = new DataFolder())
+		{
+			string output = data.Host(Then(DataFolder.ToMain("じろきち"), "click BtnGacha", "wait 15", "click GachaScrollView/1/1ContinueBtn", "wait 1",
+				"click DialogS_OC(Clone)/_okButton", "wait 8", "click ButtonTap", "wait 20", "show", "click EndBtn", "wait 6", "show",
+				"click GachaScrollView/1/10ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3", "show",
+				"click BuyMatsuScrollViewListItem", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 5", "show"));
+			string[] screens = output.Split("scene: ");
+			Assert.Matches("Panel_Result/Label: Type[1-6] ", screens[1]);
+			Assert.Contains("_matsuLabel: 5", screens[2]);
+			Assert.Contains("BuyMatsuScrollViewListItem(Clone)/ListItemTxt1:   50個", screens[3]);
+			Assert.Contains("> purchase flow com.example.puzzleapp.matsu_10 not purchased", output);
+			Assert.Contains("購入に失敗しました。", screens[4]);
+			Assert.Contains("_matsuLabel: 5", screens[4]);
+			JsonNode user = User(server.State, data);
+			Assert.Equal(5, (int)user["MatsuFree"] + (int)user["Matsu"]);
+			Assert.Equal(7, user["Characters"].AsArray().Count);
+		}
+	}
+
+	[Fact]
+	public void Ten_at_once_spends_the_ten_draw_cost_and_shows_ten_characters()
+	{
+		string state = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N"));
+		using (var data = new DataFolder())
+		{
+			var own = GameServer.Start(0, state);
+			data.HostWith("http://127.0.0.1:" + own.Port, DataFolder.ToMain("とおる"));
+			own.Stop();
+			var json = JsonNode.Parse(File.ReadAllText(Path.Combine(state, "state.json")));
+			json["Users"][data.Pref("__User_ID__")]["MatsuFree"] = 60;
+			File.WriteAllText(Path.Combine(state, "state.json"), json.ToJsonString());
+			own = GameServer.Start(0, state);
+			try
+			{
+				var commands = new[] { "wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "click BtnGacha", "wait 15",
+					"click GachaScrollView/1/10ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 8", "click ButtonTap", "wait 25" };
+				for (int i = 0; i < 10; i++) commands = Then(commands, "show", "click Panel_Result/OkBtn", "wait 5");
+				string output = data.HostWith("http://127.0.0.1:" + own.Port, Then(commands, "click EndBtn", "wait 6", "show"));
+				Assert.Equal(10, Regex.Matches(output, "Panel_Result/Label: Type").Count);
+				Assert.Contains("_matsuLabel: 10", output.Split("scene: ").Last());
+				Assert.Equal(10, (int)User(state, data)["MatsuFree"]);
+			}
+			finally
+			{
+				own.Stop();
+				try { Directory.Delete(state, true); } catch (IOException) { }
+			}
+		}
+	}
+
+	[Fact]
+	public void Matsu_and_item_tickets_are_exchanged_for_items()
+	{
+		using (var data = new DataFolder())
+		{
+			string output = data.Host(Then(DataFolder.ToMain("さぶた"), "click BtnShop", "wait 15", "click ChangeMatsu/ChangeMatsuItemButton_1", "wait 2",
+				"click BuyButton", "wait 2", "click _selectButton", "wait 3", "show"));
+			Assert.Contains("タイム延長x3を交換しました。", output);
+			Assert.Contains("_matsuLabel: 8", output);
+			Assert.Equal(8, (int)User(server.State, data)["MatsuFree"]);
+			Assert.Equal(3, (int)User(server.State, data)["Items"]["1"]);
+
+			PlayerPrefs.SetInt("__PlayerRepositories__ChangeItemTicket__", 30);
+			PlayerPrefs.Save();
+			output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "click BtnShop", "wait 15",
+				"click ChangeTicketItemBox_SCORE_POINT_UP/Image", "click ChangeTicketItemBox_SCORE_POINT_UP/Arrow/BtnRight",
+				"click ChangeTicketItemBox_SCORE_POINT_UP/Arrow/BtnRight", "click ChangeTicket/BtnExchange", "wait 1", "show", "click _okButton", "wait 2", "show");
+			string[] screens = output.Split("scene: ");
+			Assert.Contains("アイテム交換券20枚を使って", screens[1]);
+			Assert.Contains("アイテムを交換しました。", screens[2]);
+			Assert.Contains("_txtTicketNum:  10枚", screens[2]);
+			Assert.Equal(2, (int)User(server.State, data)["Items"]["2"]);
+			Assert.Equal("10", data.Pref("__PlayerRepositories__ChangeItemTicket__"));
+		}
+	}
+}
