@@ -17,10 +17,11 @@ public class ShopTests
 		this.server = server;
 	}
 
-	/// <summary>The server's record of the data folder's user.</summary>
-	static JsonNode User(string stateFolder, DataFolder data)
+	/// <summary>The server's record of a user: the data folder's (after a host run), or by id.</summary>
+	static JsonNode User(string stateFolder, DataFolder data) { return User(stateFolder, data.Pref("__User_ID__")); }
+	static JsonNode User(string stateFolder, string id)
 	{
-		return JsonNode.Parse(File.ReadAllText(Path.Combine(stateFolder, "state.json")))["Users"][data.Pref("__User_ID__")];
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(stateFolder, "state.json")))["Users"][id];
 	}
 
 	static string[] Then(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
@@ -120,6 +121,71 @@ public class ShopTests
 			Assert.Contains("_txtTicketNum:  10枚", screens[2]);
 			Assert.Equal(2, (int)User(server.State, data)["Items"]["2"]);
 			Assert.Equal("10", data.Pref("__PlayerRepositories__ChangeItemTicket__"));
+		}
+	}
+
+	/// <summary>Runs host commands in this process (for what only code among the tests may set); returns what they printed.</summary>
+	static string Run(params string[] commands)
+	{
+		var output = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(output);
+		Player.Output = Console.WriteLine;
+		try { foreach (string command in commands) Program.Execute(command); }
+		finally { Console.SetOut(console); Player.Output = null; }
+		return output.ToString();
+	}
+
+	[Fact]
+	public void A_character_ticket_gives_five_matsu_a_paid_purchase_reaches_the_receipt_check_and_a_stale_gacha_list_is_downloaded_again()
+	{
+		using (var data = new DataFolder())
+		{
+			Player.LoadScene("Login");
+			Run(DataFolder.ToMain("しろう"));
+			Singleton<PlayerRepositories>.Instance.charaTicketCount = 1;
+			SceneLoadManager.Instance.LoadStart("TicketCharacter");
+			string output = Run("wait 15", "show", "click OsomatsuListPage_1/IconScrollView/TicketMatsuListItem", "wait 1", "click _selectButton", "wait 3", "show");
+			string[] screens = output.Split("scene: ");
+			Assert.StartsWith("TicketCharacter", screens[1]);
+			Assert.Contains("x1枚", screens[1]);
+			Assert.Contains("『松×5』個を\\nお届けしました", screens[2]);
+			Assert.Contains("_matsuLabel: 15", screens[2]);
+			Assert.Equal(15, (int)User(server.State, PlayerPrefs.GetString("__User_ID__"))["MatsuFree"]);
+
+			Android.BillingService.Paid = true;
+			string queued = null;
+			try
+			{
+				Run("click DialogS_OK(Clone)/_okButton", "wait 1", "click BtnMatsu", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3",
+					"click BuyMatsuScrollViewListItem", "wait 1", "click DialogS_OC(Clone)/_okButton");
+				for (int frame = 0; frame < 300 && queued == null; frame++)
+				{
+					Player.Frame();
+					if (global::User.Iab.IabService.WaitFotReceiptCheck()) queued = Singleton<PlayerRepositories>.Instance.ReceiptData;
+				}
+			}
+			finally
+			{
+				Android.BillingService.Paid = false;
+			}
+			output = Run("wait 3", "show");
+			Assert.Contains("> consume {\"orderId\":", string.Join("\n", Player.Events.Select(e => "> " + e)));
+			Assert.StartsWith("com.example.puzzleapp.matsu_10#{\"orderId\":", queued);
+			Assert.Contains("購入に失敗しました。", output);
+			Assert.Contains("_matsuLabel: 15", output);
+			Assert.Equal("", Singleton<PlayerRepositories>.Instance.ReceiptData);
+
+			Run("click DialogL_OK(Clone)/_okButton", "click BuyMatsuDialog(Clone)/_closeButton", "wait 2");
+			GachaDataRepositories.Instance.GetGachaListMasterId(1).consume1 = 4;
+			output = Run("click BtnGacha", "wait 15", "click GachaScrollView/1/1ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 8", "show",
+				"click DialogS_OK(Clone)/_okButton", "wait 20", "show");
+			screens = output.Split("scene: ");
+			Assert.Contains("最新ファイルが見つかりました。", screens[1]);
+			Assert.StartsWith("Gacha", screens[2]);
+			Assert.Contains("アップデートが完了しました。", screens[2]);
+			Assert.Equal(5, GachaDataRepositories.Instance.GetGachaListMasterId(1).consume1);
+			Assert.Equal(15, (int)User(server.State, PlayerPrefs.GetString("__User_ID__"))["MatsuFree"]);
 		}
 	}
 }
