@@ -124,68 +124,85 @@ public class ShopTests
 		}
 	}
 
-	/// <summary>Runs host commands in this process (for what only code among the tests may set); returns what they printed.</summary>
-	static string Run(params string[] commands)
-	{
-		var output = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(output);
-		Player.Output = Console.WriteLine;
-		try { foreach (string command in commands) Program.Execute(command); }
-		finally { Console.SetOut(console); Player.Output = null; }
-		return output.ToString();
-	}
-
 	[Fact]
 	public void A_character_ticket_gives_five_matsu_a_paid_purchase_reaches_the_receipt_check_and_a_stale_gacha_list_is_downloaded_again()
 	{
 		using (var data = new DataFolder())
 		{
-			Player.LoadScene("Login");
-			Run(DataFolder.ToMain("しろう"));
-			Singleton<PlayerRepositories>.Instance.charaTicketCount = 1;
-			SceneLoadManager.Instance.LoadStart("TicketCharacter");
-			string output = Run("wait 15", "show", "click OsomatsuListPage_1/IconScrollView/TicketMatsuListItem", "wait 1", "click _selectButton", "wait 3", "show");
-			string[] screens = output.Split("scene: ");
-			Assert.StartsWith("TicketCharacter", screens[1]);
-			Assert.Contains("x1枚", screens[1]);
-			Assert.Contains("『松×5』個を\\nお届けしました", screens[2]);
-			Assert.Contains("_matsuLabel: 15", screens[2]);
-			Assert.Equal(15, (int)User(server.State, PlayerPrefs.GetString("__User_ID__"))["MatsuFree"]);
-
-			Android.BillingService.Paid = true;
-			string queued = null;
+			data.Host(DataFolder.ToMain("しろう"));
+			PlayerPrefs.SetInt("__PlayerRepositories__ChangeCharaTicket__", 1);
+			PlayerPrefs.Save();
+			string output;
 			try
 			{
-				Run("click DialogS_OK(Clone)/_okButton", "wait 1", "click BtnMatsu", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3",
-					"click BuyMatsuScrollViewListItem", "wait 1", "click DialogS_OC(Clone)/_okButton");
-				for (int frame = 0; frame < 300 && queued == null; frame++)
-				{
-					Player.Frame();
-					if (global::User.Iab.IabService.WaitFotReceiptCheck()) queued = Singleton<PlayerRepositories>.Instance.ReceiptData;
-				}
+				Environment.SetEnvironmentVariable("DOTNET_STARTUP_HOOKS", typeof(StartupHook).Assembly.Location);
+				output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "show", "wait 15", "show",
+					"click OsomatsuListPage_1/IconScrollView/TicketMatsuListItem", "wait 1", "click _selectButton", "wait 3", "show",
+					"click DialogS_OK(Clone)/_okButton", "wait 1", "click BtnMatsu", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3",
+					"click BuyMatsuScrollViewListItem", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3", "show",
+					"click DialogL_OK(Clone)/_okButton", "click BuyMatsuDialog(Clone)/_closeButton", "wait 2",
+					"click BtnGacha", "wait 15", "show", "click GachaScrollView/1/1ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 8", "show",
+					"click DialogS_OK(Clone)/_okButton", "wait 20", "show");
 			}
 			finally
 			{
-				Android.BillingService.Paid = false;
+				Environment.SetEnvironmentVariable("DOTNET_STARTUP_HOOKS", null);
 			}
-			output = Run("wait 3", "show");
-			Assert.Contains("> consume {\"orderId\":", string.Join("\n", Player.Events.Select(e => "> " + e)));
-			Assert.StartsWith("com.example.puzzleapp.matsu_10#{\"orderId\":", queued);
-			Assert.Contains("購入に失敗しました。", output);
-			Assert.Contains("_matsuLabel: 15", output);
-			Assert.Equal("", Singleton<PlayerRepositories>.Instance.ReceiptData);
+			string[] screens = output.Split("scene: ");
+			Assert.StartsWith("TicketCharacter", screens[2]);
+			Assert.Contains("_lblTicketChara: x1枚", screens[2]);
+			Assert.Contains("『松×5』個を\\nお届けしました", screens[3]);
+			Assert.Contains("_matsuLabel: 15", screens[3]);
+			Assert.Contains("> consume {\"orderId\":", screens[3]);
+			Assert.Contains("receipt queue: com.example.puzzleapp.matsu_10#{\"orderId\":", screens[3]);
+			Assert.Contains("購入に失敗しました。", screens[4]);
+			Assert.Contains("_matsuLabel: 15", screens[4]);
+			Assert.Contains("最新ファイルが見つかりました。", screens[6]);
+			Assert.StartsWith("Gacha", screens[7]);
+			Assert.Contains("アップデートが完了しました。", screens[7]);
+			Assert.Equal("", data.Pref("__PlayerRepositories__Receipt__"));
+			Assert.Equal(15, (int)User(server.State, data)["MatsuFree"]);
+		}
+	}
+}
 
-			Run("click DialogL_OK(Clone)/_okButton", "click BuyMatsuDialog(Clone)/_closeButton", "wait 2");
-			GachaDataRepositories.Instance.GetGachaListMasterId(1).consume1 = 4;
-			output = Run("click BtnGacha", "wait 15", "click GachaScrollView/1/1ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 8", "show",
-				"click DialogS_OK(Clone)/_okButton", "wait 20", "show");
-			screens = output.Split("scene: ");
-			Assert.Contains("最新ファイルが見つかりました。", screens[1]);
-			Assert.StartsWith("Gacha", screens[2]);
-			Assert.Contains("アップデートが完了しました。", screens[2]);
-			Assert.Equal(5, GachaDataRepositories.Instance.GetGachaListMasterId(1).consume1);
-			Assert.Equal(15, (int)User(server.State, PlayerPrefs.GetString("__User_ID__"))["MatsuFree"]);
+/// <summary>
+/// The test code that A_character_ticket_gives_five_matsu_... loads into its host process (DOTNET_STARTUP_HOOKS): the
+/// billing stand-in set paid; on the host's printed lines, the first Main screen goes on to TicketCharacter (Menu's
+/// button), the first Gacha screen makes the client's gacha list stale (a changed cost), and a consumed purchase is
+/// followed by a line with the receipt queue while its check is out.
+/// </summary>
+public static class StartupHook
+{
+	public static void Initialize()
+	{
+		Android.BillingService.Paid = true;
+		Console.SetOut(new Watch(Console.Out));
+	}
+
+	sealed class Watch : TextWriter
+	{
+		readonly TextWriter inner;
+		bool main, gacha;
+
+		public Watch(TextWriter inner) { this.inner = inner; }
+		public override System.Text.Encoding Encoding { get { return inner.Encoding; } }
+		public override void Write(char value) { inner.Write(value); }
+
+		public override void WriteLine(string value)
+		{
+			inner.WriteLine(value);
+			if (value == "scene: Main" && !main) { main = true; SceneLoadManager.Instance.LoadStart("TicketCharacter"); }
+			if (value == "scene: Gacha" && !gacha) { gacha = true; GachaDataRepositories.Instance.GetGachaListMasterId(1).consume1 = 4; }
+			if (value.StartsWith("> consume ")) new GameObject("receipt check").AddComponent<ReceiptQueue>();
+		}
+	}
+
+	sealed class ReceiptQueue : MonoBehaviour
+	{
+		void Update()
+		{
+			if (global::User.Iab.IabService.WaitFotReceiptCheck()) Console.WriteLine("receipt queue: " + Singleton<PlayerRepositories>.Instance.ReceiptData);
 		}
 	}
 }
