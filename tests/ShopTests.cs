@@ -53,7 +53,7 @@ public class ShopTests
 			string output = data.Host(Then(DataFolder.ToMain("じろきち"), "click BtnGacha", "wait 15", "click GachaScrollView/1/1ContinueBtn", "wait 1",
 				"click DialogS_OC(Clone)/_okButton", "wait 8", "click ButtonTap", "wait 20", "show", "click EndBtn", "wait 6", "show",
 				"click GachaScrollView/1/10ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3", "show",
-				"click BuyMatsuScrollViewListItem", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 5", "show"));
+				"click BuyMatsuScrollViewGrid/BuyMatsuScrollViewListItem", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 5", "show"));
 			string[] screens = output.Split("scene: ");
 			Assert.Matches("Panel_Result/Label: Type[1-6] ", screens[1]);
 			Assert.Contains("_matsuLabel: 5", screens[2]);
@@ -68,7 +68,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void Ten_at_once_spends_the_ten_draw_cost_and_shows_ten_characters()
+	public void Ten_at_once_spends_the_ten_draw_cost_shows_ten_characters_and_the_last_step_gives_a_character_ticket()
 	{
 		string state = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N"));
 		using (var data = new DataFolder())
@@ -78,17 +78,19 @@ public class ShopTests
 			own.Stop();
 			var json = JsonNode.Parse(File.ReadAllText(Path.Combine(state, "state.json")));
 			json["Users"][data.Pref("__User_ID__")]["MatsuFree"] = 60;
+			json["Users"][data.Pref("__User_ID__")]["GachaSteps"] = new JsonObject { ["1"] = 3 };
 			File.WriteAllText(Path.Combine(state, "state.json"), json.ToJsonString());
 			own = GameServer.Start(0, state);
 			try
 			{
 				var commands = new[] { "wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "click BtnGacha", "wait 15",
-					"click GachaScrollView/1/10ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 8", "click ButtonTap", "wait 25" };
+					"click GachaScrollView/1/10ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 8", "click TicketItemGet(Clone)/_skillEff", "wait 3", "click ButtonTap", "wait 25" };
 				for (int i = 0; i < 10; i++) commands = Then(commands, "show", "click Panel_Result/OkBtn", "wait 5");
 				string output = data.HostWith("http://127.0.0.1:" + own.Port, Then(commands, "click EndBtn", "wait 6", "show"));
 				Assert.Equal(10, Regex.Matches(output, "Panel_Result/Label: Type").Count);
 				Assert.Contains("_matsuLabel: 10", output.Split("scene: ").Last());
 				Assert.Equal(10, (int)User(state, data)["MatsuFree"]);
+				Assert.Equal("1", data.Pref("__PlayerRepositories__ChangeCharaTicket__"));
 			}
 			finally
 			{
@@ -139,7 +141,7 @@ public class ShopTests
 				output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "show", "wait 15", "show",
 					"click OsomatsuListPage_1/IconScrollView/TicketMatsuListItem", "wait 1", "click _selectButton", "wait 3", "show",
 					"click DialogS_OK(Clone)/_okButton", "wait 1", "click BtnMatsu", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3",
-					"click BuyMatsuScrollViewListItem", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3", "show",
+					"click BuyMatsuScrollViewGrid/BuyMatsuScrollViewListItem", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3", "show",
 					"click DialogL_OK(Clone)/_okButton", "click BuyMatsuDialog(Clone)/_closeButton", "wait 2",
 					"click BtnGacha", "wait 15", "show", "click GachaScrollView/1/1ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 8", "show",
 					"click DialogS_OK(Clone)/_okButton", "wait 20", "show");
