@@ -34,6 +34,7 @@ public class ShopTests
 			string output = data.Host(Then(DataFolder.ToMain("いちろう"), "click BtnOshimatsu", "wait 15", "show",
 				"click OsomatsuListPage_2/IconScrollView/OsomatsuListItem", "wait 5", "show", "click BtnSelect", "wait 2", "click _selectButton", "wait 3",
 				"click BtnMain", "wait 15", "show"));
+			Assert.DoesNotContain("\n! ", output);
 			string[] screens = output.Split("scene: ");
 			Assert.StartsWith("Oshimatsu", screens[1]);
 			Assert.Contains("OsomatsuListPage_6/IconScrollView/OsomatsuListItem/_osomatsuImage/_imageCharacter: [osomatsu_thumbnail_6100]", screens[1]);
@@ -54,6 +55,7 @@ public class ShopTests
 				"click DialogS_OC(Clone)/_okButton", "wait 8", "click ButtonTap", "wait 20", "show", "click EndBtn", "wait 6", "show",
 				"click GachaScrollView/1/10ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3", "show",
 				"click BuyMatsuScrollViewGrid/BuyMatsuScrollViewListItem", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 5", "show"));
+			Assert.DoesNotContain("\n! ", output);
 			string[] screens = output.Split("scene: ");
 			Assert.Matches("Panel_Result/Label: Type[1-6] ", screens[1]);
 			Assert.Contains("_matsuLabel: 5", screens[2]);
@@ -87,6 +89,7 @@ public class ShopTests
 					"click GachaScrollView/1/10ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 8", "click TicketItemGet(Clone)/_skillEff", "wait 3", "click ButtonTap", "wait 25" };
 				for (int i = 0; i < 10; i++) commands = Then(commands, "show", "click Panel_Result/OkBtn", "wait 5");
 				string output = data.HostWith("http://127.0.0.1:" + own.Port, Then(commands, "click EndBtn", "wait 6", "show"));
+				Assert.DoesNotContain("\n! ", output);
 				Assert.Equal(10, Regex.Matches(output, "Panel_Result/Label: Type").Count);
 				Assert.Contains("_matsuLabel: 10", output.Split("scene: ").Last());
 				Assert.Equal(10, (int)User(state, data)["MatsuFree"]);
@@ -117,6 +120,7 @@ public class ShopTests
 			output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "click BtnShop", "wait 15",
 				"click ChangeTicketItemBox_SCORE_POINT_UP/Image", "click ChangeTicketItemBox_SCORE_POINT_UP/Arrow/BtnRight",
 				"click ChangeTicketItemBox_SCORE_POINT_UP/Arrow/BtnRight", "click ChangeTicket/BtnExchange", "wait 1", "show", "click _okButton", "wait 2", "show");
+			Assert.DoesNotContain("\n! ", output);
 			string[] screens = output.Split("scene: ");
 			Assert.Contains("アイテム交換券20枚を使って", screens[1]);
 			Assert.Contains("アイテムを交換しました。", screens[2]);
@@ -150,6 +154,7 @@ public class ShopTests
 			{
 				Environment.SetEnvironmentVariable("DOTNET_STARTUP_HOOKS", null);
 			}
+			Assert.DoesNotContain("\n! ", output);
 			string[] screens = output.Split("scene: ");
 			Assert.StartsWith("TicketCharacter", screens[2]);
 			Assert.Contains("_lblTicketChara: x1枚", screens[2]);
