@@ -17,11 +17,10 @@ public class ShopTests
 		this.server = server;
 	}
 
-	/// <summary>The server's record of a user: the data folder's (after a host run), or by id.</summary>
-	static JsonNode User(string stateFolder, DataFolder data) { return User(stateFolder, data.Pref("__User_ID__")); }
-	static JsonNode User(string stateFolder, string id)
+	/// <summary>The server's record of the data folder's user.</summary>
+	static JsonNode User(string stateFolder, DataFolder data)
 	{
-		return JsonNode.Parse(File.ReadAllText(Path.Combine(stateFolder, "state.json")))["Users"][id];
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(stateFolder, "state.json")))["Users"][data.Pref("__User_ID__")];
 	}
 
 	static string[] Then(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
