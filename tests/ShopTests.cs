@@ -130,7 +130,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void A_character_ticket_gives_five_matsu_a_paid_purchase_reaches_the_receipt_check_and_a_stale_gacha_list_is_downloaded_again()
+	public void From_the_Menu_a_character_ticket_gives_five_matsu_a_paid_purchase_reaches_the_receipt_check_and_a_stale_gacha_list_is_downloaded_again()
 	{
 		using (var data = new DataFolder())
 		{
@@ -141,13 +141,14 @@ public class ShopTests
 			try
 			{
 				Environment.SetEnvironmentVariable("DOTNET_STARTUP_HOOKS", typeof(StartupHook).Assembly.Location);
-				output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "show", "wait 15", "show",
+				output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "click BtnMenu", "wait 15", "click TicketCharaBtn", "wait 15", "show",
 					"click OsomatsuListPage_1/IconScrollView/TicketMatsuListItem", "wait 1", "click _selectButton", "wait 3", "show",
 					"click DialogS_OK(Clone)/_okButton", "wait 1", "click BtnMatsu", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3",
 					"click BuyMatsuScrollViewGrid/BuyMatsuScrollViewListItem", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3", "show",
 					"click DialogL_OK(Clone)/_okButton", "click BuyMatsuDialog(Clone)/_closeButton", "wait 2",
 					"click BtnGacha", "wait 15", "show", "click GachaScrollView/1/1ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 8", "show",
-					"click DialogS_OK(Clone)/_okButton", "wait 20", "show");
+					"click DialogS_OK(Clone)/_okButton", "wait 20", "show", "click BtnMenu", "wait 15", "click TicketCharaBtn", "wait 15",
+					"click TicketCharacterManager/BtnMenuBack", "wait 15", "show");
 			}
 			finally
 			{
@@ -155,17 +156,18 @@ public class ShopTests
 			}
 			Assert.DoesNotContain("\n! ", output);
 			string[] screens = output.Split("scene: ");
-			Assert.StartsWith("TicketCharacter", screens[2]);
-			Assert.Contains("_lblTicketChara: x1枚", screens[2]);
-			Assert.Contains("『松×5』個を\\nお届けしました", screens[3]);
+			Assert.StartsWith("TicketCharacter", screens[1]);
+			Assert.Contains("_lblTicketChara: x1枚", screens[1]);
+			Assert.Contains("『松×5』個を\\nお届けしました", screens[2]);
+			Assert.Contains("_matsuLabel: 15", screens[2]);
+			Assert.Contains("> consume {\"orderId\":", screens[2]);
+			Assert.Contains("receipt queue: com.example.puzzleapp.matsu_10#{\"orderId\":", screens[2]);
+			Assert.Contains("購入に失敗しました。", screens[3]);
 			Assert.Contains("_matsuLabel: 15", screens[3]);
-			Assert.Contains("> consume {\"orderId\":", screens[3]);
-			Assert.Contains("receipt queue: com.example.puzzleapp.matsu_10#{\"orderId\":", screens[3]);
-			Assert.Contains("購入に失敗しました。", screens[4]);
-			Assert.Contains("_matsuLabel: 15", screens[4]);
-			Assert.Contains("最新ファイルが見つかりました。", screens[6]);
-			Assert.StartsWith("Gacha", screens[7]);
-			Assert.Contains("アップデートが完了しました。", screens[7]);
+			Assert.Contains("最新ファイルが見つかりました。", screens[5]);
+			Assert.StartsWith("Gacha", screens[6]);
+			Assert.Contains("アップデートが完了しました。", screens[6]);
+			Assert.StartsWith("Menu", screens[7]);
 			Assert.Equal("", data.Pref("__PlayerRepositories__Receipt__"));
 			Assert.Equal(15, (int)User(server.State, data)["MatsuFree"]);
 		}
@@ -173,10 +175,9 @@ public class ShopTests
 }
 
 /// <summary>
-/// The test code that A_character_ticket_gives_five_matsu_... loads into its host process (DOTNET_STARTUP_HOOKS): the
-/// billing stand-in set paid; on the host's printed lines, the first Main screen goes on to TicketCharacter (Menu's
-/// button), the first Gacha screen makes the client's gacha list stale (a changed cost), and a consumed purchase is
-/// followed by a line with the receipt queue while its check is out.
+/// The test code that From_the_Menu_a_character_ticket_gives_five_matsu_... loads into its host process (DOTNET_STARTUP_HOOKS): the
+/// billing stand-in set paid; on the host's printed lines, the first Gacha screen makes the client's gacha list stale
+/// (a changed cost), and a consumed purchase is followed by a line with the receipt queue while its check is out.
 /// </summary>
 public static class StartupHook
 {
@@ -189,7 +190,7 @@ public static class StartupHook
 	sealed class Watch : TextWriter
 	{
 		readonly TextWriter inner;
-		bool main, gacha;
+		bool gacha;
 
 		public Watch(TextWriter inner) { this.inner = inner; }
 		public override System.Text.Encoding Encoding { get { return inner.Encoding; } }
@@ -198,7 +199,6 @@ public static class StartupHook
 		public override void WriteLine(string value)
 		{
 			inner.WriteLine(value);
-			if (value == "scene: Main" && !main) { main = true; SceneLoadManager.Instance.LoadStart("TicketCharacter"); }
 			if (value == "scene: Gacha" && !gacha) { gacha = true; GachaDataRepositories.Instance.GetGachaListMasterId(1).consume1 = 4; }
 			if (value.StartsWith("> consume ")) new GameObject("receipt check").AddComponent<ReceiptQueue>();
 		}
