@@ -376,7 +376,9 @@ namespace UnityEngine
 		internal static Component Fill(GameObject go, Type type)
 		{
 			if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
-			return go.AddComponent(type);
+			var c = go.AddComponent(type);
+			if (c is MonoBehaviour b && !b.awoken) FillFields(b);  // on an inactive object: its values are there before Awake
+			return c;
 		}
 
 		/// <summary>The scripts whose fields are being filled: a field of one of their types refers back to it (a cycle of
