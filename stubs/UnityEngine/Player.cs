@@ -437,6 +437,13 @@ namespace UnityEngine
 				string[] parts = path.TrimStart('/').Split(new[] { '/' }, 2);
 				var roots = objects.Where(g => g.transform.parent == null && g.name == parts[0] && !g.destroyed).ToList();
 				GameObject root = roots.FirstOrDefault(g => g.activeInHierarchy);
+				// A path that does not start with '/' may start from a child, as in Unity.
+				if (root == null && !path.StartsWith("/"))
+				{
+					Transform held = objects.Where(g => g.name == parts[0] && !g.destroyed && g.activeInHierarchy)
+						.Select(g => parts[1].Split('/').Aggregate(g.transform, (t, n) => t?.children.FirstOrDefault(c => c.name == n && !c.destroyed))).FirstOrDefault(t => t != null);
+					if (held != null) return held.gameObject;
+				}
 				if (root == null)
 				{
 					if (roots.Count > 0 || parts[0].EndsWith("(Clone)")) return null;
