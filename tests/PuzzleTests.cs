@@ -230,4 +230,23 @@ public class PuzzleTests
 			}
 		}
 	}
+
+	[Fact]
+	public void An_AT_field_piece_made_by_an_L_of_five_and_swapped_with_a_beam_clears_the_row_and_the_column()
+	{
+		using (new DataFolder())
+		{
+			Copy game = ToBoard("Field");
+			game.Colour((1, 1), (9, 1), (10, 1), (11, 5), (15, 1), (22, 1));
+			game.Run("drag 1_1 8_4", "wait 3");
+			game.Colour((14, 2), (16, 2));
+			game.Run("drag 22_2 15_6", "wait 3");
+			object[] before = game.Pieces();
+			Assert.Equal("ATFieldPiece", before[8].GetType().Name);
+			Assert.Equal("BeamPiece", before[15].GetType().Name);
+			game.Run("drag 8_4 15_2", "wait 5");
+			Assert.All(Enumerable.Range(14, 7).Concat(Enumerable.Range(0, 7).Select(row => 1 + 7 * row)), i => Assert.True(Gone(before[i])));
+			Assert.Equal(49, game.Pieces().Count(p => !Gone(p)));
+		}
+	}
 }
