@@ -120,7 +120,8 @@ public static class Program
 
 	/// <summary>
 	/// A drag: the mouse button goes down on the first object, moves to the second a few frames later and is released there,
-	/// read through Input as the puzzle reads it (screen points are world points here: the camera stand-in maps them as they are).
+	/// read through Input as the puzzle reads it (screen points are world points here: the camera stand-in maps them as they are),
+	/// and what NGUI sends the object pressed: OnPress(true), OnDrag(the move) and OnPress(false).
 	/// </summary>
 	public static void Drag(string from, string to)
 	{
@@ -128,11 +129,19 @@ public static class Program
 		if (a == null || b == null) { Console.WriteLine("no object " + (a == null ? from : to)); return; }
 		Vector3 start = a.transform.position, end = b.transform.position;
 		Input.Press(start);
+		Notify(a, "OnPress", true);
 		Player.Frame(); Player.Frame();
 		Input.mousePosition = end;
+		Notify(a, "OnDrag", new Vector2(end.x - start.x, end.y - start.y));
 		Player.Frame(); Player.Frame();
 		Input.Release(end);
+		Notify(a, "OnPress", false);
 		Player.Frame();
+	}
+
+	static void Notify(GameObject go, string message, object arg)
+	{
+		foreach (var b in go.GetComponents<MonoBehaviour>()) Player.Send(b, message, arg);
 	}
 
 	public static void TypeText(string name, string text)

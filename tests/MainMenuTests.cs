@@ -53,6 +53,37 @@ public class MainMenuTests
 	}
 
 	[Fact]
+	public void Dragging_the_all_player_ranking_to_its_end_loads_its_next_page()
+	{
+		string state = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(state);
+		string today = DateTime.Today.ToString("yyyy-MM-dd");
+		File.WriteAllText(Path.Combine(state, "state.json"), "{\"Anchor\": \"" + today + "\", \"Users\": {" + string.Join(", ", Enumerable.Range(10, 15).Select(n =>
+			"\"1000000" + n + "\": {\"Id\": \"1000000" + n + "\", \"Nickname\": \"user" + n + "\", \"MatsuStatus\": 1, \"LastLogin\": \"" + today + "\", \"Score\": " + (100 - n) + "}")) + "}}");
+		var own = GameServer.Start(0, state);
+		try
+		{
+			using (var data = new DataFolder())
+			{
+				PlayerPrefs.SetString("__User_ID__", "100000010");
+				PlayerPrefs.SetInt("__Setup_Nickname__", 1);
+				PlayerPrefs.SetInt("__TestGlobalData__IsTutorialFin__", 1);
+				PlayerPrefs.Save();
+				string[] screens = data.HostWith("http://127.0.0.1:" + own.Port, Run(Start, new[] { "click PlayerBtn", "wait 2", "show",
+					"drag PlayerDragScroll RankingListItem", "wait 2", "show" })).Split("scene: ");
+				Assert.Contains("NameLabel: user19", screens[1]);
+				Assert.DoesNotContain("NameLabel: user20", screens[1]);
+				Assert.Contains("PlayerList/Lists/RankingListItem/NameLabel: user24", screens[2]);
+			}
+		}
+		finally
+		{
+			own.Stop();
+			try { Directory.Delete(state, true); } catch (IOException) { }
+		}
+	}
+
+	[Fact]
 	public void A_present_received_lands_in_the_item_counts_a_life_item_gives_a_life_and_an_item_chosen_is_held_and_shown_as_chosen()
 	{
 		using (var data = new DataFolder())

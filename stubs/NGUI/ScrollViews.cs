@@ -1,5 +1,6 @@
 // Stand-in for NGUI: scrolling lists (UIScrollView, UIDragScrollView, UIGrid, UICenterOnChild, UIWrapContent).
-// No content moves on a drag: a press and a drag only set isDragging and send the drag notifications.
+// A drag moves the scroll view's content with the touch (Input.mousePosition, as NGUI follows UICamera's touch),
+// with no momentum and no spring back.
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
@@ -13,6 +14,7 @@ public class UIScrollView : MonoBehaviour
 
 	[System.NonSerialized] bool _pressed;
 	[System.NonSerialized] bool _dragging;
+	[System.NonSerialized] Vector3 _touch;
 
 	public bool isDragging { get { return _pressed && _dragging; } }
 
@@ -24,6 +26,7 @@ public class UIScrollView : MonoBehaviour
 		{
 			_pressed = true;
 			_dragging = false;
+			_touch = Input.mousePosition;
 			return;
 		}
 		bool wasDragging = _pressed && _dragging;
@@ -32,10 +35,12 @@ public class UIScrollView : MonoBehaviour
 		if (wasDragging && onDragFinished != null) onDragFinished();
 	}
 
-	/// <summary>The pressed touch moves: the first move starts a drag.</summary>
+	/// <summary>The pressed touch moves: the first move starts a drag; the content goes as far as the touch went.</summary>
 	public void Drag()
 	{
 		if (!enabled || !gameObject.activeInHierarchy || !_pressed) return;
+		transform.position = transform.position + (Input.mousePosition - _touch);
+		_touch = Input.mousePosition;
 		if (_dragging) return;
 		_dragging = true;
 		if (onDragStarted != null) onDragStarted();

@@ -65,7 +65,12 @@ namespace UnityEngine
 	}
 	public class BoxCollider : Collider
 	{
-		public Vector3 size { get; set; }
+		/// <summary>Every box made, for the 3D trigger stand-in (Physics; destroyed ones are dropped as it meets them).</summary>
+		internal static readonly List<BoxCollider> all = new List<BoxCollider>();
+		public BoxCollider() { all.Add(this); }
+
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
 	}
 	public class Collider2D : Behaviour
 	{

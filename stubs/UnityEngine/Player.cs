@@ -86,6 +86,7 @@ namespace UnityEngine
 			WWW.Settle();
 			StartPending();
 			Physics2D.Step();
+			Physics.Step();
 			foreach (var b in Behaviours()) if (Live(b) && b.started) Send(b, "Update");
 			foreach (var inv in invokes.ToArray())
 			{
