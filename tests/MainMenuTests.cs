@@ -153,6 +153,31 @@ public class MainMenuTests
 	}
 
 	[Fact]
+	public void In_the_special_event_s_period_Main_opens_the_special_event_view_with_its_rewards_and_event_character_skill()
+	{
+		using (var data = new DataFolder())
+		{
+			string output;
+			try
+			{
+				server.Server.DayOffset = 15;
+				NewPlayer(data, "すぺし");
+				output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "show",
+					"click SpecialEventRankingDialog(Clone)/_closeButton", "wait 1", "click EventBtn", "wait 2", "click PointListBtn", "wait 1", "show");
+			}
+			finally
+			{
+				server.Server.DayOffset = 0;
+			}
+			string[] screens = output.Split("scene: ");
+			Assert.Contains("OsomatsuDetails/Skill2Label: スペシャルイベントポイント20%アップ", screens[1]);
+			Assert.Contains("SpecialEventRankingDialog(Clone)/_contentRoot/RemunerationLabel: TOP1の方には、「松x20」をプレゼント！", screens[1]);
+			Assert.Contains("_specialEventViewObj/PointList/List/Grid/EventPointListItem/ItemLabel: スコアアップx3", screens[2]);
+			Assert.DoesNotContain("\n! ", output);
+		}
+	}
+
+	[Fact]
 	public void The_menu_opens_its_notice_and_help_pages_BGM_off_stays_off_after_a_restart_and_the_ticket_button_changes_scene()
 	{
 		using (var data = new DataFolder())
