@@ -46,6 +46,28 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void A_character_kept_at_its_second_form_opens_on_it_and_its_detail_switches_to_the_first_form_and_back()
+	{
+		using (var data = new DataFolder())
+		{
+			data.Host(DataFolder.ToMain("ごろう"));
+			string key = "__OsomatsuRepositories__osomatsu_info_110";
+			JsonNode record = JsonNode.Parse(data.Pref(key));
+			record["characterId"] = 1101;
+			record["level"] = 60;
+			PlayerPrefs.SetString(key, record.ToJsonString());
+			PlayerPrefs.Save();
+			string output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "click BtnOshimatsu", "wait 15",
+				"click OsomatsuListPage_1/IconScrollView/OsomatsuListItem", "wait 5", "show", "click BtnCheckBef", "wait 3", "click TapVoiceArea", "wait 1",
+				"click BtnCheckAft", "wait 3", "click TapVoiceArea", "wait 1", "click BtnSelect", "wait 2", "click _selectButton", "wait 3");
+			Assert.DoesNotContain("\n! ", output);
+			Assert.Contains("OsomatsuDetailDialog(Clone)(Clone)/_labelName: Type1 Normal A Second", output);
+			Assert.Equal(new[] { "1100", "1101" }, Regex.Matches(output, @"> play \S+/4ZuD/1/[A-Za-z0-9]{8}(110[01])_0").Select(m => m.Groups[1].Value));
+			Assert.Equal(1101, (int)User(server.State, data)["CharacterId"]);
+		}
+	}
+
+	[Fact]
 	public void A_single_gacha_spends_matsu_and_adds_the_drawn_character_and_too_few_matsu_for_ten_ends_in_an_unpaid_purchase()
 	{
 		using (var data = new DataFolder())
@@ -93,6 +115,48 @@ public class ShopTests
 				Assert.Contains("_matsuLabel: 10", output.Split("scene: ").Last());
 				Assert.Equal(10, (int)User(state, data)["MatsuFree"]);
 				Assert.Equal("1", data.Pref("__PlayerRepositories__ChangeCharaTicket__"));
+			}
+			finally
+			{
+				own.Stop();
+				try { Directory.Delete(state, true); } catch (IOException) { }
+			}
+		}
+	}
+
+	[Fact]
+	public void The_last_ticket_character_drawn_with_item_tickets_makes_the_ticket_gacha_refuse_to_draw_again()
+	{
+		string state = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N"));
+		using (var data = new DataFolder())
+		{
+			var own = GameServer.Start(0, state);
+			data.HostWith("http://127.0.0.1:" + own.Port, DataFolder.ToMain("ろくすけ"));
+			own.Stop();
+			var json = JsonNode.Parse(File.ReadAllText(Path.Combine(state, "state.json")));
+			JsonNode user = json["Users"][data.Pref("__User_ID__")];
+			foreach (int id in new[] { 1320, 2320, 3320, 4320, 5320 })
+			{
+				user["Characters"].AsArray().Add(id);
+				JsonNode record = JsonNode.Parse(PlayerPrefs.GetString("__OsomatsuRepositories__osomatsu_info_" + id / 10));
+				record["enabled"] = true;
+				PlayerPrefs.SetString("__OsomatsuRepositories__osomatsu_info_" + id / 10, record.ToJsonString());
+			}
+			PlayerPrefs.SetInt("__PlayerRepositories__ChangeItemTicket__", 100);
+			PlayerPrefs.Save();
+			File.WriteAllText(Path.Combine(state, "state.json"), json.ToJsonString());
+			own = GameServer.Start(0, state);
+			try
+			{
+				string output = data.HostWith("http://127.0.0.1:" + own.Port, "wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15",
+					"click BtnGacha", "wait 15", "click GachaScrollView/2/1ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 8",
+					"click ButtonTap", "wait 20", "show", "click EndBtn", "wait 6", "click GachaScrollView/2/1ContinueBtn", "wait 1", "show");
+				Assert.DoesNotContain("\n! ", output);
+				string[] screens = output.Split("scene: ");
+				Assert.Contains("Panel_Result/Label: Type6 Ticket", screens[1]);
+				Assert.Contains("GachaScrollView/2/TicketLabels/ItemLabel2: 0", screens[2]);
+				Assert.Contains("DialogS_OK(Clone)/_labelBody: 対象キャラをすべてＧＥＴしました。", screens[2]);
+				Assert.Contains(6320, User(state, data)["Characters"].AsArray().Select(c => (int)c));
 			}
 			finally
 			{
