@@ -53,6 +53,37 @@ public class MainMenuTests
 	}
 
 	[Fact]
+	public void Dragging_the_all_player_ranking_to_its_end_loads_its_next_page()
+	{
+		string state = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(state);
+		string today = DateTime.Today.ToString("yyyy-MM-dd");
+		File.WriteAllText(Path.Combine(state, "state.json"), "{\"Anchor\": \"" + today + "\", \"Users\": {" + string.Join(", ", Enumerable.Range(10, 15).Select(n =>
+			"\"1000000" + n + "\": {\"Id\": \"1000000" + n + "\", \"Nickname\": \"user" + n + "\", \"MatsuStatus\": 1, \"LastLogin\": \"" + today + "\", \"Score\": " + (100 - n) + "}")) + "}}");
+		var own = GameServer.Start(0, state);
+		try
+		{
+			using (var data = new DataFolder())
+			{
+				PlayerPrefs.SetString("__User_ID__", "100000010");
+				PlayerPrefs.SetInt("__Setup_Nickname__", 1);
+				PlayerPrefs.SetInt("__TestGlobalData__IsTutorialFin__", 1);
+				PlayerPrefs.Save();
+				string[] screens = data.HostWith("http://127.0.0.1:" + own.Port, Run(Start, new[] { "click PlayerBtn", "wait 2", "show",
+					"drag PlayerDragScroll RankingListItem", "wait 2", "show" })).Split("scene: ");
+				Assert.Contains("NameLabel: user19", screens[1]);
+				Assert.DoesNotContain("NameLabel: user20", screens[1]);
+				Assert.Contains("PlayerList/Lists/RankingListItem/NameLabel: user24", screens[2]);
+			}
+		}
+		finally
+		{
+			own.Stop();
+			try { Directory.Delete(state, true); } catch (IOException) { }
+		}
+	}
+
+	[Fact]
 	public void A_present_received_lands_in_the_item_counts_a_life_item_gives_a_life_and_an_item_chosen_is_held_and_shown_as_chosen()
 	{
 		using (var data = new DataFolder())
@@ -118,6 +149,31 @@ public class MainMenuTests
 				server.Server.DayOffset = 0;
 			}
 			Assert.Contains("次回イベント開催までおまちください。", output);
+		}
+	}
+
+	[Fact]
+	public void In_the_special_event_s_period_Main_opens_the_special_event_view_with_its_rewards_and_event_character_skill()
+	{
+		using (var data = new DataFolder())
+		{
+			string output;
+			try
+			{
+				server.Server.DayOffset = 15;
+				NewPlayer(data, "すぺし");
+				output = data.Host("wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "show",
+					"click SpecialEventRankingDialog(Clone)/_closeButton", "wait 1", "click EventBtn", "wait 2", "click PointListBtn", "wait 1", "show");
+			}
+			finally
+			{
+				server.Server.DayOffset = 0;
+			}
+			string[] screens = output.Split("scene: ");
+			Assert.Contains("OsomatsuDetails/Skill2Label: スペシャルイベントポイント20%アップ", screens[1]);
+			Assert.Contains("SpecialEventRankingDialog(Clone)/_contentRoot/RemunerationLabel: TOP1の方には、「松x20」をプレゼント！", screens[1]);
+			Assert.Contains("_specialEventViewObj/PointList/List/Grid/EventPointListItem/ItemLabel: スコアアップx3", screens[2]);
+			Assert.DoesNotContain("\n! ", output);
 		}
 	}
 
