@@ -249,4 +249,23 @@ public class PuzzleTests
 			Assert.Equal(49, game.Pieces().Count(p => !Gone(p)));
 		}
 	}
+
+	[Fact]
+	public void Two_AT_field_pieces_swapped_clear_the_cells_around_them_and_the_board_refills()
+	{
+		using (new DataFolder())
+		{
+			Copy game = ToBoard("Fields");
+			game.Colour((1, 1), (9, 1), (10, 1), (11, 5), (15, 1), (22, 1));
+			game.Run("drag 1_1 8_4", "wait 3");
+			game.Colour((14, 2), (16, 2), (22, 2), (29, 2));
+			game.Run("drag 14_2 15_6", "wait 3");
+			object[] before = game.Pieces();
+			Assert.Equal("ATFieldPiece", before[8].GetType().Name);
+			Assert.Equal("ATFieldPiece", before[15].GetType().Name);
+			game.Run("drag 8_4 15_2", "wait 5");
+			Assert.All(new[] { 1, 7, 9, 14, 16, 21, 22, 23 }, i => Assert.True(Gone(before[i])));
+			Assert.Equal(49, game.Pieces().Count(p => !Gone(p)));
+		}
+	}
 }

@@ -162,8 +162,9 @@ public class SuperATFieldPiece : PieceBase
     void StartExplosion()
     {
         this.time = 0;
-        // Unlike the other field piece, the collider keeps its size between blasts; only enabling
-        // and disabling marks the blast.
+        // The blast is the piece's own box grown by BlasAddingtSize, as in SuperATField; StopExplosion
+        // takes it back.
+        blastCollider.size += new Vector2(BlasAddingtSize, BlasAddingtSize);
         blastCollider.enabled = true;
 
         SetSpecialPieceAnimation(PieceAnimation.Create_ATFATF, true);
@@ -181,6 +182,7 @@ public class SuperATFieldPiece : PieceBase
         this.time = 0;
         // With the collider disabled, nothing is hit during the wait before the second blast.
         blastCollider.enabled = false;
+        blastCollider.size -= new Vector2(BlasAddingtSize, BlasAddingtSize);
         SetMainEvent(Event_SecondExplosionWait);
     }
 

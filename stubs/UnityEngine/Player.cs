@@ -510,6 +510,7 @@ namespace UnityEngine
 				if (c is Transform || c.destroyed) continue;
 				var nc = go.AddComponent(c.GetType());
 				if (c is Behaviour sb) ((Behaviour)nc).enabled = sb.enabled;
+				if (c is BoxCollider2D sbox) { var box = (BoxCollider2D)nc; box.isTrigger = sbox.isTrigger; box.size = sbox.size; box.offset = sbox.offset; }
 				map[c] = nc;
 			}
 			foreach (var t in src.transform.children.ToArray()) Copy(t.gameObject, go.transform, map);
