@@ -268,4 +268,23 @@ public class PuzzleTests
 			Assert.Equal(49, game.Pieces().Count(p => !Gone(p)));
 		}
 	}
+
+	[Fact]
+	public void A_board_with_no_move_left_shuffles_under_its_banner_which_plays_to_its_end()
+	{
+		using (new DataFolder())
+		{
+			Copy game = ToBoard("Shuffle");
+			object[] before = game.Colour((33, 2), (41, 5));
+			game.Run("drag 0_1 1_2");
+			bool shown = false;
+			for (int frame = 0; frame < 60 && !shown; frame++)
+				shown = game.Run("wait 0.034") != null && game.Static("UnityEngine.GameObject", "Find", "ShuffleTelop(Clone)") != null;
+			game.Run("wait 3");
+			Assert.True(shown);
+			Assert.Null(game.Static("UnityEngine.GameObject", "Find", "ShuffleTelop(Clone)"));
+			Assert.NotEqual(before, game.Pieces());
+			Assert.Equal(49, game.Pieces().Count(p => !Gone(p)));
+		}
+	}
 }
