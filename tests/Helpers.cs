@@ -81,6 +81,9 @@ public sealed class DataFolder : IDisposable
 		return ToNickname.Concat(new[] { "type _inputObject " + nickname, "click OkButton", "wait 2", "click _okButton", "wait 15" }).ToArray();
 	}
 
+	/// <summary>A command list followed by more commands.</summary>
+	public static string[] Then(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
+
 	/// <summary>A value the game stored in its PlayerPrefs file.</summary>
 	public string Pref(string key)
 	{

@@ -18,8 +18,6 @@ public class MainMenuTests
 		this.server = server;
 	}
 
-	static string[] Run(params string[][] parts) => parts.SelectMany(p => p).ToArray();
-
 	/// <summary>A new player at Main with the tutorial behind them (the puzzle's tutorial is played elsewhere).</summary>
 	static void NewPlayer(DataFolder data, string nickname)
 	{
@@ -42,7 +40,7 @@ public class MainMenuTests
 		using (var data = new DataFolder())
 		{
 			NewPlayer(data, "らんく");
-			string[] screens = data.Host(Run(Start, new[] { "click PlayerBtn", "show", "click FriendBtn", "show",
+			string[] screens = data.Host(DataFolder.Then(Start, new[] { "click PlayerBtn", "show", "click FriendBtn", "show",
 				"click ItemGetBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 20", "show" })).Split("scene: ");
 			Assert.Contains("RankingList/PlayerList/Lists/RankingListItem/NameLabel: ", screens[1]);
 			Assert.DoesNotContain("RankingList/FriendList/Lists", screens[1]);
@@ -69,7 +67,7 @@ public class MainMenuTests
 				PlayerPrefs.SetInt("__Setup_Nickname__", 1);
 				PlayerPrefs.SetInt("__TestGlobalData__IsTutorialFin__", 1);
 				PlayerPrefs.Save();
-				string[] screens = data.HostWith("http://127.0.0.1:" + own.Port, Run(Start, new[] { "click PlayerBtn", "wait 2", "show",
+				string[] screens = data.HostWith("http://127.0.0.1:" + own.Port, DataFolder.Then(Start, new[] { "click PlayerBtn", "wait 2", "show",
 					"drag PlayerDragScroll RankingListItem", "wait 2", "show" })).Split("scene: ");
 				Assert.Contains("NameLabel: user19", screens[1]);
 				Assert.DoesNotContain("NameLabel: user20", screens[1]);
@@ -90,7 +88,7 @@ public class MainMenuTests
 		{
 			NewPlayer(data, "ぷれぜ");
 			NoLives(data);
-			string[] screens = data.Host(Run(ToMenu, new[] { "click PostBtn", "wait 3", "click ConfirmationBtn", "wait 2", "click ReceiveBtn", "wait 3", "show",
+			string[] screens = data.Host(DataFolder.Then(ToMenu, new[] { "click PostBtn", "wait 3", "click ConfirmationBtn", "wait 2", "click ReceiveBtn", "wait 3", "show",
 				"click DialogS_OK(Clone)/_okButton", "wait 1", "click BtnMain", "wait 15", "click _closeButton", "wait 1",
 				"click PlayBtn", "wait 2", "click _noLifeDialogObj/BtnLife", "wait 2", "click DialogS_OC(Clone)/_okButton", "wait 2", "show",
 				"click DialogS_OK(Clone)/_okButton", "wait 1",
@@ -114,7 +112,7 @@ public class MainMenuTests
 		{
 			NewPlayer(data, "らいふ");
 			NoLives(data);
-			string[] screens = data.Host(Run(Start, new[] { "click PlayBtn", "wait 2", "show", "click _noLifeDialogObj/BtnMatsu", "wait 2",
+			string[] screens = data.Host(DataFolder.Then(Start, new[] { "click PlayBtn", "wait 2", "show", "click _noLifeDialogObj/BtnMatsu", "wait 2",
 				"click DialogS_OC(Clone)/_okButton", "wait 3", "click DialogS_OK(Clone)/_okButton", "wait 3", "show",
 				"click headerObject/BtnLife", "wait 1", "show", "click DialogS_OC(Clone)/_okButton", "wait 20", "show" })).Split("scene: ");
 			Assert.Contains("_lifeLabel: 0", screens[1]);
@@ -132,7 +130,7 @@ public class MainMenuTests
 		using (var data = new DataFolder())
 		{
 			NewPlayer(data, "いべん");
-			string output = data.Host(Run(Start, new[] { "click EventBtn", "wait 2", "show", "click HightScoreListBtn", "wait 2",
+			string output = data.Host(DataFolder.Then(Start, new[] { "click EventBtn", "wait 2", "show", "click HightScoreListBtn", "wait 2",
 				"click PastRankingBtn", "wait 2", "show", "click EventRuleBtn" }));
 			string[] screens = output.Split("scene: ");
 			Assert.Contains("_eventViewObj/PointList/List/Grid/EventPointListItem/ItemLabel: タイム延長x3", screens[1]);
@@ -183,10 +181,10 @@ public class MainMenuTests
 		using (var data = new DataFolder())
 		{
 			NewPlayer(data, "おぷし");
-			string output = data.Host(Run(ToMenu, new[] { "click NoticeBtn", "click HelpBtn", "click OptionBtn", "wait 2", "click BgmOffBtn", "wait 1" }));
+			string output = data.Host(DataFolder.Then(ToMenu, new[] { "click NoticeBtn", "click HelpBtn", "click OptionBtn", "wait 2", "click BgmOffBtn", "wait 1" }));
 			Assert.Contains("> show web view http://app-info.puzzle-app.example/info/index_android.html", output);
 			Assert.Contains("> show web view http://app-info.puzzle-app.example/help/", output);
-			output = data.Host(Run(ToMenu, new[] { "click OptionBtn", "wait 2", "click DialogRoot/WindowBase/Camera/ContentRoot/BackBtn", "wait 2",
+			output = data.Host(DataFolder.Then(ToMenu, new[] { "click OptionBtn", "wait 2", "click DialogRoot/WindowBase/Camera/ContentRoot/BackBtn", "wait 2",
 				"click TicketCharaBtn", "wait 20", "show" }));
 			Assert.Contains("scene: TicketCharacter", output);
 			Assert.Equal("0", data.Pref("__OptionRepositories__BGM__"));
@@ -203,7 +201,7 @@ public class MainMenuTests
 			NewPlayer(second, "ふたり");
 			string id = second.Pref("__User_ID__");
 			NewPlayer(first, "ひとり");
-			string output = first.Host(Run(ToMenu, new[] { "click IdFriendBtn", "wait 2", "type Input 12345", "click PetitionBtn", "wait 2", "show",
+			string output = first.Host(DataFolder.Then(ToMenu, new[] { "click IdFriendBtn", "wait 2", "type Input 12345", "click PetitionBtn", "wait 2", "show",
 				"click DialogS_OK(Clone)/_okButton", "wait 1", "click IdCopyBtn", "wait 1", "click DialogS_OK(Clone)/_okButton", "wait 1",
 				"type Input " + id, "click PetitionBtn", "wait 2", "click Panel_FriendDetial/OKBtn", "wait 3", "show",
 				"click DialogS_OK(Clone)/_okButton", "wait 1", "click FriendBtn", "wait 3", "click FriendRequestBtn", "wait 1", "show" }));
@@ -213,12 +211,12 @@ public class MainMenuTests
 			Assert.Contains("ふたりさんに\\nフレンド申請を送りました", screens[2]);
 			Assert.Contains("FriendPetition/Lists/FriendListItem/NameLabel: ふたり", screens[3]);
 
-			screens = second.Host(Run(ToMenu, new[] { "click PostBtn", "wait 3", "click ConfirmationBtn", "wait 2", "click ApprovalBtn", "wait 3", "show",
+			screens = second.Host(DataFolder.Then(ToMenu, new[] { "click PostBtn", "wait 3", "click ConfirmationBtn", "wait 2", "click ApprovalBtn", "wait 3", "show",
 				"click DialogS_OK(Clone)/_okButton", "wait 1", "click FriendBtn", "wait 3", "show" })).Split("scene: ");
 			Assert.Contains("ひとりさんと\\nフレンドになりました。", screens[1]);
 			Assert.Contains("FriendList/Lists/FriendListItem/NameLabel: ひとり", screens[2]);
 
-			output = first.Host(Run(ToMenu, new[] { "click FriendBtn", "wait 3", "show",
+			output = first.Host(DataFolder.Then(ToMenu, new[] { "click FriendBtn", "wait 3", "show",
 				"click FriendList/Lists/FriendListItem/RemoveBtn", "wait 2", "click Panel_FriendDetial/OKBtn", "wait 3", "show" }));
 			Assert.Contains("FriendList/Lists/FriendListItem/NameLabel: ふたり", output.Split("scene: ")[1]);
 			Assert.Contains("フレンドを解除しました。", output.Split("scene: ")[2]);
@@ -232,7 +230,7 @@ public class MainMenuTests
 		using (var data = new DataFolder())
 		{
 			NewPlayer(data, "めーる");
-			string output = data.Host(Run(ToMenu, new[] { "click OptionBtn", "wait 2", "click DataBtn", "wait 2", "click OkBtn", "wait 90", "show",
+			string output = data.Host(DataFolder.Then(ToMenu, new[] { "click OptionBtn", "wait 2", "click DataBtn", "wait 2", "click OkBtn", "wait 90", "show",
 				"click DialogL_OK(Clone)/_okButton", "wait 1", "click ContactBtn", "wait 2", "click InfoBtn", "wait 1" }));
 			Assert.Contains("DialogL_OK(Clone)/_labelBody: データの更新が\\n完了しました。", output);
 			Assert.Contains("> start activity", output);
@@ -261,7 +259,7 @@ public class MainMenuTests
 				PlayerPrefs.SetInt("__TestGlobalData__IsTutorialFin__", 1);
 				PlayerPrefs.SetString("__LifeRepositories__full_recover_time__", DateTime.Now.AddHours(1).ToString("yyyy-MM-dd HH:mm:ss"));
 				PlayerPrefs.Save();
-				string[] screens = data.HostWith("http://127.0.0.1:" + own.Port, Run(Start, new[] { "click headerObject/BtnLife", "wait 2", "click RecoverLifeDialog(Clone)/_selectButton", "wait 2",
+				string[] screens = data.HostWith("http://127.0.0.1:" + own.Port, DataFolder.Then(Start, new[] { "click headerObject/BtnLife", "wait 2", "click RecoverLifeDialog(Clone)/_selectButton", "wait 2",
 					"click DialogS_OC(Clone)/_okButton", "wait 2", "show", "click DialogS_OC(Clone)/_okButton", "wait 3", "show",
 					"click BtnMenu", "wait 10", "click IdFriendBtn", "wait 2", "type Input 100000007", "click PetitionBtn", "wait 2",
 					"click Panel_FriendDetial/OKBtn", "wait 3", "show" })).Split("scene: ");

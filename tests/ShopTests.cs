@@ -23,14 +23,13 @@ public class ShopTests
 		return JsonNode.Parse(File.ReadAllText(Path.Combine(stateFolder, "state.json")))["Users"][data.Pref("__User_ID__")];
 	}
 
-	static string[] Then(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
 
 	[Fact]
 	public void The_characters_are_listed_a_detail_opens_and_the_favourite_picked_is_kept_and_shown_in_Main()
 	{
 		using (var data = new DataFolder())
 		{
-			string output = data.Host(Then(DataFolder.ToMain("いちろう"), "click BtnOshimatsu", "wait 15", "show",
+			string output = data.Host(DataFolder.Then(DataFolder.ToMain("いちろう"), "click BtnOshimatsu", "wait 15", "show",
 				"click OsomatsuListPage_2/IconScrollView/OsomatsuListItem", "wait 5", "show", "click BtnSelect", "wait 2", "click _selectButton", "wait 3",
 				"click BtnMain", "wait 15", "show"));
 			Assert.DoesNotContain("\n! ", output);
@@ -72,7 +71,7 @@ public class ShopTests
 	{
 		using (var data = new DataFolder())
 		{
-			string output = data.Host(Then(DataFolder.ToMain("じろきち"), "click BtnGacha", "wait 15", "click GachaScrollView/1/1ContinueBtn", "wait 1",
+			string output = data.Host(DataFolder.Then(DataFolder.ToMain("じろきち"), "click BtnGacha", "wait 15", "click GachaScrollView/1/1ContinueBtn", "wait 1",
 				"click DialogS_OC(Clone)/_okButton", "wait 8", "click ButtonTap", "wait 20", "show", "click EndBtn", "wait 6", "show",
 				"click GachaScrollView/1/10ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 3", "show",
 				"click BuyMatsuScrollViewGrid/BuyMatsuScrollViewListItem", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 5", "show"));
@@ -108,8 +107,8 @@ public class ShopTests
 			{
 				var commands = new[] { "wait 40", "click BtnMatsuClose", "wait 2", "click StartButton", "wait 15", "click BtnGacha", "wait 15",
 					"click GachaScrollView/1/10ContinueBtn", "wait 1", "click DialogS_OC(Clone)/_okButton", "wait 8", "click TicketItemGet(Clone)/_skillEff", "wait 3", "click ButtonTap", "wait 25" };
-				for (int i = 0; i < 10; i++) commands = Then(commands, "show", "click Panel_Result/OkBtn", "wait 5");
-				string output = data.HostWith("http://127.0.0.1:" + own.Port, Then(commands, "click EndBtn", "wait 6", "show"));
+				for (int i = 0; i < 10; i++) commands = DataFolder.Then(commands, "show", "click Panel_Result/OkBtn", "wait 5");
+				string output = data.HostWith("http://127.0.0.1:" + own.Port, DataFolder.Then(commands, "click EndBtn", "wait 6", "show"));
 				Assert.DoesNotContain("\n! ", output);
 				Assert.Equal(10, Regex.Matches(output, "Panel_Result/Label: Type").Count);
 				Assert.Contains("_matsuLabel: 10", output.Split("scene: ").Last());
@@ -171,7 +170,7 @@ public class ShopTests
 	{
 		using (var data = new DataFolder())
 		{
-			string output = data.Host(Then(DataFolder.ToMain("さぶた"), "click BtnShop", "wait 15", "click ChangeMatsu/ChangeMatsuItemButton_1", "wait 2",
+			string output = data.Host(DataFolder.Then(DataFolder.ToMain("さぶた"), "click BtnShop", "wait 15", "click ChangeMatsu/ChangeMatsuItemButton_1", "wait 2",
 				"click BuyButton", "wait 2", "click _selectButton", "wait 3", "show"));
 			Assert.Contains("タイム延長x3を交換しました。", output);
 			Assert.Contains("_matsuLabel: 8", output);

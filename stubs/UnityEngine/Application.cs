@@ -224,21 +224,17 @@ namespace UnityEngine
 		/// </summary>
 		internal static void Step()
 		{
-			var boxes = Boxes().ToList();
+			var boxes = Boxes();
 			if (!boxes.Any(b => b.isTrigger)) { touching.Clear(); return; }
 			var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 			foreach (var a in boxes.Where(b => b.isTrigger))
 				foreach (var b in boxes)
-					if (a != b && !now.Contains((b, a)) && !Related(a.transform, b.transform) && Overlap(a, b)) now.Add((a, b));
-			foreach (var (a, b) in now.Where(pair => !touching.Contains(pair)).ToList())
-			{
-				foreach (var s in b.GetComponents<MonoBehaviour>()) Player.Send(s, "OnTriggerEnter2D", a);
-				foreach (var s in a.GetComponents<MonoBehaviour>()) Player.Send(s, "OnTriggerEnter2D", b);
-			}
+					if (a != b && !now.Contains((b, a)) && !a.transform.IsChildOf(b.transform) && !b.transform.IsChildOf(a.transform) && Overlap(a, b)) now.Add((a, b));
+			foreach (var (a, b) in now.Where(pair => !touching.Contains(pair)).ToList()) Physics.Tell("OnTriggerEnter2D", a, b);
 			touching = now;
 		}
 
-		static IEnumerable<BoxCollider2D> Boxes()
+		static List<BoxCollider2D> Boxes()
 		{
 			BoxCollider2D.all.RemoveAll(box => box.destroyed);
 			return BoxCollider2D.all.Where(box => box.enabled && box.gameObject.activeInHierarchy).ToList();
@@ -260,13 +256,6 @@ namespace UnityEngine
 			var (pa, ha) = Extent(a);
 			var (pb, hb) = Extent(b);
 			return Math.Abs(pa.x - pb.x) < ha.x + hb.x && Math.Abs(pa.y - pb.y) < ha.y + hb.y;
-		}
-
-		static bool Related(Transform a, Transform b)
-		{
-			for (Transform t = a; t != null; t = t.parent) if (t == b) return true;
-			for (Transform t = b; t != null; t = t.parent) if (t == a) return true;
-			return false;
 		}
 	}
 

@@ -24,7 +24,8 @@ namespace UnityEngine
 			touching = now;
 		}
 
-		static void Tell(string message, BoxCollider a, BoxCollider b)
+		/// <summary>Sends a trigger message to the scripts of both boxes' objects, each with the other box (2D boxes too).</summary>
+		internal static void Tell(string message, Component a, Component b)
 		{
 			foreach (var s in b.GetComponents<MonoBehaviour>()) Player.Send(s, message, a);
 			foreach (var s in a.GetComponents<MonoBehaviour>()) Player.Send(s, message, b);
