@@ -170,12 +170,12 @@ public class ShopTests
 	{
 		using (var data = new DataFolder())
 		{
-			string output = data.Host(DataFolder.Then(DataFolder.ToMain("さぶた"), "click BtnShop", "wait 15", "click ChangeMatsu/ChangeMatsuItemButton_1", "wait 2",
-				"click BuyButton", "wait 2", "click _selectButton", "wait 3", "show"));
-			Assert.Contains("タイム延長x3を交換しました。", output);
-			Assert.Contains("_matsuLabel: 8", output);
-			Assert.Equal(8, (int)User(server.State, data)["MatsuFree"]);
-			Assert.Equal(3, (int)User(server.State, data)["Items"]["1"]);
+			string output = data.Host(DataFolder.Then(DataFolder.ToMain("さぶた"), "click BtnShop", "wait 15", "click ChangeMatsu/ChangeMatsuItemButton_5", "wait 2",
+				"click SelectButtons/NextButton", "wait 1", "click BuyButton", "wait 2", "click _selectButton", "wait 3", "show"));
+			Assert.Contains("スペシャルブロックx3を交換しました。", output);
+			Assert.Contains("_matsuLabel: 7", output);
+			Assert.Equal(7, (int)User(server.State, data)["MatsuFree"]);
+			Assert.Equal(3, (int)User(server.State, data)["Items"]["7"]);
 
 			PlayerPrefs.SetInt("__PlayerRepositories__ChangeItemTicket__", 30);
 			PlayerPrefs.Save();

@@ -122,14 +122,21 @@ public class UICenterOnChild : MonoBehaviour
 
 	[System.NonSerialized] GameObject _centered;
 
-	/// <summary>The child last centred on; until CenterOn, the first active child (nothing scrolls here).</summary>
+	/// <summary>The child last centred on; until CenterOn, as NGUI's Recenter picks it from the list's position: the active
+	/// child nearest the centre of the scroll view's panel (the view's position moved by its clip region), else of this object.</summary>
 	public GameObject centeredObject
 	{
 		get
 		{
 			if (_centered != null) return _centered;
-			foreach (Transform child in transform) if (child.gameObject.activeSelf) return child.gameObject;
-			return null;
+			Transform view = transform;
+			while (view != null && view.GetComponents<UIScrollView>().Length == 0) view = view.parent;
+			Vector3 centre = transform.position;
+			if (view != null) { Vector4 clip = view.GetComponent<UIPanel>().finalClipRegion; centre = view.position + new Vector3(clip.x, clip.y); }
+			GameObject nearest = null;
+			foreach (Transform child in transform)
+				if (child.gameObject.activeSelf && (nearest == null || Vector3.Distance(child.position, centre) < Vector3.Distance(nearest.transform.position, centre))) nearest = child.gameObject;
+			return nearest;
 		}
 	}
 
