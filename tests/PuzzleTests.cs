@@ -167,7 +167,7 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void At_time_up_the_last_bonus_fires_the_beam_left_and_the_result_is_worked_out_sent_shown_and_Main_shows_the_new_rank_and_matsu()
+	public void At_time_up_the_last_bonus_fires_the_beams_and_the_impact_left_and_the_result_is_worked_out_sent_shown_and_Main_shows_the_new_rank_and_matsu()
 	{
 		using (new DataFolder())
 		{
@@ -176,13 +176,19 @@ public class PuzzleTests
 			game.Find("ScoreManager").Add(1000, 1);
 			game.Singleton("PazzleResultManager")._userExperienceBefore = 95; // as for a player with 95 exp from earlier plays
 			game.Run("drag 9_1 2_3", "wait 3");
+			game.Colour((22, 1), (24, 1), (25, 1), (30, 1));
+			game.Run("drag 30_1 23_3", "wait 3");
+			game.Colour((43, 1), (45, 1));
+			game.Run("drag 37_1 44_3", "wait 3");
+			object[] left = game.Pieces();
 			int played = game.Find("ScoreManager").Score;
 			string result = game.Run("wait 67", "wait 20", "show");
 			int score = game.Find("ScoreManager").Score, total = score + (int)(score * 5 / 100f);
 			dynamic values = game.Singleton("PazzleResultManager");
-			Assert.InRange(played, 1004, 1100);
+			Assert.Equal(new[] { "BeamPiece", "ImpactPiece", "BeamPiece" }, new[] { 2, 23, 44 }.Select(i => left[i].GetType().Name));
+			Assert.InRange(played, 1012, 1100);
 			Assert.True(score > played);
-			Assert.DoesNotContain(game.Pieces(), p => p.GetType().Name == "BeamPiece");
+			Assert.DoesNotContain(game.Pieces(), p => p.GetType().Name == "BeamPiece" || p.GetType().Name == "ImpactPiece");
 			Assert.Equal(score, (int)values._baseScore);
 			Assert.Equal(0, values._rankBonus);
 			Assert.Equal(5, values._oshimatsuBonus);

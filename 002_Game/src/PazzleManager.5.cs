@@ -5,8 +5,8 @@
  * matching cells. GetPieceBase and GetField return null outside that range, and the three-in-a-row
  * checks rely on this. A flick goes through PieceReplaceFlow, which checks adjacency and piece
  * state before PieceReplace starts the paired tweens that end in PieceReplaceCallback; special
- * pieces made during play are tracked in existSpecialPieceList until DirectPieceDestroy removes
- * them.
+ * pieces made during play are tracked in existSpecialPieceList until DirectPieceDestroy or their
+ * own break removes them.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -579,8 +579,8 @@ public partial class PazzleManager : MonoBehaviour {
         // 最初からあるピースを作成する場合はリストに追加しない
         if (isPreCreate == false)
         {
-            // Only pieces created during play go into existSpecialPieceList; DirectPieceDestroy
-            // takes a non-normal piece out of it when that piece breaks.
+            // Only pieces created during play go into existSpecialPieceList; DirectPieceDestroy,
+            // or the piece's own break, takes a non-normal piece out of it when that piece breaks.
             existSpecialPieceList.Add(createPiece);
         }
 

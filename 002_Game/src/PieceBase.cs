@@ -211,14 +211,19 @@ public abstract class PieceBase : MonoBehaviour
 	#region Break
 
 	/// <summary>
-	/// Breaks the piece: it counts for the quest, waits in the manager's break list while it
-	/// shrinks away, and is then destroyed by the manager.
+	/// Breaks the piece: it counts for the quest, a special piece leaves the manager's list of the
+	/// specials on the board, and it waits in the manager's break list while it shrinks away and is
+	/// then destroyed by the manager.
 	/// </summary>
 	public virtual void OnBreak()
 	{
 		SetPieceStateFlag(PazzleManager.PieceState.Break);
 		pieceOut = true;
 		manager.SendDeletePieceToQuestProgress(this);
+		if (SpecialPieceType != PazzleManager.SpecialPieceType.Normal)
+		{
+			manager.RemoveExistSpecialPieceList(this);
+		}
 		manager.AddBreakWaitPiece(gameObject);
 
 		TweenScale tween = TweenScale.Begin(gameObject, BreakDuration, Vector3.zero);
