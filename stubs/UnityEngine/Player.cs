@@ -25,6 +25,8 @@ namespace UnityEngine
 		public static Action<Component> Adding;
 		/// <summary>Serialized fields ("Class.field") that the scene leaves empty: they are not filled with blank objects.</summary>
 		public static readonly HashSet<string> LeftEmpty = new HashSet<string>();
+		/// <summary>Names of objects that no scene holds (only a prefab's copy may): GameObject.Find makes up no blank one for them.</summary>
+		public static readonly HashSet<string> Absent = new HashSet<string>();
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -457,7 +459,7 @@ namespace UnityEngine
 			var found = named.FirstOrDefault(g => g.activeInHierarchy);
 			if (found != null || named.Count > 0) return found;
 			// A copy made by Instantiate is never part of a scene: asking for one that is not there finds nothing.
-			return path.EndsWith("(Clone)") ? null : Blank(path, null);
+			return path.EndsWith("(Clone)") || Absent.Contains(path) ? null : Blank(path, null);
 		}
 
 		// ---- Instantiate ---------------------------------------------------------------------------------------
