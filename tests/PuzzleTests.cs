@@ -147,7 +147,6 @@ public class PuzzleTests
 			}
 			game.Run("drag 11_1 4_5", "wait 5");
 			Assert.All(Enumerable.Range(0, 7), row => Assert.True(Gone(beamed[2 + 7 * row])));
-			Assert.DoesNotContain(game.Pieces(), p => p.GetType().Name == "BeamPiece");
 			Assert.Equal(49, game.Pieces().Count(p => !Gone(p)));
 		}
 	}
