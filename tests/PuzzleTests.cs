@@ -284,7 +284,10 @@ public class PuzzleTests
 			game.Run("drag 0_1 1_2");
 			bool shown = false;
 			for (int frame = 0; frame < 60 && !shown; frame++)
-				shown = game.Run("wait 0.034") != null && game.Static("UnityEngine.GameObject", "Find", "ShuffleTelop(Clone)") != null;
+			{
+				game.Run("wait 0.034");
+				shown = game.Static("UnityEngine.GameObject", "Find", "ShuffleTelop(Clone)") != null;
+			}
 			game.Run("wait 3");
 			Assert.True(shown);
 			Assert.Null(game.Static("UnityEngine.GameObject", "Find", "ShuffleTelop(Clone)"));

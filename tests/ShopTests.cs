@@ -23,7 +23,6 @@ public class ShopTests
 		return JsonNode.Parse(File.ReadAllText(Path.Combine(stateFolder, "state.json")))["Users"][data.Pref("__User_ID__")];
 	}
 
-
 	[Fact]
 	public void The_characters_are_listed_a_detail_opens_and_the_favourite_picked_is_kept_and_shown_in_Main()
 	{
