@@ -56,10 +56,12 @@ public static class Program
 		}
 	}
 
-	/// <summary>An active object by name, or by the end of its path.</summary>
+	/// <summary>An active object by name, or by the end of its path; a puzzle piece rather than the field of the same name
+	/// under it (a field is named by its index and kind, as a piece by its index and colour).</summary>
 	public static GameObject Lookup(string name)
 	{
-		return Objects().FirstOrDefault(g => Path(g) == name || Path(g).EndsWith("/" + name) || g.name == name);
+		return Objects().Where(g => Path(g) == name || Path(g).EndsWith("/" + name) || g.name == name)
+			.OrderBy(g => g.GetComponents<Component>().Any(c => c is Field)).FirstOrDefault();
 	}
 
 	static GameObject[] Objects()

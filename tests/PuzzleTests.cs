@@ -63,6 +63,9 @@ public class PuzzleTests
 
 		public dynamic Find(string type) { return Static("UnityEngine.Object", "FindObjectOfType", game.GetType(type)); }
 
+		/// <summary>The exceptions the project's code threw in messages, coroutines and callbacks.</summary>
+		public IList Errors() { return (IList)stubs.GetType("UnityEngine.Player").GetField("Errors").GetValue(null); }
+
 		public dynamic Singleton(string type) { return game.GetType("Singleton`1").MakeGenericType(game.GetType(type)).GetProperty("Instance").GetValue(null); }
 
 		/// <summary>The board's pieces by index.</summary>
@@ -109,6 +112,40 @@ public class PuzzleTests
 
 	/// <summary>True once the piece's object is destroyed (an engine object then compares equal to null).</summary>
 	static bool Gone(dynamic piece) { return piece == null; }
+
+	[Fact]
+	public void A_new_player_plays_the_tutorial_board_through_its_steps_and_goes_back_to_Main()
+	{
+		using (new DataFolder())
+		{
+			var game = new Copy();
+			game.Run(DataFolder.ToMain("Guided"));
+			game.Run("click _closeButton", "wait 1", "click PlayBtn", "wait 10", "click 24_3", "wait 3");
+			string Name(int index) { return ((dynamic)game.Pieces()[index]).name; }
+			string Drag(int from, int to) { return game.Run("drag " + Name(from) + " " + Name(to), "wait 5", "show"); }
+			string Tap(int index, int seconds) { return game.Run("click " + Name(index), "wait " + seconds, "show"); }
+			Drag(17, 24);
+			Assert.Contains("24_6(BeamPiece)", Drag(31, 32));
+			Drag(24, 31);
+			Assert.Contains("24_Impact(ImpactPiece)", Drag(24, 31));
+			Tap(24, 8);
+			Assert.Contains("24_4(ATFieldPiece)", Drag(23, 24));
+			Assert.DoesNotContain("Piece)", Drag(17, 24));
+			Assert.Contains("0_DividePiece(DividePiece)", Tap(10, 3));
+			Tap(0, 6);
+			object[] twoColours = game.Pieces();
+			Drag(24, 31);
+			Assert.True(Gone(twoColours[30]) && Gone(twoColours[31]) && Gone(twoColours[32]));
+			Assert.Contains("0_SecondImpactPiece(SecondImpactPiece)", Tap(10, 3));
+			object[] beforeImpact = game.Pieces();
+			Tap(0, 8);
+			Assert.All(beforeImpact, piece => Assert.True(Gone(piece)));
+			Tap(10, 4);
+			Assert.Contains("scene: Main", Tap(10, 10));
+			Assert.Contains("scene: Pazzle", game.Run("click PlayBtn", "wait 1", "click GoPazzleBtn", "wait 10", "show"));
+			Assert.Empty(game.Errors());
+		}
+	}
 
 	[Fact]
 	public void A_drag_that_makes_a_line_of_three_clears_it_the_pieces_above_fall_and_new_ones_fill_the_top()

@@ -126,9 +126,25 @@ public partial class PazzleManager : MonoBehaviour
 	/// above the top of the column (in the tutorial from its table of colours, else at random),
 	/// the new pieces of one refill stacked in order. Each piece falls to its cell and lands
 	/// through FlowPieceCallback.
+	/// The refill waits while pieces break or a blast is under way, so the cells a blast takes are
+	/// refilled with the rest in one pass, the columns from the left; a column holding a piece that
+	/// is going off is left to the refill that follows its end.
 	/// </summary>
 	private IEnumerator PieceRegenerateCoroutine(int x)
 	{
+		while (breakWaitPieceList.Count != 0 || bombedPieceListDic.Count != 0)
+		{
+			yield return null;
+		}
+		for (int y = 0; y < fieldHeight; y++)
+		{
+			PieceBase piece = GetPieceBase(y * fieldWidth + x);
+			if (piece != null && piece.IsDuringInvocation())
+			{
+				yield break;
+			}
+		}
+
 		int newPieceCount = 0;
 		for (int y = 0; y < fieldHeight; y++)
 		{
@@ -226,8 +242,8 @@ public partial class PazzleManager : MonoBehaviour
 	/// <summary>
 	/// The second impact (the all-clear bomb) going off: every other piece on the board that is
 	/// not going off already breaks, as one clear for chain, score, fever and damage, and the
-	/// concrete and erosion fields break. After secondImpactEndWaitTime the bomb itself breaks and
-	/// the board refills.
+	/// concrete and erosion fields break, and the board refills around the bomb. After
+	/// secondImpactEndWaitTime the bomb itself breaks and its column refills.
 	/// </summary>
 	private IEnumerator OnSecondImpactInLastBonus(SecondImpactPiece secondImpact)
 	{
@@ -252,6 +268,7 @@ public partial class PazzleManager : MonoBehaviour
 		scoreManager.Add(deleteList.Count, chainCount, Singleton<TestGlobalData>.Instance.gameDifficulty, _inScoreUpTimeBySkill, _inFeverFlg);
 		CheckFeverMode(1);
 		battleManager.AddDamage(deleteList, chainCount, chargeCount);
+		PieceRegenerate();
 
 		yield return new WaitForSeconds(secondImpactEndWaitTime);
 

@@ -25,6 +25,8 @@ namespace UnityEngine
 		public static Action<Component> Adding;
 		/// <summary>Serialized fields ("Class.field") that the scene leaves empty: they are not filled with blank objects.</summary>
 		public static readonly HashSet<string> LeftEmpty = new HashSet<string>();
+		/// <summary>Names that no scene holds an object of (a prefab's child): GameObject.Find of one that is not there finds nothing.</summary>
+		public static readonly HashSet<string> NotInScene = new HashSet<string>();
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -456,8 +458,9 @@ namespace UnityEngine
 			var named = objects.Where(g => g.name == path && !g.destroyed).ToList();
 			var found = named.FirstOrDefault(g => g.activeInHierarchy);
 			if (found != null || named.Count > 0) return found;
-			// A copy made by Instantiate is never part of a scene: asking for one that is not there finds nothing.
-			return path.EndsWith("(Clone)") ? null : Blank(path, null);
+			// A copy made by Instantiate is never part of a scene, nor is a name in NotInScene: asking for one that is not
+			// there finds nothing.
+			return path.EndsWith("(Clone)") || NotInScene.Contains(path) ? null : Blank(path, null);
 		}
 
 		// ---- Instantiate ---------------------------------------------------------------------------------------
