@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Wrapper for saving images to the photo roll. The guard only excludes the macOS editor, so other
-/// non-iOS platforms still reach the native calls.
+/// Wrapper for saving images to the photo roll; the native calls are reached only on iOS.
 /// </summary>
 public class BindSaveImagePlugin
 {
@@ -18,7 +17,7 @@ public class BindSaveImagePlugin
 	
 	public static bool SaveImage(string resName)
 	{
-		if( Application.platform != RuntimePlatform.OSXEditor )
+		if( Application.platform == RuntimePlatform.IPhonePlayer )
 		{
 			return _SaveImage(resName);	
 		}
@@ -30,7 +29,7 @@ public class BindSaveImagePlugin
 	/// </summary>
 	public static bool IsSaveImage()
 	{
-		if( Application.platform != RuntimePlatform.OSXEditor )
+		if( Application.platform == RuntimePlatform.IPhonePlayer )
 		{
 			return _IsSaveImage();
 		}
@@ -39,7 +38,7 @@ public class BindSaveImagePlugin
 
 	public static void CamRoolSet(string path)
 	{
-		if( Application.platform != RuntimePlatform.OSXEditor )
+		if( Application.platform == RuntimePlatform.IPhonePlayer )
 		{
 			SetCamRool(path);
 		}
