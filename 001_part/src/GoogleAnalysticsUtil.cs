@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Sends analytics events through the native side; skipped only in the macOS editor.
+/// Sends analytics events through the native side; skipped on every platform except iOS devices.
 /// </summary>
 public class GoogleAnalysticsUtil
 {
@@ -14,7 +14,7 @@ public class GoogleAnalysticsUtil
 	
 	public static void SendMessageToGoogle(string message)
 	{		
-		if( Application.platform != RuntimePlatform.OSXEditor )
+		if( Application.platform == RuntimePlatform.IPhonePlayer )
 		{
 			_SendMessageToGoogle(message);		
 		}
@@ -25,7 +25,7 @@ public class GoogleAnalysticsUtil
 	/// </summary>
 	public static void SendDistributionToGoogle(string message, int index)
 	{		
-		if( Application.platform != RuntimePlatform.OSXEditor )
+		if( Application.platform == RuntimePlatform.IPhonePlayer )
 		{
 			_SendDistributionToGoogle(message, index);		
 		}
