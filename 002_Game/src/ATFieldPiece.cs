@@ -231,9 +231,9 @@ public class ATFieldPiece : PieceBase
                 }
             }
         }
-        catch
+        catch (System.Exception e)
         {
-            Debug.LogError("Exception Update  Update Update  Update ATFPIECE");
+            Debug.LogError("Exception Update  Update Update  Update ATFPIECE\n" + e);
         }
     }
 }
