@@ -461,6 +461,14 @@ public class AlertDialog : SingletonMonoBehaviour<AlertDialog>
         {
             handler.SetButtonType(1);
         }
+        else if (buttonType == ButtonType.SKIP_RETRY)
+        {
+            handler.SetButtonType(3);
+        }
+        else if (buttonType == ButtonType.ROOP_SHUFFLE)
+        {
+            handler.SetButtonType(4);
+        }
         else
         {
             handler.SetButtonType(2);
