@@ -498,7 +498,7 @@ public sealed class BattleManager : MonoBehaviour {
                 // is set to 0.5 to end the loop.
                 predamage = (damage + (((damage * AttackRate) - damage) * (timer / 0.3f)));
             }
-            else if (timer <= 0.5f)
+            else
             {
                 timer = 0.5f;
                 predamage = damage * AttackRate;
