@@ -25,6 +25,7 @@ public class BeamPiece : PieceBase
     public BoxCollider2D blastCollider;
 
     private float time = 0;
+    private float blastStartWidth = 0;
     private Direction _direction = Direction.Vertical;
     [SerializeField]
     private float explosionDuration = 0.5f;	// 爆発の時間
@@ -75,6 +76,7 @@ public class BeamPiece : PieceBase
             HideAttributePiece();
             SetSpecialPieceAnimation(PieceAnimation.Out_Beam, false);
 
+            blastStartWidth = blastCollider.size.x;
             blastCollider.enabled = true;
 
             SetMainEvent(Event_Explosion);
@@ -109,9 +111,9 @@ public class BeamPiece : PieceBase
                 }
             }
 
-            // Grows the width from its current value toward BlastMax each frame, e.g. halfway
+            // Grows the width linearly from its starting value toward BlastMax, e.g. halfway
             // through the duration the width is about halfway to 20.
-            blastCollider.size = new Vector2(map(time, 0, explosionDuration, blastCollider.size.x, BlastMax), blastCollider.size.y);
+            blastCollider.size = new Vector2(map(time, 0, explosionDuration, blastStartWidth, BlastMax), blastCollider.size.y);
         }
         else
         {
