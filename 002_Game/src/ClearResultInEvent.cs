@@ -704,8 +704,7 @@ public class ClearResultInEvent : DialogBase
             }
             SingletonMonoBehaviour<AlertDialog>.Instance.OpenDialog(SingletonMonoBehaviour<AlertDialog>.Instance.AlertDialogCloseCallback, AlertDialog.ButtonType.OK, season + "をクリア！\nスーパーゆるボールを\nゲットしたよ！");
         }
-        // This loop never ends. After the alert closes it calls the callback again on every frame
-        // until the coroutine's object is destroyed.
+        // The loop waits until the alert is gone, then runs the callback once and ends.
         while (true)
         {
             if (GameObject.Find("AlertDialog(Clone)") == null)
@@ -718,6 +717,7 @@ public class ClearResultInEvent : DialogBase
                 {
                     this.onRetry();
                 }
+                yield break;
             }
             yield return null;
         }

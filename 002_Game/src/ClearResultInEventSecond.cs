@@ -333,8 +333,8 @@ public class ClearResultInEventSecond : DialogBase
                         GameObject dialogPrefab =
                             (GameObject) Resources.Load("Pazzle/Prefabs/PreviewBonusOshimatsuDialog");
                         _previewOshimatsuPrefabClone = (GameObject) GameObject.Instantiate(dialogPrefab);
-                        // This call and its callback use the component from the first instance,
-                        // not the new clone.
+                        previewBonusOshimatsu = _previewOshimatsuPrefabClone.GetComponent<PreviewBonusOshimatsu>();
+                        // This call and its callback use the component from the new clone.
                         previewBonusOshimatsu.SetPreviewOshimatsu(resName);
                         previewBonusOshimatsu.Carousel.CarouselCompleteCallback = () =>
                         {
@@ -906,8 +906,7 @@ public class ClearResultInEventSecond : DialogBase
             }
             SingletonMonoBehaviour<AlertDialog>.Instance.OpenDialog(SingletonMonoBehaviour<AlertDialog>.Instance.AlertDialogCloseCallback, AlertDialog.ButtonType.OK, season + "をクリア！\n" + "スーパーゆるボールを\nゲットしたよ！");
         }
-        // The loop never ends, so once the alert is gone, the callback runs again on every frame
-        // until this object is destroyed.
+        // The loop waits until the alert is gone, then runs the callback once and ends.
         while (true)
         {
             if (GameObject.Find("AlertDialog(Clone)") == null)
@@ -920,6 +919,7 @@ public class ClearResultInEventSecond : DialogBase
                 {
                     onRetry();
                 }
+                yield break;
             }
             yield return null;
         }

@@ -460,8 +460,7 @@ private IEnumerator StartOshimatsuChange(GameObject player){
 		
 		
 		
-		// Polls until the alert closes. The loop never exits, so the callback fires again on every
-		// later frame while this object lives.
+		// Polls until the alert closes, then fires the callback once.
 		while (true)
 		{
 			if (GameObject.Find("AlertDialog(Clone)") == null)
@@ -474,6 +473,7 @@ private IEnumerator StartOshimatsuChange(GameObject player){
 				{
 					onRetry();
 				}
+				yield break;
 			}
 			yield return null;
 		}
