@@ -189,7 +189,7 @@ public class CommonSE : SingletonMonoBehaviour<CommonSE>
 		}
 
 		// Source 0 takes general effects, source 1 combo effects 8 to 20 and source 2 effects 21
-		// to 30; numbers above 48 or unknown keep the previous clip.
+		// to 35; numbers above 48 or unknown keep the previous clip.
 		switch ( _currentSENo )
 		{
 		case SE_STAR1:			_audioSources[0].Stop(); _audioSources[0].clip = _clip1;	break;
@@ -222,13 +222,13 @@ public class CommonSE : SingletonMonoBehaviour<CommonSE>
 		case SE_GOIMPACT_IMPACT:_audioSources[2].Stop(); _audioSources[2].clip = _clip28;	break;
 		case SE_PUZZLE_BONUS:	_audioSources[2].Stop(); _audioSources[2].clip = _clip29;	break;
 		case SE_PUZZLE_READYGO:	_audioSources[2].Stop(); _audioSources[2].clip = _clip30;	break;
-		// These five stop source 2 but set the clip on source 0.
-		case SE_PUZZLE_DEVIDE:	_audioSources[2].Stop(); _audioSources[0].clip = _clip31;	break;
+		// These five stop source 2 and set the clip on source 2.
+		case SE_PUZZLE_DEVIDE:	_audioSources[2].Stop(); _audioSources[2].clip = _clip31;	break;
 		case SE_PUZZLE_RANKUPJINGLE:
-								_audioSources[2].Stop(); _audioSources[0].clip = _clip32;	break;
-		case SE_DAMAGEBLOCK:	_audioSources[2].Stop(); _audioSources[0].clip = _clip33;	break;
-		case SE_BREAKBLOCK:		_audioSources[2].Stop(); _audioSources[0].clip = _clip34;	break;
-		case SE_BREAKAMBER:		_audioSources[2].Stop(); _audioSources[0].clip = _clip35;	break;
+								_audioSources[2].Stop(); _audioSources[2].clip = _clip32;	break;
+		case SE_DAMAGEBLOCK:	_audioSources[2].Stop(); _audioSources[2].clip = _clip33;	break;
+		case SE_BREAKBLOCK:		_audioSources[2].Stop(); _audioSources[2].clip = _clip34;	break;
+		case SE_BREAKAMBER:		_audioSources[2].Stop(); _audioSources[2].clip = _clip35;	break;
 		case SE_SKILLFLUSH:		_audioSources[0].Stop(); _audioSources[0].clip = _clip36;	break;
 		case SE_SKILLITEMCUT:	_audioSources[0].Stop(); _audioSources[0].clip = _clip37;	break;
 		case SE_SKILLCHARACUT:	_audioSources[0].Stop(); _audioSources[0].clip = _clip38;	break;
