@@ -281,16 +281,16 @@ public class CounterManager : MonoBehaviour {
 		int plusCount = count;
 		if (pManager != null)
 		{
-			// pManager is dereferenced in the loop condition, so a null default throws on the
-			// first pass.
+			// pManager supplies the target count; without it the loop ends after the first
+			// pass.
 			plusCount = pManager.GetCount() - count;
 		}
 		while (true)
 		{
-			plusCount += count / 5;
+			plusCount += Mathf.Max(1, count / 5);
 			prevCount = count;
 
-			if (plusCount == pManager.GetCount())
+			if (pManager == null || plusCount >= pManager.GetCount())
 			{
 				yield break;
 			}
