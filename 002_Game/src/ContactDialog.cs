@@ -26,6 +26,7 @@ public class ContactDialog : DialogBase
     bool dataFlag = false;
     bool initBgmFlg = false;
     bool initSeFlg = false;
+    int hiddenVersion;
     bool isControl = false;
 
     public void Init()
@@ -59,11 +60,14 @@ public class ContactDialog : DialogBase
     /// it, then moves it back to the origin after 0.2 s.
     /// </summary>
     public void Hidden(bool flag){
+        int version = ++hiddenVersion;
         if(flag){
             base.gameObject.SetActive(true);
              Singleton<CustomAction>.Instance.CallWaitForSeconds(0.2f, () =>
                                                             {
-                this.transform.localPosition = new Vector3(0f,0f);
+                if(version == hiddenVersion){
+                    this.transform.localPosition = new Vector3(0f,0f);
+                }
              });    
         }else{
             this.transform.localPosition = new Vector3(10000f,10000f);

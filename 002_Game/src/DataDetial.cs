@@ -16,6 +16,7 @@ public class DataDetial : MonoBehaviourBase
     GameObject data2Obj;
     UIButton[] button;
     MenuManager parent;
+    int hiddenVersion;
 
     public void Init(MenuManager parent)
     {
@@ -82,11 +83,14 @@ public class DataDetial : MonoBehaviourBase
 
     }
     public void Hidden(bool flag) {
+        int version = ++hiddenVersion;
         if (flag) {
             // Showing waits 0.5 s before moving the panel back to the origin, while hiding moves
-            // it at once; a hide within that 0.5 s is undone by the pending move.
+            // it at once; a later Hidden call within that 0.5 s cancels the pending move.
             CustomAction.Instance.CallWaitForSeconds(0.5f, () => {
-                transform.localPosition = new Vector3(0, 0);
+                if (version == hiddenVersion) {
+                    transform.localPosition = new Vector3(0, 0);
+                }
             });
         } else {
             transform.localPosition = new Vector3(10000, 10000);

@@ -46,6 +46,7 @@ public class FriendDetial : MonoBehaviourBase
     GameObject backObj;
 
     bool isEnded;
+    int hiddenVersion;
 
     IdPetitionDialog parent;
     
@@ -160,10 +161,13 @@ public class FriendDetial : MonoBehaviourBase
     }
     
     public void Hidden(bool flag, System.Action callback = null) {
+        int version = ++hiddenVersion;
         if (flag) {
             // isEnded resets only when the delayed show fires, 0.2 s after the call.
             CustomAction.Instance.CallWaitForSeconds(0.2f, () => {
-                transform.localPosition = new Vector3(0, 0);
+                if (version == hiddenVersion) {
+                    transform.localPosition = new Vector3(0, 0);
+                }
                 isEnded = false;
                 if(callback != null)
                 {

@@ -136,6 +136,7 @@ public class FriendListDialog : DialogBase
 	}
 	
 	bool displayPage = true;							// ページ制御用
+	int hiddenVersion;
     private UIScrollView			_friendScrollView;		// スクロール処理
     private UIScrollView			_petitionScrollView;	// スクロール処理
     
@@ -223,11 +224,14 @@ public class FriendListDialog : DialogBase
 	}
 	
 	public void Hidden(bool flag){
+		int version = ++hiddenVersion;
 		if(flag){
 			base.gameObject.SetActive(true);
 			Singleton<CustomAction>.Instance.CallWaitForSeconds(0.2f, () =>
 				{
-        			this.transform.localPosition = new Vector3(0f,0f);
+        			if(version == hiddenVersion){
+        				this.transform.localPosition = new Vector3(0f,0f);
+        			}
         		});
 		}else{
 			this.transform.localPosition = new Vector3(10000f,10000f);

@@ -29,6 +29,7 @@ public class OptionDialog : DialogBase
 
     bool initBgmFlg = false;
     bool initSeFlg = false;
+    int hiddenVersion;
 
     bool isControl = false;
 
@@ -85,12 +86,16 @@ public class OptionDialog : DialogBase
     /// </summary>
     public void Hidden(bool flag)
     {
+        int version = ++hiddenVersion;
         if (flag)
         {
             gameObject.SetActive(true);
             CustomAction.Instance.CallWaitForSeconds(0.2f, () =>
             {
-                transform.localPosition = new Vector3(0, 0);
+                if (version == hiddenVersion)
+                {
+                    transform.localPosition = new Vector3(0, 0);
+                }
                 // Taps are unlocked only here, after the delay, so a tap during the reveal is
                 // ignored.
                 initBgmFlg = false;

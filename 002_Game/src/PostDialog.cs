@@ -30,6 +30,7 @@ public class PostDialog : DialogBase
 	FriendDetial friendDetial;
 	Dictionary<GameObject, PostData> posts = new Dictionary<GameObject, PostData>();
 	Dictionary<GameObject, FriendInfo> requests = new Dictionary<GameObject, FriendInfo>();
+	int hiddenVersion;
 
 	public void Init()
 	{
@@ -104,10 +105,13 @@ public class PostDialog : DialogBase
 
 	public void Hidden(bool flag)
 	{
+		int version = ++hiddenVersion;
 		if (flag) {
 			base.gameObject.SetActive(true);
 			Singleton<CustomAction>.Instance.CallWaitForSeconds(0.2f, () => {
-				this.transform.localPosition = new Vector3(0f, 0f);
+				if (version == hiddenVersion) {
+					this.transform.localPosition = new Vector3(0f, 0f);
+				}
 			});
 		} else {
 			this.transform.localPosition = new Vector3(10000f, 10000f);
