@@ -251,6 +251,11 @@ public class Field : MonoBehaviour {
 					if (fieldDurabilityDic [type] > 0) {
 						OnHindranceFieldBreak (hindranceFieldObj_Main, type);
 						if (hindranceFieldObj_Sub != null) {
+							if( IsErosion() ) {
+								manager.SendDeleteHindranceFieldToQuestProgress( StageData.FieldType.Erosion );
+								fieldDurabilityDic.Remove( StageData.FieldType.Erosion );
+								manager.DeleteErosionPieceIndex( int.Parse( this.name.Substring( 0, this.name.IndexOf( '_' ) ) ) );
+							}
 							
 							Destroy (hindranceFieldObj_Sub);
 							hindranceFieldObj_Sub = null;
@@ -643,7 +648,10 @@ public class Field : MonoBehaviour {
 		// Polls every frame until the clip reaches one of the break-end labels or the object is
 		// gone, so destruction waits for the animation to finish.
 		while (true) {
-			if (obj == null || (((pumpkin.swf.MovieClipPlayer)obj.GetComponent<MovieClipBehaviour> ().movieClip).currentLabel != "Concrete_break_end"
+			if (obj == null) {
+				break;
+			}
+			if ((((pumpkin.swf.MovieClipPlayer)obj.GetComponent<MovieClipBehaviour> ().movieClip).currentLabel != "Concrete_break_end"
 				&& ((pumpkin.swf.MovieClipPlayer)obj.GetComponent<MovieClipBehaviour> ().movieClip).currentLabel != "Glass_break_end"
 				&& ((pumpkin.swf.MovieClipPlayer)obj.GetComponent<MovieClipBehaviour> ().movieClip).currentLabel != "Break_end")) {
 				yield return null;
