@@ -76,6 +76,7 @@ public class FooterManager : MonoBehaviourBase {
                 //通信等失敗したとき     
                 if (result != API.Result.Success)
                 {
+                    TouchInterceptor.Unlock();
                 }
                 else
                 {
