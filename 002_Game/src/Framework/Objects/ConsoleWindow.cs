@@ -147,6 +147,7 @@ namespace Framework.Objects
 			{
 				_Output( _meesageStack[i] , false );
 			}
+			_meesageStack.Clear();
 			_uiGrid.Reposition();
 		}
 		
