@@ -81,12 +81,13 @@ namespace Framework.Objects
         /// </summary>
         public void ShowWithFadeUp(float delay = 0.4f, float alpha = 1.0f)
         {
-            if ((!_ExistGameObject() && !isRunningAction)
+            if ((!_ExistGameObject() || isRunningAction)
                 || _isClosing)
             {
                 return;
             }
             TouchInterceptor.Lock();
+            _isRunningAction = true;
 
             _ResetTweenCount();
             // One sheet fade plus one content fade and one content move. _OnFinishedTween waits
@@ -118,12 +119,14 @@ namespace Framework.Objects
         /// </summary>
         public void CloseWithFadeDown(OnClosedCallback callback = null)
         {
-            if ((!_ExistGameObject() && !isRunningAction)
+            if ((!_ExistGameObject() || isRunningAction)
                 || _isClosing)
             {
                 return;
             }
             TouchInterceptor.Lock();
+            _isRunningAction = true;
+            _isClosing = true;
 
             // Replaces any callback set through onClosed.
             _onClosedCallback = callback;
@@ -154,6 +157,8 @@ namespace Framework.Objects
             if (_finishedSheetTweenCount == _totalSheetTweenCount &&
                 _finishedContentTweenCount == _totalContentTweenCount)
             {
+                _isRunningAction = false;
+                _isClosing = false;
                 // The phase set last decides which handler runs.
                 if (_phase == Phase.OPEN)
                 {

@@ -126,7 +126,7 @@ namespace Game.Scripts.Title
 
 		public void ChangeDialog( ViewType type, bool useAnimation = true, Action closedCallback = null, Action changedCallback = null )
 		{
-			if( (!_ExistGameObject() && !isRunningAction) || _isClosing ) return;
+			if( !_ExistGameObject() || isRunningAction || _isClosing ) return;
 
 			if( !useAnimation )
 			{
@@ -135,6 +135,7 @@ namespace Game.Scripts.Title
 			}
 
 			TouchInterceptor.Lock();
+			_isRunningAction = true;
 
 			_ResetTweenCount();
 
@@ -156,6 +157,7 @@ namespace Game.Scripts.Title
 						_finishedContentTweenCount++;
 						if( _finishedContentTweenCount == 2 )
 						{
+							_isRunningAction = false;
 							TouchInterceptor.Unlock();
 
 							if( changedCallback != null ) changedCallback();
