@@ -186,8 +186,7 @@ public class FriendDetial : MonoBehaviourBase
         case "OKBtn":
             if (type == dialogType.REQUEST)
             {
-                // Only REQUEST and CANCEL are guarded by isEnded; REMOVE can be sent again on each
-                // tap.
+                // Every button that sends a request is guarded by isEnded.
                 if(isEnded) return;
 
                 isEnded = true;
@@ -221,6 +220,9 @@ public class FriendDetial : MonoBehaviourBase
             }
             else if(type == dialogType.REMOVE)
             {
+                if(isEnded) return;
+
+                isEnded = true;
                 API.ExecFriend (delegate (API.Result result, LitJson.JsonData data) {
                     detialCallBack(delegate() {
                         Hidden(false);
@@ -252,6 +254,9 @@ public class FriendDetial : MonoBehaviourBase
             }
             break;
         case "ApprovalBtn":
+            if(isEnded) return;
+
+            isEnded = true;
             // On a failed result the dialog is still closed but no message is shown.
             API.ExecFriend (delegate (API.Result result, LitJson.JsonData data) {
                 detialCallBack(delegate() {
@@ -283,6 +288,9 @@ public class FriendDetial : MonoBehaviourBase
             }, playerId, API.ExecFriendType.APPROVAL);
             break;
         case "DenialBtn":
+            if(isEnded) return;
+
+            isEnded = true;
             API.ExecFriend (delegate (API.Result result, LitJson.JsonData data) {
                 detialCallBack(delegate() {
                     Hidden(false);
