@@ -572,6 +572,8 @@ namespace Game.Scripts.Common.Data
                 {
                     if (int.Parse((string)data[i]["id"]) == _remunerationHighScoreData[j].id)
                     {
+                        _remunerationHighScoreData[j].characterIds.Clear();
+                        _remunerationHighScoreData[j].remunerations.Clear();
                         _remunerationHighScoreData[j].SetData(data[i]);
                         updated = true;
                         break;
@@ -628,6 +630,8 @@ namespace Game.Scripts.Common.Data
                 {
                     if (int.Parse((string)data[i]["id"]) == _remunerationPointData[j].id)
                     {
+                        _remunerationPointData[j].characterIds.Clear();
+                        _remunerationPointData[j].remunerations.Clear();
                         _remunerationPointData[j].SetData(data[i]);
                         updated = true;
                         break;
