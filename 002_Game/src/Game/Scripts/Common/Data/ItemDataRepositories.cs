@@ -148,9 +148,9 @@ namespace Game.Scripts.Common.Data
 					int id = _items[i].itemId;
 
 					string dataJson = PlayerPrefs.GetString(ItemInfo.GetKey(id), null);
-					// Compares against the empty string only; a null or a string that is not valid
+					// A null or empty string gets the default entry; a string that is not valid
 					// JSON goes on to JsonMapper.
-					if(dataJson == System.String.Empty) {
+					if(System.String.IsNullOrEmpty(dataJson)) {
 						ItemInfo newItemData = ItemInfo.GetDefault(id);
 						_itemInfos.Add(newItemData);
 						this.Save(newItemData);
@@ -203,7 +203,7 @@ namespace Game.Scripts.Common.Data
 					int id = _items [i].itemId;
 
 					string dataJson = PlayerPrefs.GetString (ItemInfo.GetKey (id), null);
-					if (dataJson == System.String.Empty) {
+					if (System.String.IsNullOrEmpty (dataJson)) {
 						ItemInfo newItemData = ItemInfo.GetDefault (id);
 						_itemInfos.Add (newItemData);
 						this.Save (newItemData);
