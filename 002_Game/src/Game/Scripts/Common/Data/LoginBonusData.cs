@@ -40,7 +40,7 @@ namespace Game.Scripts.Common.Data {
 				spItem = new SpecialLoginBonusOneData();
 				spItem.SetData(data["sp_item"]);
 			}
-			else if(data.Keys.Contains("spItem") == true) {
+			else if(data.Keys.Contains("spItem") == true && data["spItem"] != null) {
 				spItem = new SpecialLoginBonusOneData();
 				spItem.SetData(data["spItem"]);
 			}
