@@ -107,6 +107,7 @@ namespace Game.Scripts.Common.Data
 			history.day = loginCount;
 
 			_AddLoginBonusHistory(history);
+			history = GetLoginBonusHistoryByDay(history.day);
 
 			// セーブ
 			Save(history);
@@ -128,6 +129,7 @@ namespace Game.Scripts.Common.Data
 
 			// The server copy replaces local state entirely, and the stored string is cleared
 			// before the rebuilt JSON is written over it.
+			_todayLoginBonus = null;
 			_loginBonuses = new List<LoginBonusData>();
 			_loginBonusHistories = new List<LoginBonusHistoryData>();
 
@@ -149,6 +151,7 @@ namespace Game.Scripts.Common.Data
 
 		public void ResetLoginBonusHistory()
 		{
+			_todayLoginBonus = null;
 			_loginBonuses = new List<LoginBonusData>();
 			_loginBonusHistories = new List<LoginBonusHistoryData>();
 
