@@ -87,8 +87,8 @@ namespace Game.Scripts.Common.Data
 		public SkillData skillData3 { get { return Singleton<SkillRepositories>.Instance.GetSkillMasterAtId(skill3); } }
 
 		public string version {
-			// Always returns the Android version, on every platform.
-			get { return versionAndroid; }
+			// Returns the iOS version on iOS and the Android version on every other platform.
+			get { return (Application.platform == RuntimePlatform.IPhonePlayer) ? versionIOS : versionAndroid; }
 		}
 	
 		//-----------------------------------------------------
