@@ -42,6 +42,10 @@ namespace Game.Scripts.Common.Data
             {
                 playerId = (string)data["userId"];
             }
+            else if (data.Keys.Contains("playerId"))
+            {
+                playerId = (string)data["playerId"];
+            }
             if (data.Keys.Contains("nickname"))
             {
                 nickname = (string)data["nickname"];
@@ -84,9 +88,17 @@ namespace Game.Scripts.Common.Data
             {
                 matsuFree = data["matsu_free"].IsString ? int.Parse((string)data["matsu_free"]) : (int)data["matsu_free"];
             }
+            else if (data.Keys.Contains("matsuFree"))
+            {
+                matsuFree = data["matsuFree"].IsString ? int.Parse((string)data["matsuFree"]) : (int)data["matsuFree"];
+            }
             if (data.Keys.Contains("matsu_status"))
             {
                 matsuStatus = data["matsu_status"].IsString ? int.Parse((string)data["matsu_status"]) : (int)data["matsu_status"];
+            }
+            else if (data.Keys.Contains("matsuStatus"))
+            {
+                matsuStatus = data["matsuStatus"].IsString ? int.Parse((string)data["matsuStatus"]) : (int)data["matsuStatus"];
             }
 
             // Exp is never read from JSON; it always comes from the local pref, 0 when unset.
