@@ -432,9 +432,9 @@ namespace Game.Scripts.Common.Objects.Bonus
 
         public void OnTouchLoginBonusItem(GameObject obj)
         {
-            // The draw is in [0, RateMax). Because the check below is <=, the first entry also
-            // wins at a value equal to its weight. With weights 10 and 20, values 0 to 10 give the
-            // first entry and 11 to 29 give the second.
+            // The draw is in [0, RateMax). The check below is <, so an entry wins only below its
+            // cumulative weight. With weights 10 and 20, values 0 to 9 give the first entry and
+            // 10 to 29 give the second.
             int rate = UnityEngine.Random.Range(0, RateMax);
 
             // Taps are accepted only in SELECT, which blocks a second pick while the server call
@@ -455,7 +455,7 @@ namespace Game.Scripts.Common.Objects.Bonus
                     foreach (LoginBonusOneData one in _todayLoginBonus.item)
                     {
                         buffRate += (int)one.itemrate;
-                        if (rate <= buffRate)
+                        if (rate < buffRate)
                         {
                             getitem = one.items;
                             // The result only counts once the server confirms it. On an error the
