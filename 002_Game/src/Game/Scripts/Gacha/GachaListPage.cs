@@ -76,6 +76,10 @@ namespace Game.Scripts.Gacha
             // destroyed by UpdateData.
             connection.OnDone = delegate(WWW www)
             {
+                if (this == null || _bannerTexture == null)
+                {
+                    return;
+                }
                 _bannerTexture.mainTexture = www.texture;
                 _bannerTexture.MakePixelPerfect();
                 return;

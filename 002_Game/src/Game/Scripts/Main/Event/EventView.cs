@@ -49,6 +49,7 @@ namespace Game.Scripts.Main.Event
             // after the lists.
             new NetConnection(appDirector, Global.URL.SCORE_ATTACK_EVENT_BANNER){
                 OnDone = delegate(WWW www) {
+                    if (this == null) return;
                     UITexture banner = transform.Find("Banner").GetComponent<UITexture>();
                     banner.mainTexture = www.texture;
                     banner.MakePixelPerfect();

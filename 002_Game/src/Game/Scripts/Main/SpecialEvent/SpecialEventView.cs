@@ -46,6 +46,7 @@ namespace Game.Scripts.Main.SpecialEvent{
             // The banner loads on its own; the texture is set whenever the request finishes, apart
             // from the setup below.
             new NetConnection(appDirector, URL.SCORE_ATTACK_EVENT_BANNER) {OnDone = delegate(WWW www) {
+                if (this == null) return;
                 UITexture texture = transform.Find("Banner").GetComponent<UITexture>();
                 texture.mainTexture = www.texture;
 
