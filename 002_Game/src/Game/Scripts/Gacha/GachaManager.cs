@@ -290,7 +290,7 @@ namespace Game.Scripts.Gacha
 			{
 				// The local ticket count is adjusted here without waiting for a refresh from the
 				// server.
-				PlayerRepositories.Instance.itemTicketCount -= 100;
+				PlayerRepositories.Instance.itemTicketCount -= GachaDataRepositories.Instance.GetGachaListMasterId(_gachaListId).consume1;
 				
 				SingletonMonoBehaviour<SceneLoadManager>.Instance.EndLoading (LoadingAnim.Type.Load);
 				SingletonMonoBehaviour<SceneLoadManager>.Instance.colliderObjcet.SetActive(false);
