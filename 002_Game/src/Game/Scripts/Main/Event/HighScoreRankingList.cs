@@ -81,6 +81,7 @@ namespace Game.Scripts.Main.Event
                 _originalListItem.gameObject.SetActive(false);
                 return;
             }
+            _originalListItem.gameObject.SetActive(true);
 
             for(int i = 0, max = dataList.Count; i < max; i++) {
                 HighScoreRankingListItem listItem = null;

@@ -99,6 +99,7 @@ namespace Game.Scripts.Main.SpecialEvent
 				_originalListItem.gameObject.SetActive(false);
 				return;
 			}
+			_originalListItem.gameObject.SetActive(true);
 			int count = rankingDataList.Count;
 			float posY = 0;
 			
