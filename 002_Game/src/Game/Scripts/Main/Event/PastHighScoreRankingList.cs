@@ -77,6 +77,7 @@ namespace Game.Scripts.Main.Event
                 // new clone.
                 if(startIndex == 0 && i == 0) {
                     listItem = _originalListItem;
+                    _originalListItem.gameObject.SetActive(true);
                     
                 }else{
                     
