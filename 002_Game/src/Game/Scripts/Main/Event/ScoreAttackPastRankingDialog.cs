@@ -176,7 +176,7 @@ namespace Game.Scripts.Main.Event {
 		}
 
 		public void Open(){
-			// Touch stays locked until _OnOpened. The early return below leaves the lock in place.
+			// Touch stays locked until _OnOpened. The early return below releases the lock first.
 			TouchInterceptor.Lock();
 			var nowTime = SingletonMonoBehaviour<AppDirector>.Instance.GetCurrentDateTime();
 			Debug.Log("nowTime => " + nowTime.DateTimeToDateString("yyyy-MM-dd HH:mm:ss"));
@@ -191,6 +191,7 @@ namespace Game.Scripts.Main.Event {
 				if(_manager.eventData != null) {
 					Init(_eventView);
 				} else {
+                    TouchInterceptor.Unlock();
                     return;
                 }
 			}

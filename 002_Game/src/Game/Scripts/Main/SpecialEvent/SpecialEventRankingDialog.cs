@@ -112,8 +112,7 @@ namespace Game.Scripts.Main.SpecialEvent{
         }
 
         public void Open() {
-            // Touch stays locked until _OnOpened, so if Open returns early below, the matching
-            // Unlock never happens here.
+            // Touch stays locked until _OnOpened; the early return below releases the lock first.
             TouchInterceptor.Lock();
             DateTime now = AppDirector.Instance.GetCurrentDateTime();
             
@@ -126,6 +125,7 @@ namespace Game.Scripts.Main.SpecialEvent{
                 _manager.UpdateSpecialEventData();
                 if (_manager.eventData == null) {
                     // マネージャーから強制遷移済みなのでここで処理終了
+                    TouchInterceptor.Unlock();
                     return;
                 }
             }
