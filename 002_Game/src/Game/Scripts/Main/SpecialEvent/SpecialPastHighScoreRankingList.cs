@@ -375,9 +375,8 @@ namespace Game.Scripts.Main.SpecialEvent
 				{
 					// カレント位置をセンタリングさせる
 					_obj = _GetRanking( jumpRank + 2 );
-					// Returns with _isWaiting still false, so further loads stay blocked until
-					// something else calls UpdateList.
-					if( _obj == null) return;
+					// Releases the load lock before returning when the row is not loaded.
+					if( _obj == null) { _isWaiting = true; return; }
 					
 					_centerPosY = _obj.transform.localPosition.y + 180;
 					
@@ -421,7 +420,7 @@ namespace Game.Scripts.Main.SpecialEvent
 				{
 					// カレント位置をセンタリングさせる
 					_obj = _GetRanking( jumpRank + 2 );
-					if( _obj == null) return;
+					if( _obj == null) { _isWaiting = true; return; }
 					
 					_centerPosY = _obj.transform.localPosition.y + 180;
 					
@@ -478,10 +477,12 @@ namespace Game.Scripts.Main.SpecialEvent
 			
 			if( rankingData.Count == 0 )
 			{
+				DownloadingView.Hide();
+				TouchInterceptor.Unlock();
 				return;
 			}
 			
-			if( ! _isLoading ) return;
+			if( ! _isLoading ) { DownloadingView.Hide(); TouchInterceptor.Unlock(); return; }
 			_isLoading = false;
 			
 			_CreateList( readRankMin, nextRankMin, rankingData,
