@@ -177,6 +177,9 @@ namespace Game.Scripts.Shop
 		
 		private IEnumerator ChangeTicket() {
 				yield return new WaitForSeconds(1.5f);
+				if(!ItemExchangeFlag) {
+					yield break;
+				}
 				this.ChangePage(PageIndex.CHANGE_TICKET);	
 				ItemExchangeFlag = false;
 		}
