@@ -238,10 +238,12 @@ public class HeaderManager :MonoBehaviourBase {
         List<PlayerLevelData> leveldatalist = LevelRepositories.Instance.GetPlayerLevels();
 
         GameObject gauge = GameObject.Find ("ExpGageBar_LtoR");
-        // The starting fill is progress within the current level: (before - exp[level-1]) /
-        // (exp[level] - exp[level-1]). Thresholds of 100 and 200 with 150 before give 0.5.
+        // The starting fill is progress within the current level: (start - exp[level-1]) /
+        // (exp[level] - exp[level-1]), where start is before, or exp[level-1] on a chained pass.
+        // Thresholds of 100 and 200 with 150 before give 0.5.
         // Requires 1 <= level < list count.
-        float nowvalue = ((float)PazzleResultManager.Instance._userExperienceBefore - (float)leveldatalist[level-1].exp) / (leveldatalist[level].exp - leveldatalist[level-1].exp);
+        float startExp = RankupSuccession ? (float)leveldatalist[level-1].exp : (float)PazzleResultManager.Instance._userExperienceBefore;
+        float nowvalue = (startExp - (float)leveldatalist[level-1].exp) / (leveldatalist[level].exp - leveldatalist[level-1].exp);
         UIPanel expBarClip = GameObject.Find ("GageBarThumbClip").GetComponent<UIPanel> ();
         expBarClip.baseClipRegion = new Vector4(0, 0, 656 * nowvalue, 24);
         gauge.GetComponent<UISlider> ().value = nowvalue;
@@ -250,7 +252,7 @@ public class HeaderManager :MonoBehaviourBase {
         float limitTime = 0.5f;
 
         //引数でやらないと色々ややこしくなるのであえてこうしとく
-        float exppass = ( PazzleResultManager.Instance._userExperienceTotalAfter - PazzleResultManager.Instance._userExperienceBefore   )  / ((float)leveldatalist[level].exp - (float)leveldatalist[level-1].exp) ;
+        float exppass = ( PazzleResultManager.Instance._userExperienceTotalAfter - startExp   )  / ((float)leveldatalist[level].exp - (float)leveldatalist[level-1].exp) ;
 
         // exppass is the gain as a fraction of this level's span and can exceed 1 when a level is
         // crossed. The sound plays only on the first pass, not on chained rank-up passes.
