@@ -314,9 +314,10 @@ public class ImpactPiece : PieceBase
     }
     public void SetCurrentPiece(int index)
     {
-        // Does not update _currentIndex, so the idle cycle keeps counting from the old slot.
+        // Updates _currentIndex, so the idle cycle continues from the chosen slot.
         _allSprite[_currentIndex].enabled = false;
         _allSprite[index].enabled = true;
+        _currentIndex = index;
     }
 
     #endregion MonoBehaviour Methods
