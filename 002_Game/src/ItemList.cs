@@ -657,15 +657,13 @@ using UnityEngine;
 						itemObj[0].transform.localScale -= new Vector3(scaleSpeed, scaleSpeed, 0);
 					}
 
-					// 45度以上回転したら
-					if (rotTemp >= 45)
+					// 45度未満なら次のフレームまで待つ
+					if (rotTemp < 45)
 					{
-						break;
+						yield return 0;
 					}
 
-					// The clean-up loop below runs only after a yield, that is between frames,
-					// never after the final break.
-					yield return 0;
+					// The clean-up loop below runs after every step, including the last one.
 				}
 				else
 				{
@@ -687,13 +685,11 @@ using UnityEngine;
 						itemObj[createNum - 1].transform.localScale -= new Vector3(scaleSpeed, scaleSpeed, 0);
 					}
 
-					// 45度以上回転したら
-					if (rotTemp >= 45)
+					// 45度未満なら次のフレームまで待つ
+					if (rotTemp < 45)
 					{
-						break;
+						yield return 0;
 					}
-
-					yield return 0;
 				}
 
 				// もとに戻したアイテムのスケールをもとに戻す
@@ -713,6 +709,12 @@ using UnityEngine;
 					{
 						itemObj[i].transform.localScale = new Vector3(88, 88, 1);
 					}
+				}
+
+				// 45度以上回転したら
+				if (rotTemp >= 45)
+				{
+					break;
 				}
 			}
 		}
