@@ -478,8 +478,7 @@ public class LevelUpDialog : DialogBase {
 				SingletonMonoBehaviour<AlertDialog>.Instance.AlertDialogCloseCallback,
 				AlertDialog.ButtonType.OK, season + "をクリア！\nスーパーゆるボールを\nゲットしたよ！", 0);
 		}
-		// This loop never exits. Once the alert is gone it calls the callback again on every frame
-		// until this object is destroyed.
+		// Waits until the alert is gone, then calls the callback once and ends.
 		while(true){
 			if(GameObject.Find("AlertDialog(Clone)") == null){
 				if(goMap){
@@ -487,6 +486,7 @@ public class LevelUpDialog : DialogBase {
 				}else{
 					_onRetry();
 				}
+				yield break;
 			}
 			yield return null;
 		}
