@@ -119,7 +119,7 @@ public class LogoManager : MonoBehaviour {
 			timer = 0.0f;			
 		}
 
-		if(_currentObbStatus == 0)
+		if(_currentObbStatus == 0 || _currentObbStatus == _inExtract)
 		{
 			_currentObbStatus = PluginManager.Instance.returncurrentobbStatus();
 			if(_currentObbStatus == _Success || _currentObbStatus == _Error)
@@ -223,8 +223,8 @@ public class LogoManager : MonoBehaviour {
 						
 						yield break;
 					}
-					break;
 				}
+				break;
 			}
 			yield return null;
 		}
