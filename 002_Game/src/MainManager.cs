@@ -159,6 +159,8 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 					UpdateEventData();
 
 					_CompleteGetEventData();
+				} else {
+					Alert.Error1001();
 				}
 			});
 		} else {
@@ -452,7 +454,11 @@ public class MainManager : Game.Scripts.Common.Base.MtSceneBase
 		}
 		else
 		{
-			// Any event view type requires _eventData to be non-null on entry.
+			// Any event view type falls back to the normal view when _eventData is null on entry.
+			if (_eventData == null) {
+				ChangeView(ViewType.NORMAL);
+				return;
+			}
 			int currentEventId = _eventData.eventId;
 			UpdateEventData();
 
