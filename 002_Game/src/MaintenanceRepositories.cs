@@ -161,6 +161,10 @@ public class MaintenanceRepositories : MonoBehaviour
 
 					}
 				}
+				else
+				{
+					_currentStatus = CurrentStatus.ERROR;
+				}
 			}
 			else
 			{
@@ -171,6 +175,8 @@ public class MaintenanceRepositories : MonoBehaviour
 		{
 			_currentStatus = CurrentStatus.ERROR;
 		}
+
+		www.Dispose();
 	}
 
 	// WWW接続がタイムアウトした時の対策
