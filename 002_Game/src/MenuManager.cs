@@ -213,6 +213,7 @@ public class MenuManager : MtSceneBase
                         listDialog.Hidden(false);
                         idPetitionDialog.Hidden(false);
                         optionDialog.Hidden(false);
+                        contactDialog.Hidden(false);
                     });
                     break;
                 }
@@ -521,8 +522,15 @@ public class MenuManager : MtSceneBase
         intent.Call<AndroidJavaObject>("putExtra", "android.intent.extra.SUBJECT", titleText);
         intent.Call<AndroidJavaObject>("putExtra", "android.intent.extra.TEXT", bodyText);
 
-        // Starts from the current Unity activity; if no mail app is installed Android throws
-        // instead of showing the chooser.
-        currentActivity.Call("startActivity", intent);
+        // Starts from the current Unity activity; if no mail app is installed the Android
+        // exception is caught and logged.
+        try
+        {
+            currentActivity.Call("startActivity", intent);
+        }
+        catch (AndroidJavaException e)
+        {
+            UnityEngine.Debug.LogWarning(e.Message);
+        }
     }
 }

@@ -14,6 +14,11 @@ namespace UnityEngine
 		public JavaClassAttribute(string name) { Name = name; }
 	}
 
+	public class AndroidJavaException : Exception
+	{
+		public AndroidJavaException(string message) : base(message) { }
+	}
+
 	public class AndroidJavaObject : IDisposable
 	{
 		internal object target;
@@ -31,7 +36,7 @@ namespace UnityEngine
 
 		internal static Type JavaType(string className)
 		{
-			if (!javaTypes.TryGetValue(className, out var t)) throw new Exception("java.lang.ClassNotFoundException: " + className);
+			if (!javaTypes.TryGetValue(className, out var t)) throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
 			return t;
 		}
 
@@ -46,7 +51,7 @@ namespace UnityEngine
 		object Invoke(object on, BindingFlags flags, string method, object[] args)
 		{
 			var m = type.GetMethods(flags | BindingFlags.Public).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-			if (m == null) throw new Exception("java.lang.NoSuchMethodError: " + type.Name + "." + method);
+			if (m == null) throw new AndroidJavaException("java.lang.NoSuchMethodError: " + type.Name + "." + method);
 			return m.Invoke(on, args.Select(Unwrap).ToArray());
 		}
 
@@ -55,7 +60,7 @@ namespace UnityEngine
 			var f = type.GetField(name, flags | BindingFlags.Public);
 			if (f != null) return f.GetValue(on);
 			var p = type.GetProperty(name, flags | BindingFlags.Public);
-			if (p == null) throw new Exception("java.lang.NoSuchFieldError: " + type.Name + "." + name);
+			if (p == null) throw new AndroidJavaException("java.lang.NoSuchFieldError: " + type.Name + "." + name);
 			return p.GetValue(on);
 		}
 
