@@ -62,6 +62,7 @@ public class NTPClient : SingletonMonoBehaviour<NTPClient>
 				delegateFunc(NTPClient.NTPClientResult.Failure, 0, 0, 0, 0, 0, 0);
 			}
 		}
+		www.Dispose();
 	}
 
 	private IEnumerator ResponceCheckForTimeOutWWW(WWW www, float timeout)

@@ -380,6 +380,7 @@ public class TitleManager : MtSceneBase
 		{
 			_currentStatus = CurrentStatus.ERROR;
 		}
+		www.Dispose();
 
 		yield return null;
 	}
