@@ -81,9 +81,9 @@ public class Pause : MonoBehaviour {
 	}
 
 	public void PushPauseEnd (){
-		// Returns early while isPause is true, so it only runs before the open animation has
+		// Returns early while isPause is false, so it only runs after the open animation has
 		// completed.
-		if (isPause) {
+		if (!isPause) {
 			return;
 		}
 		SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE (CommonSE.SE_BTNPUSH);
