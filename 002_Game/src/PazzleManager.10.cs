@@ -721,7 +721,7 @@ public partial class PazzleManager : MonoBehaviour
 				int warpExitColumn = warpZoneSet.ExitIndex % 7;
 				for(int j = 0; j < fieldHeight; j++)
 				{
-					if(GetField(warpExitColumn + fieldHeight * j).IsRefillable() && GetPieceBase(warpExitColumn + fieldHeight * j) == null)
+					if(GetField(warpExitColumn + fieldWidth * j).IsRefillable() && GetPieceBase(warpExitColumn + fieldWidth * j) == null)
 					{
 						StartCoroutine(PieceRegenerateCoroutine(warpExitColumn));
 						return;
@@ -1038,15 +1038,21 @@ public partial class PazzleManager : MonoBehaviour
 	{
 		if(paused)
 		{
-			// Shows the BlackOut object while the app is paused and hides it on resume; flashDict
-			// must hold the "BlackOut" key or the lookup throws.
-			GameObject	blackOut = flashDict["BlackOut"];
-			blackOut.SetActive(true);
+			// Shows the BlackOut object while the app is paused and hides it on resume; nothing
+			// is done when flashDict does not hold the "BlackOut" key.
+			GameObject	blackOut;
+			if(flashDict.TryGetValue("BlackOut", out blackOut) && blackOut != null)
+			{
+				blackOut.SetActive(true);
+			}
 		}
 		else
 		{
-			GameObject	blackOut = flashDict["BlackOut"];
-			blackOut.SetActive(false);
+			GameObject	blackOut;
+			if(flashDict.TryGetValue("BlackOut", out blackOut) && blackOut != null)
+			{
+				blackOut.SetActive(false);
+			}
 		}
 	}
 
