@@ -392,8 +392,8 @@ public partial class PazzleManager : MonoBehaviour
         {
             // The flick check runs again on release, in case the pointer passed the threshold
             // between the last held frame and the release. It is skipped when a step was already
-            // accepted or rejected during the press.
-            if (!isTouchControl)
+            // accepted or rejected during the press, or while the skip dialog is open.
+            if (!isTouchControl && !inSkipDialog)
             {
                 float distance_x = Mathf.Abs(_startTapPos.x - Input.mousePosition.x);
                 float distance_y = Mathf.Abs(_startTapPos.y - Input.mousePosition.y);
