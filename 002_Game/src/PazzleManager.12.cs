@@ -161,7 +161,7 @@ public partial class PazzleManager : MonoBehaviour
 					this.impossibleSlippedThroughIndexList.Add(createIndex);
 				}
 
-				if (createIndex >= this.fieldHeight * (this.fieldHeight - 1))
+				if (createIndex >= this.fieldWidth * (this.fieldHeight - 1))
 				{// 最上段ならNullを登録しておく
 					this.finallyGeneratedPieceList.Add(null);
 				}
@@ -199,7 +199,7 @@ public partial class PazzleManager : MonoBehaviour
 						// and pushed 5 units along z.
 						foreach(StageData.WarpZoneSet warpzone in this.warpzoneList)
 						{
-							if(warpzone.EntranceIndex == y * fieldHeight + x)
+							if(warpzone.EntranceIndex == y * fieldWidth + x)
 							{
 								warp = NGUITools.AddChild(field.transform.FindChild("Background").gameObject, this.warpZone_In);
 
@@ -208,7 +208,7 @@ public partial class PazzleManager : MonoBehaviour
 								warp.transform.localPosition += new Vector3(0,0,5);
 							}
 
-							if(warpzone.ExitIndex == y * fieldHeight + x)
+							if(warpzone.ExitIndex == y * fieldWidth + x)
 							{
 								warp = NGUITools.AddChild(field.transform.FindChild("Background").gameObject, this.warpZone_Out);
 
@@ -222,7 +222,7 @@ public partial class PazzleManager : MonoBehaviour
 
 					PieceBase piece = null;
 					
-					if (createIndex >= this.fieldHeight * (this.fieldHeight - 1))
+					if (createIndex >= this.fieldWidth * (this.fieldHeight - 1))
 					{// 最上段なら配置対象として登録しておく
 						this.finallyGeneratedPieceList.Add(piece);
 					}
@@ -397,12 +397,12 @@ public partial class PazzleManager : MonoBehaviour
 									piece = null;
 								}
 								// CreateSpPiece limits the skill to one special piece: the first
-								// accepted cell gets a SecondImpact piece if
+								// accepted cell without a beam piece gets a SecondImpact piece if
 								// _impactImpactCountBySkill is positive, otherwise a DividePiece
 								// if _divideBlockCountbySkill is, and either way one skill stock
 								// is spent and SkillFlushOn is called. Once the flag is set, no
 								// further skill pieces are made.
-								if (_impactImpactCountBySkill > 0 && false == CreateSpPiece )
+								else if (_impactImpactCountBySkill > 0 && false == CreateSpPiece )
 								{
 									CreateSpPiece = true;
 									
@@ -458,7 +458,7 @@ public partial class PazzleManager : MonoBehaviour
 							// given to the exit sprite.
 							if (x + this.fieldWidth*y == warpZone.ExitIndex)
 							{
-								piece.gameObject.layer = 9;
+								this.pieces[this.pieces.Count - 1].gameObject.layer = 9;
 							}
 						}
 					}
