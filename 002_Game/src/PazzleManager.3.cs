@@ -82,7 +82,7 @@ public partial class PazzleManager : MonoBehaviour
                 }
 
                 //フィールド最上段は最初から落下用ピースにしておく
-                if (createIndex >= fieldHeight * (fieldHeight - 1))
+                if (createIndex >= fieldWidth * (fieldHeight - 1))
                 {
                     // A null slot is reserved in finallyGeneratedPieceList for each cell past this
                     // threshold.
@@ -123,7 +123,7 @@ public partial class PazzleManager : MonoBehaviour
                     {
                         // Both tests run for every warp set. When a cell matches an entrance and
                         // an exit, warp ends up holding the exit marker.
-                        if (warpzone.EntranceIndex == y * fieldHeight + x)
+                        if (warpzone.EntranceIndex == y * fieldWidth + x)
                         {
                             // The marker is parented to the field's "Background" child and pushed
                             // 5 units along z.
@@ -131,7 +131,7 @@ public partial class PazzleManager : MonoBehaviour
                             warp.layer = 5;
                             warp.transform.localPosition += new Vector3(0, 0, 5);
                         }
-                        if (warpzone.ExitIndex == y * fieldHeight + x)
+                        if (warpzone.ExitIndex == y * fieldWidth + x)
                         {
                             warp = NGUITools.AddChild(fieldObj.transform.FindChild("Background").gameObject, warpZone_Out);
                             warp.layer = 9;
@@ -143,7 +143,7 @@ public partial class PazzleManager : MonoBehaviour
                 PieceBase piece = null;
 
                 //フィールド最上段は最初から落下用ピースにしておく
-                if (createIndex >= fieldHeight * (fieldHeight - 1))
+                if (createIndex >= fieldWidth * (fieldHeight - 1))
                 {
                     finallyGeneratedPieceList.Add(piece);
                 }
@@ -310,7 +310,7 @@ public partial class PazzleManager : MonoBehaviour
                             // CreateSpPiece stops a second one in the same build. Impact is tested
                             // first, so it wins when both counts are positive, and each use takes
                             // one from SkillStockCount and flashes the icon.
-                            if (_impactImpactCountBySkill > 0 && !CreateSpPiece)
+                            if (piece != null && _impactImpactCountBySkill > 0 && !CreateSpPiece)
                             {
                                 CreateSpPiece = true;
                                 SkillIconManager.Instance.SkillStockCount--;
@@ -319,7 +319,7 @@ public partial class PazzleManager : MonoBehaviour
                                 Destroy(piece.gameObject);
                                 piece = null;
                             }
-                            else if (_divideBlockCountbySkill > 0 && !CreateSpPiece)
+                            else if (piece != null && _divideBlockCountbySkill > 0 && !CreateSpPiece)
                             {
                                 CreateSpPiece = true;
                                 SkillIconManager.Instance.SkillStockCount--;
@@ -351,7 +351,7 @@ public partial class PazzleManager : MonoBehaviour
                     {
                         if(warpzoneList.Count!=0)
                         {
-                        piece.gameObject.layer = 9;
+                        pieces[pieces.Count - 1].gameObject.layer = 9;
                         }
                     }
                 }
