@@ -504,6 +504,11 @@ public partial class PazzleManager : MonoBehaviour
 			{
 				field.FieldAllBreak(piece.gameObject);
 			}
+			// A special piece hits its field once.
+			if (field != null)
+			{
+				field.FieldBreak(piece.gameObject);
+			}
 			isExeBreakCallback = true;
 		}
 		else if (field != null && field.FieldBreak(piece.gameObject))
@@ -513,7 +518,7 @@ public partial class PazzleManager : MonoBehaviour
 		if (isExeBreakCallback)
 		{
 			//? フィールド上の塊連撃判定がTrueか個性ピースの時処理
-			if ((field != null && field.FieldBreak(piece.gameObject)) || piece.SpecialPieceType != SpecialPieceType.Normal)
+			if (isExeBreakCallback || piece.SpecialPieceType != SpecialPieceType.Normal)
 			{
 				//?個性ピースの被ダメなどの処理
 				if (piece.SpecialPieceType == SpecialPieceType.SecondImpact )
