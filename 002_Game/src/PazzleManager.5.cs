@@ -85,6 +85,41 @@ public partial class PazzleManager : MonoBehaviour {
 
             GameObject baseObject = baseObj.transform.FindChild("QuestGaugesAnchor/QuestGaugeNode1/Index/Piece(Clone)").gameObject;
             int askCount = 0;
+            for (int count = 0; count < 4; count++)
+            {
+                if (typeList[count] != 0)
+                {
+                    askCount++;
+                    switch (typeList[count])
+                    {
+                        //色ピース
+                        case (1):
+                            baseObject.transform.FindChild("PieceAttribute" + (count + 1)).GetComponent<UI2DSprite>().sprite2D = Resources.Load("Common/Textures/SubQuests/02_piece_" + (4 + idList[count]).ToString("00"), typeof(Sprite)) as Sprite;
+                            break;
+                        //飛行ピース
+                        case (2):
+                            baseObject.transform.FindChild("PieceAttribute" + (count + 1)).GetComponent<UI2DSprite>().sprite2D = Resources.Load("Common/Textures/SubQuests/02_piece_" + (idList[count]).ToString("00"), typeof(Sprite)) as Sprite;
+                            break;
+                        case (3):
+                            baseObject.transform.FindChild("PieceAttribute" + (count + 1)).GetComponent<UI2DSprite>().sprite2D = Resources.Load("Common/Textures/SubQuests/02_piece_" + (10 + idList[count]).ToString("00"), typeof(Sprite)) as Sprite;
+                            break;
+                    }
+
+                    int score_length = numList[count].ToString().Length;
+                    int digit = 1;
+                    for (int c = 1; c < score_length; c++)
+                    {
+                        digit *= 10;
+                    }
+                    score = numList[count];
+                    for (int c = 0; c < score_length; c++)
+                    {
+                        baseObject.transform.FindChild("PieceAttribute" + (count + 1) + "/ScoreNumberGrid/ScoreNumberBase" + (c + 1)).GetComponent<UISprite>().spriteName = "00_no_score_" + score / digit;
+                        score -= score / digit * digit;
+                        digit /= 10;
+                    }
+                }
+            }
             switch (askCount)
             {
                 case (1):
@@ -607,6 +642,7 @@ public partial class PazzleManager : MonoBehaviour {
 
         instance.transform.parent = this.piecesParent.transform; // スペシャルピースの親オブジェクト変更
         instance.transform.localPosition = originPiece.transform.localPosition;
+        instance.transform.localScale = new Vector3(80 * activeMag, 80 * activeMag, 1.0f);
         emblem.transform.parent = instance.gameObject.transform;  // スペシャルピースそのものの親オブジェクト変更
         // The emblem sits at local z -3, one unit further along z than a special piece's emblem at
         // -2.
