@@ -151,7 +151,7 @@ public partial class PazzleManager : MonoBehaviour
                     PieceBase pieceBase = GetPieceBase(array[j]);
                     // A four-run that contains an AT-field candidate creates no beam, leaving that
                     // cell to the AT-field piece.
-                    if (array.Length <= 4 && isATPiece(pieceBase))
+                    if (pieceBase != null && array.Length <= 4 && isATPiece(pieceBase))
                     {
                         num = -2;
                         break;
@@ -186,7 +186,7 @@ public partial class PazzleManager : MonoBehaviour
                             var diff = Mathf.Abs(array[0] - array[1]);
                             if (diff == 1)
                                 freeFallBeamPieceDir = BeamPiece.Direction.Vertical;
-                            else if (diff == fieldHeight)
+                            else if (diff == fieldWidth)
                                 freeFallBeamPieceDir = BeamPiece.Direction.Horizon;
                         }
                     }
@@ -444,7 +444,7 @@ public partial class PazzleManager : MonoBehaviour
             {
                 int pieceIndex = y * fieldWidth + x;
                 Field field = GetField(pieceIndex);
-                PieceBase newPiece = this.pieces[x + y * fieldHeight];
+                PieceBase newPiece = this.pieces[x + y * fieldWidth];
                 if (newPiece == null)
                 {
                     continue;
@@ -533,13 +533,14 @@ public partial class PazzleManager : MonoBehaviour
             if (pieceRegenerateQueueList[i].Count > 0)
             {
                 i = 0;
+                yield return null;
             }
             else
             {
                 i++;
             }
         }
-        while (i == fieldWidth - 1);
+        while (i < fieldWidth);
         yield return StartCoroutine(PieceDiagonalSlipCheck());
         yield break;
     }
@@ -611,8 +612,8 @@ public partial class PazzleManager : MonoBehaviour
                 // cell above is empty or blocking and has a blocker in its column.
                 if (GetPieceBase(currentIndex) == null && GetField(currentIndex).IsRefillable())
                 {
-                    int upperIndex = currentIndex + fieldHeight;
-                    if (upperIndex < fieldHeight * fieldHeight && (GetPieceBase(upperIndex) == null || !GetField(upperIndex).IsSlippedThroughFallenPiece()) && HasBlockedPiece(upperIndex))
+                    int upperIndex = currentIndex + fieldWidth;
+                    if (upperIndex < fieldWidth * fieldHeight && (GetPieceBase(upperIndex) == null || !GetField(upperIndex).IsSlippedThroughFallenPiece()) && HasBlockedPiece(upperIndex))
                     {
                         // flag true tries the left neighbour of the upper cell and false the right
                         // one. Indices outside that row are rejected, so a slip never wraps into
