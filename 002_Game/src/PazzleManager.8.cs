@@ -654,7 +654,7 @@ public partial class PazzleManager : MonoBehaviour {
 
 			yield return null;
 		}
-		while (true) {
+		while (0 < gameClearCounter) {
 			if (setResultBeamPieceWaitTime >= 0.1f) {
 				gameClearCounter--;
 				yield return new WaitForSeconds(setResultBeamPieceWaitTime);
