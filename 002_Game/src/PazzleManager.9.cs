@@ -584,8 +584,15 @@ public partial class PazzleManager : MonoBehaviour
 					
 					// A random one of those tied groups becomes the target attribute for the
 					// Impact break.
+					if (targetAttrList.Count == 0) {
+						targetAttrList = orderPieceAttrDic.ToList();
+					}
 					ListValueShuffle(ref targetAttrList);
-					PieceBreak(piece, targetAttrList.First().Key);
+					if (targetAttrList.Count > 0) {
+						PieceBreak(piece, targetAttrList.First().Key);
+					} else {
+						PieceBreak(piece);
+					}
 				} else {
 					PieceBreak(piece);
 				}
