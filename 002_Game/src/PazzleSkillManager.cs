@@ -6,12 +6,12 @@ public class PazzleSkillManager : Singleton<PazzleSkillManager>
 	/// Skill ids for the special skills; they match the type numbers checked in the
 	/// Get...BySpecialSkill methods and the OshimatsuNum values in GetOshimatsuSkillValue.
 	/// </summary>
-	public static int ExtendTime;
-	public static int DoubleScore = 1;
-	public static int HintDuration = 2;
-	public static int AllClearBomb = 3;
-	public static int TwoColorBlock = 4;
-	public static int LastBonus = 5;
+	public static int ExtendTime = 1;
+	public static int DoubleScore = 2;
+	public static int HintDuration = 3;
+	public static int AllClearBomb = 4;
+	public static int TwoColorBlock = 5;
+	public static int LastBonus = 6;
 
 	/// <summary>
 	/// Score-up table indexed as [skill type, row, degree]; the last index is the 0..2 degree that
