@@ -230,7 +230,7 @@ public class PreviewBonusOshimatsu : MonoBehaviour
 		movieTelop.gameObject.SetActive( true );
 		
 		// Rarities 2 to 4 map to index 0 to 2 and Display1 to Display3. Any other rarity keeps
-		// index 0 with no wipe label, so the wait for crtLabel never ends.
+		// index 0 with no wipe label, so the wait for crtLabel is skipped.
 		if(data.rarity == 2){
 			index = 0;
 			movieBack.movieClip.gotoAndPlay( "Display1" );
@@ -290,7 +290,7 @@ public class PreviewBonusOshimatsu : MonoBehaviour
 		charaName.MakePixelPerfect();
 		
 		// ワイプが終了するまで待機
-		while( movieTelop.movieClip.currentLabel != crtLabel  )
+		while( !string.IsNullOrEmpty( crtLabel ) && movieTelop.movieClip.currentLabel != crtLabel  )
 		{
 			yield return null;
 		}

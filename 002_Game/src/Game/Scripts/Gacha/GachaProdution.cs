@@ -380,7 +380,7 @@ namespace Game.Scripts.Gacha
 			int index = 0;
 
 			// Only rarities 2-4 pick a display clip; any other value leaves index 0 and crtLabel
-			// empty, so the wait on the telop label below would not end.
+			// empty, so the wait on the telop label below is skipped.
 			if (data.rarity == 2)
 			{
 				index = 0;
@@ -445,7 +445,7 @@ namespace Game.Scripts.Gacha
 			charaName.text = data.name;
 			charaName.MakePixelPerfect();
 
-			while (movieTelop.movieClip.currentLabel != crtLabel)
+			while (!string.IsNullOrEmpty(crtLabel) && movieTelop.movieClip.currentLabel != crtLabel)
 				yield return null;
 
 			bool ticket_flg = false;

@@ -287,8 +287,8 @@ namespace Game.Scripts.Common.Objects
 
             int index = 0;
             string crtLabel = String.Empty;
-            // Rarity values outside 2 to 4 keep index 0 and an empty crtLabel. The wait on the
-            // telop label further down then only ends if the clip reports an empty label.
+            // Rarity values outside 2 to 4 keep index 0 and an empty crtLabel, which skips the wait
+            // on the telop label further down.
             if (_nowOsomatsu.rarity == (int)RankNum.Rare + 2)
             {
                 index = 0;
@@ -379,7 +379,7 @@ namespace Game.Scripts.Common.Objects
             _characterNameLabel.MakePixelPerfect();
 
             // The OK button appears only after the rarity telop reaches its end label.
-            while (_rareTelopMc.movieClip.currentLabel != crtLabel)
+            while (!String.IsNullOrEmpty(crtLabel) && _rareTelopMc.movieClip.currentLabel != crtLabel)
             {
                 yield return new WaitForEndOfFrame();
             }
