@@ -48,6 +48,12 @@ namespace pumpkin.display
 			return child;
 		}
 
+		public virtual DisplayObject removeChild(DisplayObject child)
+		{
+			if (child != null && children.Remove(child)) child.parent = null;
+			return child;
+		}
+
 		/// <summary>The child at index, or null when the index is out of range.</summary>
 		public DisplayObject getChildAt(int index) { return index >= 0 && index < children.Count ? children[index] : null; }
 		public T getChildAt<T>(int index) where T : DisplayObject { return getChildAt(index) as T; }

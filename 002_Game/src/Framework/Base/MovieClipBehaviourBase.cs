@@ -185,20 +185,30 @@ namespace Framework.Base
 			// A null or empty URL is ignored and keeps the previous callback, URL and clip.
 			if (url == null || url == string.Empty) return;
 			
+			if (_wwwMovieClip != null) {
+				movieClip.removeChild(_wwwMovieClip);
+				if (_updateUseCount(_url, false) <= 0) {
+					_wwwMovieClip.unload();
+				}
+			}
+			
 			_mcbbCallback = callback;
 		
 			_url = url;
 			
 			_useExternalSwf = true;
 			_wwwMovieClip = new WWWMovieClip(url ,mcName);
+			WWWMovieClip loadingClip = _wwwMovieClip;
 			
 			
 			movieClip.addChild(_wwwMovieClip);
 			_wwwMovieClip.addEventListener(ErrorEvent.ERROR , (e)=>{
+				if (loadingClip != _wwwMovieClip) return;
 				DispatchEvent(MCBBEvent.LOAD_ERROR);
 			});
 			
 			_wwwMovieClip.addEventListener(CEvent.COMPLETE , (e)=>{
+				if (loadingClip != _wwwMovieClip) return;
 				// The count only grows on success, so only completed loads keep the clip alive for
 				// other instances.
 				_updateUseCount(_url , true);
