@@ -32,6 +32,17 @@ namespace Qualaro.Unity.Display.Pager
                 _pagerItem.gameObject.SetActive(false);
                 return;
             }
+            _pagerItem.gameObject.SetActive(true);
+            if (_pagers != null)
+            {
+                for (int j = 1; j < _pagers.Count; j++)
+                {
+                    Destroy(_pagers[j].gameObject);
+                }
+                Vector3 p = _pagerItem.transform.localPosition;
+                float back = (_pagers.Count - 1) * _interval / 2;
+                _pagerItem.transform.localPosition = _arrancegement == Arrancegement.Horizontal ? new Vector3(p.x + back, p.y, p.z) : new Vector3(p.x, p.y + back, p.z);
+            }
             _pagers = new List<QUALARO_PagerItem>();
             Vector3 defVec = _pagerItem.transform.localPosition;
             // Centres the dots on the template's original position. Example: max 3, interval 20
