@@ -77,11 +77,12 @@ namespace Qualaro.Unity.Media
         public void AddAudio(string key, AudioClip clip, bool retain = false)
         {
             // A new AudioData and AudioSource are always created; an existing entry with the same
-            // key is replaced without being destroyed.
+            // key is destroyed and replaced.
             QUALARO_AudioData audioData = new QUALARO_AudioData(this, key, clip);
             audioData.retain = retain;
             if (this._audios.ContainsKey(key))
             {
+                this._audios[key].Destroy();
                 this._audios[key] = audioData;
             }
             else
