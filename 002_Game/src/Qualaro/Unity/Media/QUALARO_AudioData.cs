@@ -108,21 +108,22 @@ namespace Qualaro.Unity.Media
 
         protected System.Collections.IEnumerator _PlayInternal ()
         {
+            QUALARO_AudioDelegate callback = this._callback;
             this._source.Play();
 
-            if (this._callback != null) {
-                this._callback.Invoke (QUALARO_AudioEventType.PLAY, this);
+            if (callback != null) {
+                callback.Invoke (QUALARO_AudioEventType.PLAY, this);
             }
 
             // Polled once per frame; ENDED fires when isPlaying turns false, whether the clip
             // finished or Stop was called.
-            while( this._source.isPlaying == true)
+            while( this._source != null && this._source.isPlaying == true)
             {
                 yield return new WaitForEndOfFrame();
             }
 
-            if (this._callback != null) {
-                this._callback.Invoke (QUALARO_AudioEventType.ENDED, this);
+            if (callback != null) {
+                callback.Invoke (QUALARO_AudioEventType.ENDED, this);
             }
 
             yield return null;
