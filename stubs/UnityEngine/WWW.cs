@@ -83,6 +83,7 @@ namespace UnityEngine
 		public string error { get { return isDone ? _error : null; } }
 		public byte[] bytes { get { return isDone ? _bytes : new byte[0]; } }
 		public int size { get { return bytes.Length; } }
+		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
 		public Texture2D texture

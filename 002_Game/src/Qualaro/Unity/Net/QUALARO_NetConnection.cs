@@ -245,15 +245,15 @@ namespace Qualaro.Unity.Net
 						param += "&";
 					}
 
-	                // Keys and values are appended without URL escaping.
-	                param += kv.Key + "=" + kv.Value;
+	                // Keys and values are URL escaped before they are appended.
+	                param += WWW.EscapeURL(kv.Key) + "=" + WWW.EscapeURL(kv.Value);
 	            }
 				
-				// The query is appended to the stored URL itself, so a repeated Request on the
-				// same object adds a second query string.
-				_url += "?" + param;
+				// The query is appended to a copy of the stored URL, so a repeated Request on the
+				// same object builds the same query string again.
+				string requestUrl = _url + "?" + param;
 
-				_www = new WWW(_url, null, _headers);
+				_www = new WWW(requestUrl, null, _headers);
 			}
 
 			// Waits until the download completes or the timeout disposes it.
