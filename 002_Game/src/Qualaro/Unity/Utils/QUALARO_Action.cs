@@ -13,6 +13,10 @@ namespace Qualaro.Unity.Utils
 		/// </summary>
 		static MonoBehaviour _monoBehaviour;
 
+		private class CoroutineHost : MonoBehaviour
+		{
+		}
+
 		private static MonoBehaviour GetActionObjct()
 		{
 			if (_monoBehaviour == null)
@@ -21,7 +25,7 @@ namespace Qualaro.Unity.Utils
 				// Kept across scene loads so pending delays still fire after a scene change.
 				GameObject.DontDestroyOnLoad(go);
 
-				_monoBehaviour = go.AddComponent<MonoBehaviour>();
+				_monoBehaviour = go.AddComponent<CoroutineHost>();
 			}
 
 			return _monoBehaviour;
