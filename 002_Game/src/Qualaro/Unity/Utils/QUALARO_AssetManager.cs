@@ -123,8 +123,9 @@ namespace Qualaro.Unity.Utils
 						Debug.LogError("ASSETS_INFO_PATH => " + ASSETS_INFO_PATH);
 						if (!ExistsOnLocal(ASSETS_INFO_PATH)) {
 							Debug.LogError("ローカルにassets_info.jsonが存在しない");
-							am._CheckFiles("{\"version\":\"0.0.0\", \"assets\":{}}", target1.www.text);
-							_SaveFile(ASSETS_INFO_PATH, target1.www);
+							if (am._CheckFiles("{\"version\":\"0.0.0\", \"assets\":{}}", target1.www.text)) {
+								_SaveFile(ASSETS_INFO_PATH, target1.www);
+							}
 						}
 						else
 						{
@@ -143,8 +144,9 @@ namespace Qualaro.Unity.Utils
 								
 								Debug.LogError(">>" + target2.isSuccess);
 								if (target2.isSuccess) {
-									am._CheckFiles(target2.www.text, target1.www.text);
-									_SaveFile(ASSETS_INFO_PATH, target1.www);
+									if (am._CheckFiles(target2.www.text, target1.www.text)) {
+										_SaveFile(ASSETS_INFO_PATH, target1.www);
+									}
 								}
 								else if (target2.isFailure) {
 									am.DispatchErrorEvent();
@@ -162,8 +164,16 @@ namespace Qualaro.Unity.Utils
 
 		public bool _CheckFiles(string localJson, string remoteJson)
 		{
-			JsonData jdl = JsonMapper.ToObject(localJson);
-			JsonData jdr = JsonMapper.ToObject(remoteJson);
+			JsonData jdl;
+			JsonData jdr;
+			try {
+				jdl = JsonMapper.ToObject(localJson);
+				jdr = JsonMapper.ToObject(remoteJson);
+			}
+			catch (JsonException) {
+				DispatchErrorEvent();
+				return false;
+			}
 			
 			if (!jdl.Keys.Contains("version") || !jdr.Keys.Contains("version")
 				|| !jdl.Keys.Contains("assets") || !jdr.Keys.Contains("assets")) {
@@ -304,6 +314,7 @@ namespace Qualaro.Unity.Utils
 							_failedCount++;
 							
 							if (_failedCount >= 5) {
+								_failedCount = 0;
 								DispatchErrorEvent();
 							}
 							else {
