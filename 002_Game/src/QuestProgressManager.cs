@@ -143,7 +143,7 @@ public class QuestProgressManager : MonoBehaviour
 							for (int m = 0; m < debugCheck; m++)
 							{
 								Debug.Log ("PieceAttribute" + (i + 1) +"/ScoreNumberGrid/ScoreNumberBase" + (m +1));
-								PieceObject.transform.FindChild("PieceAttribute" + (i + 1) +"/ScoreNumberGrid/ScoreNumberBase" + (m +1)).GetComponent<UISprite>().spriteName = "00_no_score_" + (numberGoal[i] / rate);
+								PieceObject.transform.FindChild("PieceAttribute" + (i + 1) +"/ScoreNumberGrid/ScoreNumberBase" + (m +1)).GetComponent<UISprite>().spriteName = "00_no_score_" + ((numberGoal[i] / rate) % 10);
 								rate /= 10;
 							}
 						}
