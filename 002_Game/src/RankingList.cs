@@ -288,7 +288,7 @@ public class RankingList : Framework.Base.MonoBehaviourBase
             friendGrid.enabled = true;
             yield return new WaitForSeconds(1f);
             tm = friendLowerPart.transform;
-            gridHeight = -(this.friendGrid.cellHeight * friendListObject.childCount - 1);
+            gridHeight = -(this.friendGrid.cellHeight * (friendListObject.childCount - 1));
             friendLowerPart.transform.localPosition = new Vector3(tm.localPosition.x, gridHeight, tm.localPosition.z);
         friendLowerPart.SetActive(true);
         // checkFlag is cleared only after the wait, so every request in that second is ignored.
@@ -337,7 +337,7 @@ public class RankingList : Framework.Base.MonoBehaviourBase
             this.playerGrid.enabled = true;
             yield return new WaitForSeconds(1f);
             tm = playerLowerPart.transform;
-            gridHeight = -(playerGrid.cellHeight * playerListObject.childCount - 1);
+            gridHeight = -(playerGrid.cellHeight * (playerListObject.childCount - 1));
             playerLowerPart.transform.localPosition = new Vector3(tm.localPosition.x, gridHeight, tm.localPosition.z);
         playerLowerPart.SetActive(true);
         this.nowPlayerListNum++;
