@@ -50,7 +50,8 @@ public class SceneLoadManager : SingletonMonoBehaviour<SceneLoadManager>
 
 	/// <summary>
 	/// Set by LoadStart and cleared only when the new scene is allowed to activate (or on the
-	/// UNITY_FREE path), so any second LoadStart during a transition is ignored.
+	/// UNITY_FREE path, or when the target scene is already loaded), so any second LoadStart
+	/// during a transition is ignored.
 	/// </summary>
 	bool LoadFlag = false;
 
@@ -299,8 +300,9 @@ public class SceneLoadManager : SingletonMonoBehaviour<SceneLoadManager>
 
 	public IEnumerator LoadAnim(string scenename)
 	{
-		// Returning here leaves LoadFlag set, so later LoadStart calls are ignored.
+		// Returning here clears LoadFlag, so later LoadStart calls are still accepted.
 		if (Application.loadedLevelName == scenename && _isSameReturn) {
+			LoadFlag = false;
 			yield break;
 		}
 		// The collider blocks input for the whole transition; it is switched off only after
