@@ -9,7 +9,7 @@ public class ShitoObject : MonoBehaviour
 	/// <summary>
 	/// Stays false while an async load is pending and after DestroyController clears nothing here.
 	/// </summary>
-	public bool IsControllerLoaded { get { return animator.runtimeAnimatorController != null; } }
+	public bool IsControllerLoaded { get { return animator != null && animator.runtimeAnimatorController != null; } }
 	ResourceRequest request;
 
 	#region MonoBehaviour methods
