@@ -111,7 +111,17 @@ public class SkillIconManager : SingletonMonoBehaviour<SkillIconManager> {
     {
 		// Guards setter calls made before Initialize has picked a window.
 		if(MainSkillWindow != null)
-	        MainSkillWindow.transform.Find("SkillCount_Label").GetComponent<UILabel>().text = SkillStockCount.ToString();
+		{
+			string countText = SkillStockCount.ToString();
+			if (MainSkillWindow == SkillWindow_Time)
+			{
+				//チョロ松は図柄フラッシュの時間補正
+				if (PazzleResultManager.Instance._oshimatsuTypeNoForResource == (int)PAZZLE_SKILL_TYPE.DOUBLE_POINT)
+					countText = (3+SkillStockCount).ToString();
+				countText += "秒";
+			}
+	        MainSkillWindow.transform.Find("SkillCount_Label").GetComponent<UILabel>().text = countText;
+		}
     }
 
 	//発動演出表示
