@@ -394,7 +394,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
             case animationtype.Expcut:
                 // Both branches start the item close-out. Only the second waits in ExpcutAnim for
                 // the shrink tween; the first goes to End in the same frame.
-                if(!_useSpecialBlockByItem)
+                if(!ItemEffect.activeSelf)
                 {
                     // OffItemCutIn returns at once when no item cut-in was ever shown, so this is
                     // harmless on the path with no items.
