@@ -148,7 +148,7 @@ public class SubQuestMixGauge : QuestProgressGaugeBase {
 				digitMaxNumber *= 10;
 			}
 
-			if(subQuestInfo.Counter == 9 && totalDeleteNumCount >= 1)
+			if((subQuestInfo.Counter + 1).ToString().Length > digitMax && totalDeleteNumCount >= 1)
 			{
 				Destroy(subObj[i].transform.FindChild("ScoreNumberGrid/ScoreNumberBase" + (digitMax + 1).ToString()).gameObject);
 			}
