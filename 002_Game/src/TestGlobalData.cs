@@ -482,9 +482,10 @@ public class TestGlobalData : Singleton<TestGlobalData>
 			for (int i = 1; i <= 400; ++i) {
 				SaveIsGetYuruball(i, false);
 			}
-			// HighScores is replaced but not saved here; the stored scores key keeps its old JSON
-			// until SaveHighScoreData runs.
+			// HighScores is replaced and saved here, so the stored scores key holds the empty JSON
+			// from now on.
 			HighScores = new Dictionary<string, int>();
+			SaveHighScoreData();
 			
 			// The setter writes 0 to PlayerPrefs, but the getter always returns 1, so StageID
 			// reads as 1 whatever was stored.
