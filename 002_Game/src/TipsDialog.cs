@@ -228,7 +228,7 @@ public class TipsDialog : SingletonMonoBehaviour<TipsDialog>{
 	//
 	public void OnNotifyAlertDialogClose(int index)
     {
-        GameObject eventhandlerobject = GameObject.Find("EventHandlerObject");
+        GameObject eventhandlerobject = GameObject.Find("TipsEventHandlerObject");
         // Kept so the CLOSED stage can pass the same button index, since the effect-finished
         // notice carries none.
         _resultIndex = index;   // callbackで使えるindexとして参照できるものなので、いる。
