@@ -21,6 +21,11 @@ public class UniYurushitoDynamic : MonoBehaviour
 
 	private string labelnum;
 
+	private int pIdlingWatch;
+	private int loopWatch;
+	private int mIdlingWatch;
+	private int stopWatch;
+
 	/// <summary>
 	/// Must be called before any other method, because every animation call goes through
 	/// AnimationMC, which is only set here.
@@ -53,7 +58,7 @@ public class UniYurushitoDynamic : MonoBehaviour
 	//この名前のラベルの状態か確認する
 	public bool NowLabelCheck( string labelname )
 	{
-		Debug.LogError("NowLabelCheck:" + YurushitoMC.currentLabel);
+		Debug.Log("NowLabelCheck:" + AnimationMC.currentLabel);
 		if ( AnimationMC.currentLabel == labelname ) {
 			return true;
 		}
@@ -77,10 +82,11 @@ public class UniYurushitoDynamic : MonoBehaviour
 	/// <param name="label">Label.</param>
 	IEnumerator End_P_Idling(string label)
 	{
+		int watch = ++pIdlingWatch;
 		if(YurushitoMC == null){
 			YurushitoMC = AnimationMC.getChildByName("Yurushito") as MovieClip;
 		}
-		while (true) {
+		while (watch == pIdlingWatch) {
 			if ( YurushitoMC.currentLabel == label ) {
 				P_Idling();
 				yield break;
@@ -96,10 +102,11 @@ public class UniYurushitoDynamic : MonoBehaviour
 	/// <param name="label">Label.</param>
 	IEnumerator End_M_Idling(string label)
 	{
+		int watch = ++mIdlingWatch;
 		if(YurushitoMC == null){
 			YurushitoMC = AnimationMC.getChildByName("Yurushito") as MovieClip;
 		}
-		while (true) {
+		while (watch == mIdlingWatch) {
 			if ( YurushitoMC.currentLabel == label ) {
 				M_Idling();
 				yield break;
@@ -114,10 +121,11 @@ public class UniYurushitoDynamic : MonoBehaviour
 	/// <returns>The loop.</returns>
 	IEnumerator EndLoop()
 	{
+		int watch = ++loopWatch;
 		if(YurushitoMC == null){
 			YurushitoMC = AnimationMC.getChildByName("Yurushito") as MovieClip;
 		}
-		while ( YurushitoMC.currentLabel != null ) {
+		while ( watch == loopWatch && YurushitoMC.currentLabel != null ) {
 			if ( YurushitoMC.currentLabel == "Loop_end" ) {
 				YurushitoMC.gotoAndPlay("Loop");
 				yield return null;
@@ -134,10 +142,11 @@ public class UniYurushitoDynamic : MonoBehaviour
 	/// <param name="label">Label.</param>
 	IEnumerator EndStop(string label)
 	{
+		int watch = ++stopWatch;
 		if(YurushitoMC == null){
 			YurushitoMC = AnimationMC.getChildByName("Yurushito") as MovieClip;
 		}
-		while (true) {
+		while (watch == stopWatch) {
 			if (YurushitoMC.currentLabel == label ) {
 				YurushitoMC.stop();
 				yield break;
