@@ -80,15 +80,20 @@ public class VersionRepositories : MonoBehaviour
             }
             else
             {
-                // An empty body leaves the status at IN_CONNECTING rather than setting ERROR or
-                // SUCCESS, so callers polling GetStatus keep waiting.
+                // An empty body is treated as an error.
                 if (www.text.Length > 0)
                 {
                     this._versionString = www.text;
                     this._currentStatus = CurrentStatus.SUCCESS;
                 }
+                else
+                {
+                    this._currentStatus = CurrentStatus.ERROR;
+                }
             }
         }
+
+        www.Dispose();
     }
 
     private IEnumerator ResponceCheckForTimeOutWWW(WWW www, float timeout)
