@@ -46,6 +46,7 @@ public class FriendDetial : MonoBehaviourBase
     GameObject backObj;
 
     bool isEnded;
+    int hiddenVersion;
 
     IdPetitionDialog parent;
     
@@ -160,10 +161,13 @@ public class FriendDetial : MonoBehaviourBase
     }
     
     public void Hidden(bool flag, System.Action callback = null) {
+        int version = ++hiddenVersion;
         if (flag) {
             // isEnded resets only when the delayed show fires, 0.2 s after the call.
             CustomAction.Instance.CallWaitForSeconds(0.2f, () => {
-                transform.localPosition = new Vector3(0, 0);
+                if (version == hiddenVersion) {
+                    transform.localPosition = new Vector3(0, 0);
+                }
                 isEnded = false;
                 if(callback != null)
                 {
@@ -182,8 +186,7 @@ public class FriendDetial : MonoBehaviourBase
         case "OKBtn":
             if (type == dialogType.REQUEST)
             {
-                // Only REQUEST and CANCEL are guarded by isEnded; REMOVE can be sent again on each
-                // tap.
+                // Every button that sends a request is guarded by isEnded.
                 if(isEnded) return;
 
                 isEnded = true;
@@ -217,6 +220,9 @@ public class FriendDetial : MonoBehaviourBase
             }
             else if(type == dialogType.REMOVE)
             {
+                if(isEnded) return;
+
+                isEnded = true;
                 API.ExecFriend (delegate (API.Result result, LitJson.JsonData data) {
                     detialCallBack(delegate() {
                         Hidden(false);
@@ -248,6 +254,9 @@ public class FriendDetial : MonoBehaviourBase
             }
             break;
         case "ApprovalBtn":
+            if(isEnded) return;
+
+            isEnded = true;
             // On a failed result the dialog is still closed but no message is shown.
             API.ExecFriend (delegate (API.Result result, LitJson.JsonData data) {
                 detialCallBack(delegate() {
@@ -279,6 +288,9 @@ public class FriendDetial : MonoBehaviourBase
             }, playerId, API.ExecFriendType.APPROVAL);
             break;
         case "DenialBtn":
+            if(isEnded) return;
+
+            isEnded = true;
             API.ExecFriend (delegate (API.Result result, LitJson.JsonData data) {
                 detialCallBack(delegate() {
                     Hidden(false);
