@@ -1,5 +1,5 @@
 // Stand-in for the in-app billing service that the player activity hands out (getService) and
-// 002_Game/src/User/Iab/IabService.cs drives. It answers UNPAID: setup succeeds and the inventory is empty, but every
+// src/User/Iab/IabService.cs drives. It answers UNPAID: setup succeeds and the inventory is empty, but every
 // purchase flow finishes as cancelled by the user, so nothing is ever bought, owned or consumed. Only code among the
 // tests sets Paid, to follow a bought item through its consume to the game's receipt check.
 using UnityEngine;

@@ -1,5 +1,5 @@
 /* Stand-in for the game's native plugin, the functions linked into the player under "__Internal" that
- * 001_part/src/BindAdTool.cs binds and PluginManager reaches: web view, clipboard, banners, store page, app version,
+ * src/BindAdTool.cs binds and PluginManager reaches: web view, clipboard, banners, store page, app version,
  * TapJoy and the native downloaders. Each call that asks for something outside the program is reported to managed
  * code through the recorder that Natives.cs registers; the answers are plain: nothing is downloaded, no TapJoy
  * amount is earned. Strings handed back are malloc'ed, as the .NET marshaller frees them. */
