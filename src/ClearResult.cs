@@ -85,14 +85,14 @@ public class ClearResult : DialogBase
             int ib = Singleton<PazzleResultManager>.Instance._scoreByitemBonus;
             int ts = Singleton<PazzleResultManager>.Instance._resultScore;
             int hs = Singleton<PazzleResultManager>.Instance._bestScore;
-            bool ne = false;
+            bool isNewBest = false;
             // The best-score line shows the higher of the stored best and this run's score, and
             // only a strictly higher score switches the telop to "NewScore". An equal score keeps
             // the plain "Score" telop.
             if (hs < this.score)
             {
                 hs = this.score;
-                ne = true;
+                isNewBest = true;
             }
             int sr2 = Singleton<PazzleResultManager>.Instance._rankBonus;
             int ob2 = Singleton<PazzleResultManager>.Instance._oshimatsuBonus;
@@ -116,7 +116,7 @@ public class ClearResult : DialogBase
             }
             GameObject.Find("ClearResultDialogOshimatsu(Clone)/Camera/Root/Background").GetComponent<UniResultDialog>().Display();
             GameObject.Find("ClearResultDialogOshimatsu(Clone)/Camera/Root/Background").GetComponent<UniResultDialog>().SetOshimatsu(Singleton<PazzleResultManager>.Instance._oshimatsuTypeNoForResource);
-            if (ne)
+            if (isNewBest)
             {
                 GameObject.Find("ClearResultDialogOshimatsu(Clone)/Camera/Root/Background").GetComponent<UniResultDialog>().Telop("NewScore");
             }

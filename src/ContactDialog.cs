@@ -35,7 +35,7 @@ public class ContactDialog : DialogBase
         GameObject window = detialRoot.transform.Find("WindowBase").gameObject;
         detialObj = window.gameObject;
         windowBase = detialObj.GetComponent<Framework.Objects.WindowBase>();
-        GameObject cameraObj = window.transform.Find("Camera").transform.Find("ContentRoot").gameObject;
+        GameObject contentRoot = window.transform.Find("Camera").transform.Find("ContentRoot").gameObject;
         this.Hidden(false);
     }
 

@@ -30,11 +30,11 @@ public class FriendListDialog : DialogBase
         detialObj = window.gameObject;
         windowBase = detialObj.GetComponent<Framework.Objects.WindowBase>();
 		
-        GameObject cameraObj = window.transform.Find("Camera").transform.Find("ContentRoot").gameObject;
-		if(cameraObj.transform.Find("Panel_FriendDetial").gameObject.GetComponent<FriendDetial>() == null){
-			friendDetial = cameraObj.transform.Find("Panel_FriendDetial").gameObject.AddComponent<FriendDetial>();
+        GameObject contentRoot = window.transform.Find("Camera").transform.Find("ContentRoot").gameObject;
+		if(contentRoot.transform.Find("Panel_FriendDetial").gameObject.GetComponent<FriendDetial>() == null){
+			friendDetial = contentRoot.transform.Find("Panel_FriendDetial").gameObject.AddComponent<FriendDetial>();
 		}else{
-			friendDetial = cameraObj.transform.Find("Panel_FriendDetial").gameObject.GetComponent<FriendDetial>();
+			friendDetial = contentRoot.transform.Find("Panel_FriendDetial").gameObject.GetComponent<FriendDetial>();
 		}
 		friendDetial.Init();
 		panelFriendList = this.transform.Find("FriendList").gameObject;

@@ -200,10 +200,10 @@ public class HeaderFooterManager : MonoBehaviour {
         {
             var width = root.manualWidth;
             var height = root.manualHeight;
-            float iphoneHeight = height/2f;
-            float ved = iphoneHeight-480*(float)width/640;
-            headerObject.transform.localPosition = new Vector3(0,ved,999);
-            footerObject.transform.localPosition = new Vector3(0,-1*ved,999);
+            float halfHeight = height/2f;
+            float edgeY = halfHeight-480*(float)width/640;
+            headerObject.transform.localPosition = new Vector3(0,edgeY,999);
+            footerObject.transform.localPosition = new Vector3(0,-1*edgeY,999);
         }
     }
 

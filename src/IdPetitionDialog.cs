@@ -31,7 +31,7 @@ public class IdPetitionDialog : DialogBase
         GameObject window = detialRoot.transform.Find("WindowBase").gameObject;
         detialObj = window.gameObject;
         windowBase = detialObj.GetComponent<Framework.Objects.WindowBase>();
-        GameObject cameraObj = window.transform.Find("Camera").transform.Find("ContentRoot").gameObject;
+        GameObject contentRoot = window.transform.Find("Camera").transform.Find("ContentRoot").gameObject;
         player = Singleton<PlayerRepositories>.Instance.GetMyPlayerInfo(false);
         userIdLabel = transform.Find("UserLabel").GetComponent<UILabel>();
         userIdLabel.text = player.playerId.ToString();
@@ -57,13 +57,13 @@ public class IdPetitionDialog : DialogBase
             }
         }
 
-        if (cameraObj.transform.Find("Panel_FriendDetial").gameObject.GetComponent<FriendDetial>() == null)
+        if (contentRoot.transform.Find("Panel_FriendDetial").gameObject.GetComponent<FriendDetial>() == null)
 		{
-			friendDetial = cameraObj.transform.Find("Panel_FriendDetial").gameObject.AddComponent<FriendDetial>();
+			friendDetial = contentRoot.transform.Find("Panel_FriendDetial").gameObject.AddComponent<FriendDetial>();
 		}
 		else
 		{
-			friendDetial = cameraObj.transform.Find("Panel_FriendDetial").gameObject.GetComponent<FriendDetial>();
+			friendDetial = contentRoot.transform.Find("Panel_FriendDetial").gameObject.GetComponent<FriendDetial>();
 		}
 		friendDetial.setLabel("このユーザーにフレンド申請を送ります。\n本当によろしいですか？");
         friendDetial.setIdPetitionDialog(this);

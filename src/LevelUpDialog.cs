@@ -284,9 +284,9 @@ public class LevelUpDialog : DialogBase {
 		TweenAlpha.Begin(Halo,1,0);
 		// DeleteHalo is reached by name through NGUI's EventDelegate, so renaming that method
 		// breaks this call, and the halo is passed as its first parameter.
-		var tWee = new EventDelegate(this, "DeleteHalo");
-		tWee.parameters[0].obj = Halo;
-		Halo.GetComponent<TweenAlpha>().onFinished.Add(tWee);
+		var deleteHalo = new EventDelegate(this, "DeleteHalo");
+		deleteHalo.parameters[0].obj = Halo;
+		Halo.GetComponent<TweenAlpha>().onFinished.Add(deleteHalo);
 		if(_isGetYuruball){
 			StartCoroutine(this.OpenYuruBallDialog(false));
 		}else{

@@ -119,18 +119,18 @@ public class NoLife : DialogBase
     		myTween.style = UITweener.Style.Once;
     		// The sprite rises to 15.5 above its rest y of 90, so it ends at 105.5 while stretched
     		// to 1.05 in height.
-    		var yos1 = 15.5f;
-    		TweenPosition myTween2 = TweenPosition.Begin(_noLifeSprite, 0.1f, new Vector3(0.0f, yos1+90.0f, 0.0f));
+    		var offsetY = 15.5f;
+    		TweenPosition myTween2 = TweenPosition.Begin(_noLifeSprite, 0.1f, new Vector3(0.0f, offsetY+90.0f, 0.0f));
     		_randingCount++;
         }
         else if(_randingCount == 2)
         {
             TweenScale myTween = TweenScale.Begin(_noLifeSprite, 0.1f, new Vector3(1.0f, 0.96f, 1.0f));
     		myTween.style = UITweener.Style.Once;
-    		var yos1 = 12.4f;
+    		var offsetY = 12.4f;
     		// The sprite dips to 12.4 below rest, 90 - 12.4 = 77.6, while squashed to 0.96 in
     		// height.
-    		TweenPosition myTween2 = TweenPosition.Begin(_noLifeSprite, 0.1f, new Vector3(0.0f, -yos1+90.0f, 0.0f));
+    		TweenPosition myTween2 = TweenPosition.Begin(_noLifeSprite, 0.1f, new Vector3(0.0f, -offsetY+90.0f, 0.0f));
     		_randingCount++;
         }
         else if(_randingCount == 3)
@@ -150,8 +150,8 @@ public class NoLife : DialogBase
         TweenScale myTween = TweenScale.Begin(_noLifeSprite, 0.1f, new Vector3(1.0f, 0.96f, 1.0f));
         myTween.from = new Vector3(1.0f, 1.0f, 1.0f);
 		myTween.style = UITweener.Style.Once;
-		var yos1 = 12.4f;
-		TweenPosition myTween2 = TweenPosition.Begin(_noLifeSprite, 0.1f, new Vector3(0.0f, -yos1+90.0f, 0.0f));
+		var offsetY = 12.4f;
+		TweenPosition myTween2 = TweenPosition.Begin(_noLifeSprite, 0.1f, new Vector3(0.0f, -offsetY+90.0f, 0.0f));
 		// Chains onFinishLanding to the end of this tween, which starts the bounce sequence.
 		EventDelegate.Set(myTween.onFinished, this.onFinishLanding);
 		_randingCount++;

@@ -43,11 +43,11 @@ public class OptionDialog : DialogBase
         // GameObject.Find returns null otherwise, and the chained Find then throws.
         detialObj = GameObject.Find("DetialRoot").transform.Find("WindowBase").gameObject;
         windowBase = detialObj.GetComponent<WindowBase>();
-        GameObject iw = detialObj.transform.Find("Camera").transform.Find("ContentRoot").gameObject;
+        GameObject contentRoot = detialObj.transform.Find("Camera").transform.Find("ContentRoot").gameObject;
 
         // A new DataDetial component is added on every call, so calling Init twice stacks
         // components on the same panel.
-        dataDetial = iw.transform.Find("Panel_DataDetial").gameObject.AddComponent<DataDetial>();
+        dataDetial = contentRoot.transform.Find("Panel_DataDetial").gameObject.AddComponent<DataDetial>();
         dataDetial.Init(parent);
 
         BgmOnObj = transform.Find("BgmOnBtn").gameObject;

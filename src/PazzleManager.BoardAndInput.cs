@@ -152,14 +152,14 @@ public partial class PazzleManager : MonoBehaviour
                 // whether the opening shuffle runs.
                 if (SetPieceTable() != null)//テーブルを使っているか
                 {
-                    int[] testtable = SetPieceTable();
+                    int[] pieceTable = SetPieceTable();
                     // The piece table is indexed by parseIndex, the same flipped index the field
                     // data uses.
-                    int testPiece = testtable[parseIndex];
+                    int testPiece = pieceTable[parseIndex];
 
                     // The state table is also indexed by parseIndex. Each byte is cast to a
                     // PieceState.
-                    byte[] Piecestatetable = SetPieceStateTable();
+                    byte[] pieceStateTable = SetPieceStateTable();
 
                     SpecialPieceType type = SpecialPieceType.Normal;
 
@@ -206,7 +206,7 @@ public partial class PazzleManager : MonoBehaviour
                     PieceBase pazzlePiece = piece;
                     // SetPieceStateActive ignores a null piece, and the table state is applied
                     // before the hint check below reads it.
-                    SetPieceStateActive(pazzlePiece, (PieceState)Piecestatetable[parseIndex]);
+                    SetPieceStateActive(pazzlePiece, (PieceState)pieceStateTable[parseIndex]);
 
                     // Pieces in the Wait or TutorialWait_hint state become hint cells. Their
                     // indices are collected, and the first one becomes tutorialfirstpiece in every
@@ -704,7 +704,7 @@ public partial class PazzleManager : MonoBehaviour
 
                 //タッチしたピースのインデックスを検索
                 prevSelectedPieceIndex = pieces.FindIndex(a => a==null?false:a.name == collider.name);
-                PieceBase hogehoge = GetPieceBase(prevSelectedPieceIndex);
+                PieceBase selectedPiece = GetPieceBase(prevSelectedPieceIndex);
 
                 // Locked or non-flickable cells reject the gesture, except second-impact pieces,
                 // which can still be tapped.

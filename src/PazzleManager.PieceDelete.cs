@@ -771,16 +771,16 @@ public partial class PazzleManager : MonoBehaviour
         // Applies the state table to non-null pieces in board order. parseIndex advances only for
         // non-null pieces, and an entry of 1 leaves that piece's state unchanged.
         int parseIndex = 0;
-        byte[] Piecestatetable = SetPieceStateTable();
+        byte[] pieceStateTable = SetPieceStateTable();
         if (SetPieceStateTable() != null)
         {
             foreach (PieceBase piece2 in pieces)
             {
                 if (piece2 != null)
                 {
-                    if (Piecestatetable[parseIndex] != 1)
+                    if (pieceStateTable[parseIndex] != 1)
                     {
-                        SetPieceStateActive(piece2, (PieceState)Piecestatetable[parseIndex]);
+                        SetPieceStateActive(piece2, (PieceState)pieceStateTable[parseIndex]);
                     }
                     parseIndex++;
                 }

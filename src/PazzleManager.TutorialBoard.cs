@@ -232,12 +232,12 @@ public partial class PazzleManager : MonoBehaviour
 					// result, so the repeated calls cost only a null check after the first.
 					if (this.SetPieceTable() != null)
 					{
-						var testtable = SetPieceTable();
+						var pieceTable = SetPieceTable();
 
-						int testPiece = testtable[parseIndex];
+						int testPiece = pieceTable[parseIndex];
 
 
-						var Piecestatetable = SetPieceStateTable();
+						var pieceStateTable = SetPieceStateTable();
 
 						SpecialPieceType type = SpecialPieceType.Normal;
 						PieceBase spPiece = null;

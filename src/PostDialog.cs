@@ -36,13 +36,13 @@ public class PostDialog : DialogBase
 	{
 		GameObject window = GameObject.Find("DetialRoot").transform.Find("WindowBase").gameObject;
 		windowBase = window.GetComponent<WindowBase>();
-		GameObject cameraObj = window.transform.Find("Camera").transform.Find("ContentRoot").gameObject;
-		friendDetial = cameraObj.transform.Find("Panel_FriendDetial").gameObject.GetComponent<FriendDetial>();
+		GameObject contentRoot = window.transform.Find("Camera").transform.Find("ContentRoot").gameObject;
+		friendDetial = contentRoot.transform.Find("Panel_FriendDetial").gameObject.GetComponent<FriendDetial>();
 		if (friendDetial == null) {
-			friendDetial = cameraObj.transform.Find("Panel_FriendDetial").gameObject.AddComponent<FriendDetial>();
+			friendDetial = contentRoot.transform.Find("Panel_FriendDetial").gameObject.AddComponent<FriendDetial>();
 		}
 		friendDetial.Init();
-		postDetial = cameraObj.transform.Find("Panel_PostDetial").gameObject.AddComponent<PostDetial>();
+		postDetial = contentRoot.transform.Find("Panel_PostDetial").gameObject.AddComponent<PostDetial>();
 		postDetial.Init();
 		listObj = transform.Find("Lists").gameObject;
 

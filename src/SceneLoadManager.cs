@@ -102,8 +102,8 @@ public class SceneLoadManager : SingletonMonoBehaviour<SceneLoadManager>
 			// Every 150 frames while the post-load animation runs, force a collection once the
 			// managed heap reaches 377487360 bytes (360 MiB).
 			if (Time.frameCount % 150 == 0) {
-			    float str2num50 = System.GC.GetTotalMemory(false);
-                if (str2num50 >= 377487360f)
+			    float heapBytes = System.GC.GetTotalMemory(false);
+                if (heapBytes >= 377487360f)
 				{
 					System.GC.Collect ();
 				}

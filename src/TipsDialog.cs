@@ -192,9 +192,9 @@ public class TipsDialog : SingletonMonoBehaviour<TipsDialog>{
 		_delegateFunc = delegateFunc;
 
         // オブジェクト描画位置を更新
-        Vector3 naichilocalpos = new Vector3(0f, PosY, 0f);
+        Vector3 dialogPosition = new Vector3(0f, PosY, 0f);
         GameObject contentsobject = GameObject.Find("DialogParent");
-        contentsobject.transform.localPosition = naichilocalpos;
+        contentsobject.transform.localPosition = dialogPosition;
 
         // 引数を設定
         GameObject eventhandlerobject = GameObject.Find("TipsEventHandlerObject");

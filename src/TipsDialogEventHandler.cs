@@ -860,17 +860,17 @@ public class TipsDialogEventHandler : MonoBehaviour
 				}
 				// The loop looks up Star01 to Star05, because the "00" format pads to two digits.
 				// An _On star is only updated when its base star exists.
-				for(int hoge = 1;hoge <= 5;hoge++)
+				for(int starNo = 1;starNo <= 5;starNo++)
 				{
 					gameObject = null;
-					gameObject = GameObject.Find ("Star" + hoge.ToString("00"));
+					gameObject = GameObject.Find ("Star" + starNo.ToString("00"));
 					if (gameObject == null) {
 						continue;
 					}
 					var sprite = gameObject.GetComponent<UI2DSprite> ();
 					sprite.color = color;
 					
-					gameObject = GameObject.Find ("Star" + hoge.ToString("00") + "_On");
+					gameObject = GameObject.Find ("Star" + starNo.ToString("00") + "_On");
 					if (gameObject == null) {
 						continue;
 					}
@@ -1012,17 +1012,17 @@ public class TipsDialogEventHandler : MonoBehaviour
 				var movieClipBehaviour = gameObject.GetComponent<MovieClipBehaviour> ();
 				movieClipBehaviour.movieClip.alpha = color.a;
 			}
-			for(int hoge = 1;hoge <= 5;hoge++)
+			for(int starNo = 1;starNo <= 5;starNo++)
 			{
 				gameObject = null;
-				gameObject = GameObject.Find ("Star" + hoge.ToString("00"));
+				gameObject = GameObject.Find ("Star" + starNo.ToString("00"));
 				if (gameObject == null) {
 					continue;
 				}
 				var sprite = gameObject.GetComponent<UI2DSprite> ();
 				sprite.color = color;
 				
-				gameObject = GameObject.Find ("Star" + hoge.ToString("00") + "_On");
+				gameObject = GameObject.Find ("Star" + starNo.ToString("00") + "_On");
 				if (gameObject == null) {
 					continue;
 				}

@@ -280,10 +280,10 @@ public class TitleManager : MtSceneBase
 
 							TouchInterceptor.Unlock();
 
-							int nnsflag = PlayerPrefs.GetInt( "__Setup_Nickname__", 0 );
+							int nicknameSet = PlayerPrefs.GetInt( "__Setup_Nickname__", 0 );
 							string scname = "";
 
-							if( nnsflag == 0 ) scname = SN_NICKNAME;
+							if( nicknameSet == 0 ) scname = SN_NICKNAME;
 							else scname = SN_MAIN;
 
 							TestGlobalData.Instance.displayUpdateFlg = true;

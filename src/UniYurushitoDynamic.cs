@@ -370,11 +370,11 @@ public class UniYurushitoDynamic : MonoBehaviour
 		}
 			
         // The integer Random.Range excludes the upper bound, so this picks from N1 to N4.
-        int nomaltyu = Random.Range(1, 5);
-        YurushitoMC.gotoAndPlay("N" + nomaltyu.ToString());
+        int normalNo = Random.Range(1, 5);
+        YurushitoMC.gotoAndPlay("N" + normalNo.ToString());
 
 		// Stored so endcheck can wait for the matching "_end" label, for example "N2_end".
-		labelnum = "N" + nomaltyu.ToString();
+		labelnum = "N" + normalNo.ToString();
 
     }
 
@@ -383,10 +383,10 @@ public class UniYurushitoDynamic : MonoBehaviour
         // Unlike N_Action, this has no null check on JumpMC.
         YurushitoMC = AnimationMC.getChildByName("JumpMC") as MovieClip;
         // Picks from F1 to F4, with 5 excluded.
-        int fevert = Random.Range(1, 5);
-        YurushitoMC.gotoAndPlay("F" + fevert.ToString());
+        int feverNo = Random.Range(1, 5);
+        YurushitoMC.gotoAndPlay("F" + feverNo.ToString());
 
-		labelnum = "F" + fevert.ToString();
+		labelnum = "F" + feverNo.ToString();
 
     }
 

@@ -435,8 +435,7 @@ namespace Game.Scripts.Common.Data
 		{
 			if (ItemDataDictionary.ContainsKey(itemKind))
 			{
-				int preCount = ItemDataDictionary[itemKind];
-				return preCount;
+				return ItemDataDictionary[itemKind];
 			}
 			return 0;
 		}
@@ -466,9 +465,9 @@ namespace Game.Scripts.Common.Data
 
 			if (ItemDataDictionary.ContainsKey(itemKind))
 			{
-				int preCount = ItemDataDictionary[itemKind];
-				preCount += addCount;
-				ItemDataDictionary[itemKind] = preCount;
+				int count = ItemDataDictionary[itemKind];
+				count += addCount;
+				ItemDataDictionary[itemKind] = count;
 			}
 			else
 			{
@@ -497,13 +496,13 @@ namespace Game.Scripts.Common.Data
 		{
 			if (ItemDataDictionary.ContainsKey(itemKind))
 			{
-				int preCount = ItemDataDictionary[itemKind];
-				preCount--;
-				if (preCount < 0)
+				int count = ItemDataDictionary[itemKind];
+				count--;
+				if (count < 0)
 				{
-					preCount = 0;
+					count = 0;
 				}
-				ItemDataDictionary[itemKind] = preCount;
+				ItemDataDictionary[itemKind] = count;
 				
 				// The life repository is told even when the stored count was already zero.
 				if (itemKind.Equals(LIFE_MAX))
@@ -523,18 +522,18 @@ namespace Game.Scripts.Common.Data
 		{
 			if (ItemDataDictionary.ContainsKey(itemKind))
 			{
-				int preCount = ItemDataDictionary[itemKind];
+				int count = ItemDataDictionary[itemKind];
 
-				if (preCount < consumeCount) {
-					consumeCount = preCount;
+				if (count < consumeCount) {
+					consumeCount = count;
 				}
 
-				preCount -= consumeCount;
-				if (preCount < 0)
+				count -= consumeCount;
+				if (count < 0)
 				{
-					preCount = 0;
+					count = 0;
 				}
-				ItemDataDictionary[itemKind] = preCount;
+				ItemDataDictionary[itemKind] = count;
 				if (itemKind.Equals(LIFE_MAX))
 				{
 					// ライフを消費.

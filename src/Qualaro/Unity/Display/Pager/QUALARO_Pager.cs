@@ -46,26 +46,26 @@ namespace Qualaro.Unity.Display.Pager
             _pagers = new List<QUALARO_PagerItem>();
             Vector3 defVec = _pagerItem.transform.localPosition;
             // Centres the dots on the template's original position. Example: max 3, interval 20
-            // gives o 30 and ii 10, so the dots sit at -20, 0 and +20.
-            float i = max * _interval;
-            float o = i / 2;
-            float ii = _interval / 2;
+            // gives halfWidth 30 and halfInterval 10, so the dots sit at -20, 0 and +20.
+            float totalWidth = max * _interval;
+            float halfWidth = totalWidth / 2;
+            float halfInterval = _interval / 2;
 
-            for (int i2 = 0; i2 < max; i2++ )
+            for (int dotIndex = 0; dotIndex < max; dotIndex++ )
             {
 
-                if (i2 == 0)
+                if (dotIndex == 0)
                 {
                     // The template itself becomes the first dot rather than being copied.
                     _pagerItem.SetEnabled(false);
                     _pagers.Add(_pagerItem);
                     if (_arrancegement == Arrancegement.Horizontal)
                     {
-                        _pagerItem.transform.localPosition = new Vector3(defVec.x - o + ii, defVec.y, defVec.z);
+                        _pagerItem.transform.localPosition = new Vector3(defVec.x - halfWidth + halfInterval, defVec.y, defVec.z);
                     }
                     else
                     {
-                        _pagerItem.transform.localPosition = new Vector3(defVec.x , defVec.y - o + ii, defVec.z);
+                        _pagerItem.transform.localPosition = new Vector3(defVec.x , defVec.y - halfWidth + halfInterval, defVec.z);
                     }
                 }
                 else
@@ -80,11 +80,11 @@ namespace Qualaro.Unity.Display.Pager
 
                     if (_arrancegement == Arrancegement.Horizontal)
                     {
-                        dup.transform.localPosition = new Vector3(defVec.x + _interval * i2 - o + ii, defVec.y, defVec.z);
+                        dup.transform.localPosition = new Vector3(defVec.x + _interval * dotIndex - halfWidth + halfInterval, defVec.y, defVec.z);
                     }
                     else
                     {
-                        dup.transform.localPosition = new Vector3(defVec.x , defVec.y + _interval * i2 - o + ii, defVec.z);
+                        dup.transform.localPosition = new Vector3(defVec.x , defVec.y + _interval * dotIndex - halfWidth + halfInterval, defVec.z);
                     }
                     _pagers.Add(dup);
                 }
