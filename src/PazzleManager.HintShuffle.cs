@@ -430,8 +430,8 @@ public partial class PazzleManager : MonoBehaviour
         // 変更後のピースから判定する.
         int[] checkIndexList =
         {
-            ( int )fieldWidth,  //下.
-			( int )-fieldWidth, //上.
+            fieldWidth,  //下.
+			-fieldWidth, //上.
 			-1,                 //左.
 			1,                  //右.
 		};
@@ -817,7 +817,7 @@ public partial class PazzleManager : MonoBehaviour
                 case DeletableHintTag.CenterDifferAttribute:
                 {
                     // 端から出てしまわないように方向を設定.
-                    int dir = ( Mathf.Abs( indexList[ 0 ] - indexList[ 1 ] ) == fieldWidth ? 1 : ( int )fieldWidth );
+                    int dir = ( Mathf.Abs( indexList[ 0 ] - indexList[ 1 ] ) == fieldWidth ? 1 : fieldWidth );
                     // The move runs across the run's line: a vertical run, whose first two entries
                     // are fieldWidth apart, tries sideways moves of ±1, and a horizontal run tries
                     // ±fieldWidth. The sign is random; for example, fieldWidth 7 and run [14, 15,

@@ -222,13 +222,13 @@ public partial class PazzleManager : MonoBehaviour
 				if (piecenum % 2 == 0)
 				{
 					piece.GetComponent<PieceBase>().Initialize(piece.GetComponent<PieceBase>().GetIndex(), (StageData.PieceAttribute)piecekind, this);
-					piece.GetComponent<PieceBase>().ChangePieceAtrribute((int)piecekind);
+					piece.GetComponent<PieceBase>().ChangePieceAtrribute(piecekind);
 					piece.GetComponent<PieceBase>().SetPieceStateFlag(PieceState.Wait);
 				}
 				else
 				{
 					piece.GetComponent<PieceBase>().Initialize(piece.GetComponent<PieceBase>().GetIndex(), (StageData.PieceAttribute)piecekind2, this);
-					piece.GetComponent<PieceBase>().ChangePieceAtrribute((int)piecekind2);
+					piece.GetComponent<PieceBase>().ChangePieceAtrribute(piecekind2);
 					piece.GetComponent<PieceBase>().SetPieceStateFlag(PieceState.Wait);
 				}
 			}

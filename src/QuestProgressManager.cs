@@ -308,7 +308,7 @@ public class QuestProgressManager : MonoBehaviour
 	public void QuestClearAgainSet(int index,int value)
 	{
         // Takes the gauge as the node's first child and sets its slider to the int value as given.
-        GameObject gauge = ((Transform)questGaugeNodes[index]).transform.GetChild(0).gameObject;
+        GameObject gauge = questGaugeNodes[index].transform.GetChild(0).gameObject;
         gauge.GetComponent<UISlider>().value = value;
 	}
 }

@@ -74,7 +74,7 @@ public class StockItem : MonoBehaviourBase
 		// must come first because _SetLabel reads _shopItemData.
 		if( this._itemContent == null )
 		{
-			this._itemContent    	= this.transform.Find("Picture").gameObject as GameObject;
+			this._itemContent    	= this.transform.Find("Picture").gameObject;
 		}
 		if( this._movieClip == null )
 		{

@@ -122,7 +122,7 @@ public class TutorialController : Singleton<TutorialController>
         set
         {
             _Tutorial6EndFlag = value;
-            PlayerPrefs.SetInt("__TestGlobalData__Tutorial6EndFlag__", ((int)_Tutorial6EndFlag));
+            PlayerPrefs.SetInt("__TestGlobalData__Tutorial6EndFlag__", _Tutorial6EndFlag);
             PlayerPrefs.Save();
         }
         get
@@ -138,7 +138,7 @@ public class TutorialController : Singleton<TutorialController>
         set
         {
             _Tutorial1EndFlag = value;
-            PlayerPrefs.SetInt("__TestGlobalData__Tutorial1EndFlag__", ((int)_Tutorial1EndFlag));
+            PlayerPrefs.SetInt("__TestGlobalData__Tutorial1EndFlag__", _Tutorial1EndFlag);
             PlayerPrefs.Save();
         }
         get
@@ -155,7 +155,7 @@ public class TutorialController : Singleton<TutorialController>
         set
         {
             _Tutorial1EndBonusflag = value;
-            PlayerPrefs.SetInt("__TestGlobalData__Tutorial1EndBonusflag__", ((int)_Tutorial1EndBonusflag));
+            PlayerPrefs.SetInt("__TestGlobalData__Tutorial1EndBonusflag__", _Tutorial1EndBonusflag);
             PlayerPrefs.Save();
         }
         get
@@ -172,7 +172,7 @@ public class TutorialController : Singleton<TutorialController>
         set
         {
             _Tutorial10EndFlag = value;
-            PlayerPrefs.SetInt("__TestGlobalData__Tutorial10EndFlag__", ((int)_Tutorial10EndFlag));
+            PlayerPrefs.SetInt("__TestGlobalData__Tutorial10EndFlag__", _Tutorial10EndFlag);
             PlayerPrefs.Save();
         }
         get
@@ -189,7 +189,7 @@ public class TutorialController : Singleton<TutorialController>
         set
         {
             _postFlag = value;
-            PlayerPrefs.SetInt("__TestGlobalData__postFlag__", (int)_postFlag);
+            PlayerPrefs.SetInt("__TestGlobalData__postFlag__", _postFlag);
             PlayerPrefs.Save();
         }
         get
@@ -206,7 +206,7 @@ public class TutorialController : Singleton<TutorialController>
         set
         {
             _FirstStage41Flag = value;
-            PlayerPrefs.SetInt("__TestGlobalData__FirstStage41Flag__", ((int)_FirstStage41Flag));
+            PlayerPrefs.SetInt("__TestGlobalData__FirstStage41Flag__", _FirstStage41Flag);
             PlayerPrefs.Save();
         }
         get

@@ -242,7 +242,7 @@ namespace Game.Scripts.TicketCharacter
         {
             // Replaces the last digit of the stored id with value: id 1231 with value 0 gives
             // 1230.
-            string characterIdString = ((int)(_osomatsuInfo.characterId / 10)).ToString ();
+            string characterIdString = (_osomatsuInfo.characterId / 10).ToString ();
             int characterId = int.Parse (characterIdString + value);
 
             // Input is blocked while the voices for the selected form load and is released at the

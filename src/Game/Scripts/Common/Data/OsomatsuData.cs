@@ -98,49 +98,49 @@ namespace Game.Scripts.Common.Data
 		public string swfDirPath {
 			get { 
 				// Every step of one character shares an animation. Example: 12345 becomes 12340.
-				int id = ((int)(characterId / 10)) * 10;
+				int id = (characterId / 10) * 10;
 				return "server_assets/swfs/character_animations/uniOsomatsu_{0}.swf".FormatWith(id);
 			}
 		}
 
 		public string swfFilePath {
 			get {
-				int id = ((int)(characterId / 10)) * 10;
+				int id = (characterId / 10) * 10;
 				return "server_assets/swfs/character_animations/uniOsomatsu_{0}.swf/uniOsomatsu_{0}.swf.bytes".FormatWith(id, id);
 			}
 		}
 
 		public string swfBytesFilePath {
 			get {
-				int id = ((int)(characterId / 10)) * 10;
+				int id = (characterId / 10) * 10;
 				return "server_assets/swfs/character_animations/uniOsomatsu_{0}.swf/uniOsomatsu_{0}.swf.bytes".FormatWith(id, id);
 			}
 		}
 
 		public string swfTexFilePath {
 			get {
-				int id = ((int)(characterId / 10)) * 10;
+				int id = (characterId / 10) * 10;
 				return "server_assets/swfs/character_animations/uniOsomatsu_{0}.swf/uniOsomatsu_{0}.swf_Tex0.png".FormatWith(id, id);
 			}
 		}
 
 		public string swfUrl {
 			get { 
-				int id = ((int)(characterId / 10)) * 10;
+				int id = (characterId / 10) * 10;
 				return URL.CHARA_ANIMATION_SWF_URL.FormatWith(id);
 			}
 		}
 
 		public string swfBytesUrl {
 			get {
-				int id = ((int)(characterId / 10)) * 10;
+				int id = (characterId / 10) * 10;
 				return URL.CHARA_ANIMATION_SWF_BYTES_URL.FormatWith(id, id);
 			}
 		}
 
 		public string swfTexUrl {
 			get {
-				int id = ((int)(characterId / 10)) * 10;
+				int id = (characterId / 10) * 10;
 				return URL.CHARA_ANIMATION_SWF_TEX_URL.FormatWith(id, id);
 			}
 		}
@@ -238,7 +238,7 @@ namespace Game.Scripts.Common.Data
 			if (level >= 60)
 			{
 				// Changes the step digit to 1 at level 60 or higher. Example: 12340 becomes 12341.
-				characterId = ((int)(characterId / 10)) * 10 + 1;
+				characterId = (characterId / 10) * 10 + 1;
 			}
 			return characterId;
 		}

@@ -521,11 +521,11 @@ namespace Game.Scripts.Common.Objects.Bonus
             GameObject resultObj = LoginBG.transform.Find("ResultObject").gameObject;
             resultObj.SetActive(true);
 
-            TweenScale tmpTransScale = resultObj.GetComponent<TweenScale>() as TweenScale;
+            TweenScale tmpTransScale = resultObj.GetComponent<TweenScale>();
             tmpTransScale.from = new Vector3(0, 0, 1);
             tmpTransScale.to = new Vector3(1, 1, 1);
             tmpTransScale.ResetToBeginning();
-            ((TweenScale)tmpTransScale).enabled = true;
+            tmpTransScale.enabled = true;
 
             for (int i = 0; i < 4; ++i)
             {
@@ -662,11 +662,11 @@ namespace Game.Scripts.Common.Objects.Bonus
             GameObject nextobj = LoginBG.transform.Find("NextPresentObject").gameObject;
             nextobj.SetActive(true);
 
-            TweenScale tmpTransScale = nextobj.GetComponent<TweenScale>() as TweenScale;
+            TweenScale tmpTransScale = nextobj.GetComponent<TweenScale>();
             tmpTransScale.from = new Vector3(0, 0, 1);
             tmpTransScale.to = new Vector3(1, 1, 1);
             tmpTransScale.ResetToBeginning();
-            ((TweenScale)tmpTransScale).enabled = true;
+            tmpTransScale.enabled = true;
 
             // Days from today in the cycle to the next special day, kept within range. For total
             // 12 the result is 15 - 12 = 3; for total 37 it is 40 - 7 = 33, which becomes 3.
@@ -740,7 +740,7 @@ namespace Game.Scripts.Common.Objects.Bonus
 
         private void TweenLandingAnim()
         {
-            TweenScale tmpTransScale = LoginBG.GetComponent<TweenScale>() as TweenScale;
+            TweenScale tmpTransScale = LoginBG.GetComponent<TweenScale>();
             // Reaching SELECT here is what lets the player start picking.
             tmpTransScale.SetOnFinished(() =>
             {
@@ -749,7 +749,7 @@ namespace Game.Scripts.Common.Objects.Bonus
             tmpTransScale.from = new Vector3(1, 0.8f, 1);
             tmpTransScale.to = new Vector3(1, 1, 1);
             tmpTransScale.ResetToBeginning();
-            ((TweenScale)tmpTransScale).enabled = true;
+            tmpTransScale.enabled = true;
         }
 
         private enum CurrentStatus
