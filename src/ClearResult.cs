@@ -192,7 +192,7 @@ public class ClearResult : DialogBase
         // The sound effect plays only when the affection level actually changed.
         if (dearpass != 0)
         {
-            CommonSE.Instance.ChangeSE(2);
+            CommonSE.Instance.ChangeSE(CommonSE.SE_STAR2);
         }
         while (timer <= 0.5f)
         {

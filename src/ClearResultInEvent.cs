@@ -378,7 +378,7 @@ public class ClearResultInEvent : DialogBase
         float beforevalue = 0;
         // The gauge sound plays only when affection actually changed.
         if (dearpass != 0)
-            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(2);
+            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_STAR2);
         // The gauge is interpolated over half a second. timer may overshoot 0.5 on the last frame,
         // so the exact end values are written after the loop.
         while (timer <= 0.5f)

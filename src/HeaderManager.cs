@@ -105,7 +105,7 @@ public class HeaderManager :MonoBehaviourBase {
                     break;
                 case "BtnLife":
                     //ライフが満タンの時
-                    if (Singleton<LifeRepositories>.Instance.GetAvailableLifeCount() == 6)
+                    if (Singleton<LifeRepositories>.Instance.GetAvailableLifeCount() == LifeRepositories.LIFE_COUNT_MAX)
                     {
 
                         CommonDialog.Open(DialogType.SIZE_S_OC,

@@ -167,7 +167,7 @@ public class Item : Framework.Base.MonoBehaviourBase {
 		Debug.Log(KeyName(itemData.itemName));
 
 		if(btnFlg) {
-			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
 			explanation.text = itemData.itemDescription;
 			explanation.MakePixelPerfect();
 			var itemName = ITEM_NAME + GetThumbnail(itemData.itemName) + "_on";
@@ -181,7 +181,7 @@ public class Item : Framework.Base.MonoBehaviourBase {
 			// matching whether the key is in SelectedItems.
 			TestGlobalData.Instance.SelectedItems.Add(KeyName(itemData.itemName), "1");
 		} else {
-            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
 			var itemName = ITEM_NAME + GetThumbnail(itemData.itemName) + "_off";
 			thumbnail.spriteName = assetName = itemName;
 			btnFlg = true;

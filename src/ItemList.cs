@@ -299,7 +299,7 @@ using UnityEngine;
 		{
 			// タップしているパネルをアニメーションさせる
 			obj.GetComponent<MovieClipBehaviour>().movieClip.gotoAndPlay("Over");
-			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
 
 			// タップしたときのタッチ位置を取得
 			startPos = gameObject.GetComponentInParent<Camera>().ScreenToWorldPoint(Input.mousePosition);
@@ -456,7 +456,7 @@ using UnityEngine;
 			// マウスから手を離した位置を取得
 			Vector2 endPos = gameObject.GetComponentInParent<Camera>().ScreenToWorldPoint(Input.mousePosition);
 			Vector2 flick = endPos - startPos;
-			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(5);
+			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNRELEASE);
 			// アイテムの色を元に戻す
 			obj.GetComponent<MovieClipBehaviour>().movieClip.gotoAndPlay("Out");
 

@@ -120,44 +120,44 @@ public class MenuManager : MtSceneBase
                     break;
                 }
             case "PostBtn": {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                     _SetupDialog(postDialog);
                     break;
                 }
             case "FriendBtn": {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                     _SetupDialog(listDialog);
                     break;
                 }
             case "FriendListBtn": {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                     listDialog.ListControl(true);
                     break;
                 }
             case "FriendRequestBtn": {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                     listDialog.ListControl(false);
                     break;
                 }
             case "IdFriendBtn": {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                     _SetupDialog(idPetitionDialog);
                     break;
                 }
             case "OptionBtn": {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                     _SetupDialog(optionDialog);
                     break;
                 }
             case "TicketCharaBtn": {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                     SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadStart(SN_TICKETCHARA, SceneLoadManager.AnimMode.Normal);
                     break;
                 }
             case "BgmOnBtn":
             case "BgmOffBtn": {
                     if(optionDialog != null) {
-                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                         optionDialog.OnTapBGMButton();
                     }
                     break;
@@ -165,21 +165,21 @@ public class MenuManager : MtSceneBase
             case "SeOnBtn":
             case "SeOffBtn": {
                     if(optionDialog != null) {
-                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                         optionDialog.OnTapSEButton();
                     }
                     break;
                 }
             case "DataBtn": {
                     if(optionDialog != null) {
-                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                         optionDialog.SetDataDetial();
                     }
                     break;
                 }
             case "CancelBtn": {
                     if(optionDialog != null) {
-                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                         optionDialog.CloceDetial();
                     }
                     break;
@@ -190,7 +190,7 @@ public class MenuManager : MtSceneBase
                     if(optionDialog != null) {
                         TouchInterceptor.LockAbsolute();
 
-                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                         optionDialog.CloceDetial();
 
                         StartCoroutine(optionDialog.DataRepossession());
@@ -199,13 +199,13 @@ public class MenuManager : MtSceneBase
                 }
             case "EndBtn": {
                     if(optionDialog != null) {
-                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                         optionDialog.CloceDetial();
                     }
                     break;
                 }
             case "BackBtn": {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                     // Dialogs are hidden only after the fade finishes, so content stays visible
                     // while the window fades out.
                     windowBase.CloseWithFadeDown(() => {
@@ -219,7 +219,7 @@ public class MenuManager : MtSceneBase
                 }
             case "ContactBtn":
                 {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                     _SetupDialog(contactDialog);
                     break;
                 }
@@ -229,7 +229,7 @@ public class MenuManager : MtSceneBase
                     // never created.
                     if (contactDialog != null)
                     {
-                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+                        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
                         PushContactButton();
                     }
                     break;

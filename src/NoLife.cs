@@ -68,7 +68,7 @@ public class NoLife : DialogBase
         if (buttonIndex == 1)
         {
             //決定を押した際の処理
-            if(ItemDataRepositories.Instance.GetItemCount(ItemDataRepositories.COIN) < ItemDataBase.ReturnItemPrice(7))
+            if(ItemDataRepositories.Instance.GetItemCount(ItemDataRepositories.COIN) < ItemDataBase.ReturnItemPrice((int)ItemDataBase.ItemType.Life))
             {
                 // With too few coins, the same alert is switched to a purchase prompt and false is
                 // returned, so no item is added and no coins are spent.
@@ -79,10 +79,10 @@ public class NoLife : DialogBase
             // check above has passed.
             ItemDataRepositories.Instance.AddItem(ItemDataRepositories.LIFE_MAX, true);  //ここでアイテムの追加
             //ついかされるアイテムと値段によって変わる
-            ItemDataRepositories.Instance.ConsumeItems(ItemDataRepositories.COIN,ItemDataBase.ReturnItemPrice(7));
+            ItemDataRepositories.Instance.ConsumeItems(ItemDataRepositories.COIN,ItemDataBase.ReturnItemPrice((int)ItemDataBase.ItemType.Life));
             // Returning false after ChangeDialog keeps the alert open so it can show the result
             // message.
-            AlertDialog.Instance.ChangeDialog(StopCallback,AlertDialog.ButtonType.OK,ItemDataBase.ReturnItemName(7) + "を\n追加しました");
+            AlertDialog.Instance.ChangeDialog(StopCallback,AlertDialog.ButtonType.OK,ItemDataBase.ReturnItemName((int)ItemDataBase.ItemType.Life) + "を\n追加しました");
             return false;
             
         }
@@ -97,7 +97,7 @@ public class NoLife : DialogBase
     public void TouchBuy()
     {   
         AlertDialog.Instance.OpenDialog(CallbackAlertDialog,AlertDialog.ButtonType.YES_NO,
-        ItemDataBase.ReturnItemName(7) + "を\n" + ItemDataRepositories.Instance.GetItemPrice(ItemDataRepositories.LIFE_MAX) 
+        ItemDataBase.ReturnItemName((int)ItemDataBase.ItemType.Life) + "を\n" + ItemDataRepositories.Instance.GetItemPrice(ItemDataRepositories.LIFE_MAX) 
         + "と交換しますか？",4,false);
         
     }

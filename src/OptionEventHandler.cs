@@ -330,7 +330,7 @@ public class OptionEventHandler : MonoBehaviour
         UI2DSprite currentSprite = _closeButton.GetComponent<UI2DSprite>();
         currentSprite.transform.localScale = new Vector3(1f, 1f, 1f);
         // The close sound plays on release, not on press.
-        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(5);
+        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNRELEASE);
     }
     /// <summary>
     /// Switches Update to the close sequence, which counts frames again from 0.

@@ -722,7 +722,7 @@ public partial class PazzleManager : MonoBehaviour
                 if(!onTapFlag)
                 {
                 // The tap sound plays unless onTapFlag is already set.
-                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(6);
+                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_TOUCHPIECE);
                 }
                 #endregion//初回のみの処理
 
@@ -1258,7 +1258,7 @@ onTapFlag = false;
         ts.to = Vector3.one;
         ts.enabled = true;
 
-        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(31);
+        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_PUZZLE_DEVIDE);
         // Plays the sound, then runs the deployment as a coroutine for the touched cell.
         StartCoroutine( OnTwoColorDeployment(pieceIndex));
     }

@@ -675,7 +675,7 @@ public partial class PazzleManager : MonoBehaviour
 			
 			fallenPiece.SetAttributeAnimation(PieceBase.PieceAnimation.Landing, true);
 			
-			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(21); // 落下音
+			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_LAND); // 落下音
 		}
 		
 		if (warpPieceList.Contains(fallenPiece))

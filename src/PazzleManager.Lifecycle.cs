@@ -569,7 +569,7 @@ public partial class PazzleManager : MonoBehaviour
 					SingletonMonoBehaviour<CommonBGM>.Instance.ChangeBGM(3, true);
 				}
 
-				SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(50);
+				SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_ANGELDROP);
 				_angelDropState = AngelDropStatus.AngelDropStatusCenter;
 				TweenPosition.Begin(_angelDropSprite, 0.15f, new Vector3(0.0f, 0.0f, 0.0f));
 			}

@@ -564,7 +564,7 @@ public partial class PazzleManager : MonoBehaviour {
                 beam.blastCollider = emblem.GetComponent<BoxCollider2D>();
                 if (isPreCreate == false)
                 {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(22);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_ADDEMI);
                 }
                 if (baseField != null && baseField.IsGlass())
                 {
@@ -576,7 +576,7 @@ public partial class PazzleManager : MonoBehaviour {
                 atfield.blastCollider = emblem.GetComponent<BoxCollider2D>();
                 if (isPreCreate == false)
                 {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(23);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_ADDSUN);
                 }
                 if (baseField != null && baseField.IsGlass())
                 {
@@ -584,7 +584,7 @@ public partial class PazzleManager : MonoBehaviour {
                 }
                 break;
             case SpecialPieceType.Impact:
-                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(24);
+                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_ADDROULETTE);
                 if (baseField != null && baseField.IsGlass())
                 {
                     baseField.FieldBreak(baseField.gameObject);
@@ -654,7 +654,7 @@ public partial class PazzleManager : MonoBehaviour {
         {
             case CombinationPieceType.CrossBeam:
                 instance.AddComponent<CrossBeamPiece>();
-                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(25);
+                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_GOEMI);
                 break;
             case CombinationPieceType.SuperCrossBeam:
                 instance.AddComponent<SuperCrossBeamPiece>();
@@ -1056,7 +1056,7 @@ public partial class PazzleManager : MonoBehaviour {
 
         // The swap sound plays and the hint is locked before the null check below, so a call with
         // an empty slot still does both.
-        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(7);
+        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_MOVEPIECE);
 
         // 削除のヒント（強調表示）を無効
         LockDeletableHint();

@@ -267,7 +267,7 @@ public partial class PazzleManager : MonoBehaviour
                 // press.
                 if (!onTapFlag)
                 {
-                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(6);
+                    SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_TOUCHPIECE);
                 }
                 // インパクトピースなら
                 if (IsImpactPiece(prevSelectedPieceIndex))
@@ -1093,7 +1093,7 @@ public partial class PazzleManager : MonoBehaviour
         telopscale.from = Vector3.zero;
         telopscale.to = Vector3.one;
         telopscale.enabled = true;
-        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(31);
+        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_PUZZLE_DEVIDE);
 
         StartCoroutine(OnTwoColorDeploymentTutorial(pieceIndex, false));
     }

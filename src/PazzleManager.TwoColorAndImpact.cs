@@ -328,7 +328,7 @@ public partial class PazzleManager : MonoBehaviour
 
 		impactflag = true;
 
-		CommonSE.Instance.ChangeSE(27);
+		CommonSE.Instance.ChangeSE(CommonSE.SE_GOROULETTE);
 
 		if (target != null)
 		{
@@ -584,7 +584,7 @@ public partial class PazzleManager : MonoBehaviour
 
 	public void PushPauseButton()
 	{
-		CommonSE.Instance.ChangeSE(6);
+		CommonSE.Instance.ChangeSE(CommonSE.SE_TOUCHPIECE);
 
 		// Pauses only when the game is not already paused and a move or time count is running, or
 		// the counter equals the stage parameter. Any other press goes to PushPauseEnd.

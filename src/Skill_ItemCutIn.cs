@@ -513,7 +513,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
 
             ItemIconScale.ResetToBeginning();
             ItemIconScale.enabled = true;
-            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(30);
+            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_PUZZLE_READYGO);
         }
     }
 
@@ -625,7 +625,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
         tweenAlpha.ResetToBeginning();
         tweenAlpha.enabled = true;
 
-        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(38);
+        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_SKILLCHARACUT);
     }
 
     /// <summary>
@@ -686,7 +686,7 @@ public class Skill_ItemCutIn : SingletonMonoBehaviour<Skill_ItemCutIn>
         // only swap the contents through ChangeItemCutIn, so the backdrop is not faded in again.
         if (!ItemEffect.activeSelf)
         {
-            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(37);
+            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_SKILLITEMCUT);
 
             SkillWindow.SetActive(true);
 

@@ -168,9 +168,9 @@ public class SuperATFieldPiece : PieceBase
         blastCollider.enabled = true;
 
         SetSpecialPieceAnimation(PieceAnimation.Create_ATFATF, true);
-        // Sound effect 26 plays at the start of each blast, so it plays twice over the piece's
+        // SE_GOSUN plays at the start of each blast, so it plays twice over the piece's
         // life.
-        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(26);
+        SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_GOSUN);
         SetMainEvent(Event_InExplosion);
     }
 

@@ -64,7 +64,7 @@ public class SuperCrossBeamPiece : PieceBase
         if(explosionPhase >= ExplosionPhase.End)
         {
             base.OnBreak();
-            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(25);
+            SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_GOEMI);
         }
         else
         {
@@ -80,7 +80,7 @@ public class SuperCrossBeamPiece : PieceBase
                 // 回転の Z オイラー角をセット
                 obj.localRotation = Quaternion.AngleAxis(90, Vector3.forward);
 
-                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(25);
+                SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_GOEMI);
 
                 
             }

@@ -37,7 +37,7 @@ public class UniBtn : MonoBehaviourBase
 	{
 		if(this._movieClip == null) _InitMc();
 		AppDirector.Instance.ResetTimeForLeaveVoice();
-		CommonSE.Instance.ChangeSE(4);
+		CommonSE.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
 		this._movieClip.gotoAndPlay("Over");
 	}
 	
@@ -69,7 +69,7 @@ public class UniBtn : MonoBehaviourBase
 		}
 
         if(this._movieClip == null) _InitMc();
-        CommonSE.Instance.ChangeSE(5);
+        CommonSE.Instance.ChangeSE(CommonSE.SE_BTNRELEASE);
         this._movieClip.gotoAndPlay("Out");
 
 	}

@@ -135,7 +135,7 @@ public class AppDirector : SingletonMonoBehaviour<AppDirector>
 				HeaderFooterManager.Instance.SetRecoverTimeLabelText(Singleton<LifeRepositories>.Instance.GetSecondsToNext());
 				HeaderFooterManager.Instance.SetLifeLabelText(Singleton<LifeRepositories>.Instance.GetAvailableLifeCount());
 
-				if (Singleton<LifeRepositories>.Instance.GetSecondsToNext() >= 600) 
+				if (Singleton<LifeRepositories>.Instance.GetSecondsToNext() >= LifeRepositories.RECOVER_TIME_FOR_ONE) 
 				{
 					_isCheck = false;
 				}

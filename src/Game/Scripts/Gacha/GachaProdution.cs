@@ -236,13 +236,13 @@ namespace Game.Scripts.Gacha
 					// Hiding the tap button first stops a second tap from starting another
 					// GachaControll coroutine.
 					this.TouchObj.SetActive(false);
-					SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+					SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
 					movie.movieClip.gotoAndPlay("Action1");
 					StartCoroutine(GachaControll());
 					break;
 				case "OkBtn":
 				case "Touch":
-					SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(4);
+					SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_BTNPUSH);
 					// touchFlag releases the wait inside GachaResult; it is cleared there after
 					// each use.
 					touchFlag = true;
@@ -259,7 +259,7 @@ namespace Game.Scripts.Gacha
 			// 玉が出る
 			while (movie.movieClip.currentLabel != "BallColorSelect1")
 				yield return null;
-			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(45);
+			SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_GACHA01);
 			MovieClip Ball = movie.movieClip.getChildByName("Ball01") as MovieClip;
 			if (gachaSuccession)
 			{
@@ -281,7 +281,7 @@ namespace Game.Scripts.Gacha
 
 				while (movie.movieClip.currentLabel != "BallColorSelect2")
 					yield return null;
-				SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(46);
+				SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_GACHA10);
 				MovieClip[] Balls = new MovieClip[9];
 
 				for (int i = 8; i > -1; i--)
@@ -429,15 +429,15 @@ namespace Game.Scripts.Gacha
 
 			if (data.rarity == 2)
 			{
-				SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(42);
+				SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_GACHARARE);
 			}
 			else if (data.rarity == 3)
 			{
-				SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(43);
+				SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_GACHASUPERRARE);
 			}
 			else
 			{
-				SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(44);
+				SingletonMonoBehaviour<CommonSE>.Instance.ChangeSE(CommonSE.SE_GACHAULTRARARE);
 			}
 
 			yield return new WaitForSeconds(0.7f);

@@ -358,17 +358,17 @@ namespace Game.Scripts.Common.Objects
             if (_nowOsomatsu.rarity == (int)RankNum.Rare + 2)
             {
                 //RARE
-                CommonSE.Instance.ChangeSE(42);
+                CommonSE.Instance.ChangeSE(CommonSE.SE_GACHARARE);
             }
             else if (_nowOsomatsu.rarity == (int)RankNum.SuperRare + 2)
             {
                 //SR
-                CommonSE.Instance.ChangeSE(43);
+                CommonSE.Instance.ChangeSE(CommonSE.SE_GACHASUPERRARE);
             }
             else
             {
                 //URSR
-                CommonSE.Instance.ChangeSE(44);
+                CommonSE.Instance.ChangeSE(CommonSE.SE_GACHAULTRARARE);
             }
 
             //キャラクター登場まで少し待つ
