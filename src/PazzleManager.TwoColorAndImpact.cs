@@ -518,33 +518,29 @@ public partial class PazzleManager : MonoBehaviour
 		if (isExeBreakCallback)
 		{
 			//? フィールド上の塊連撃判定がTrueか個性ピースの時処理
-			if (isExeBreakCallback || piece.SpecialPieceType != SpecialPieceType.Normal)
+			//?個性ピースの被ダメなどの処理
+			if (piece.SpecialPieceType == SpecialPieceType.SecondImpact )
 			{
-				//?個性ピースの被ダメなどの処理
-				if (piece.SpecialPieceType == SpecialPieceType.SecondImpact )
-				{
-					piece.GetComponent<SecondImpactPiece>().OnBreak(0);
-				}
-				else if (impactAttr == null)//?普通のピースの消滅
-				{
-					piece.OnBreak();
-					if (piece.Attribute != StageData.PieceAttribute.Charge)//?回復
-						DispPieceDamage(piece);
+				piece.GetComponent<SecondImpactPiece>().OnBreak(0);
+			}
+			else if (impactAttr == null)//?普通のピースの消滅
+			{
+				piece.OnBreak();
+				if (piece.Attribute != StageData.PieceAttribute.Charge)//?回復
+					DispPieceDamage(piece);
 
-					if (piece.SpecialPieceType == SpecialPieceType.Beam)
-					{
-						// A beam piece is removed from the board and the refill runs at once.
-						RemovePiece(index);
-						PieceRegenerate(true);
-					}
-				}
-				else
+				if (piece.SpecialPieceType == SpecialPieceType.Beam)
 				{
-					// Adds one to the impact index, so index 2 beams attribute 3.
-					int impactAttrNum1 = piece.GetComponent<ImpactPiece>().GetCurrentIndex() + 1;
-					OnImpactPiece(piece.GetComponent<ImpactPiece>(), null, (StageData.PieceAttribute)impactAttrNum1);
+					// A beam piece is removed from the board and the refill runs at once.
+					RemovePiece(index);
+					PieceRegenerate(true);
 				}
-
+			}
+			else
+			{
+				// Adds one to the impact index, so index 2 beams attribute 3.
+				int impactAttrNum1 = piece.GetComponent<ImpactPiece>().GetCurrentIndex() + 1;
+				OnImpactPiece(piece.GetComponent<ImpactPiece>(), null, (StageData.PieceAttribute)impactAttrNum1);
 			}
 		}
 	}
