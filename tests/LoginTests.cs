@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using Game.Scripts.Common.Data;
+using Game.Scripts.Common.Global;
+using Qualaro.Unity.Net;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +45,25 @@ public class LoginTests
 			Assert.Contains("scene: Login", output);
 			Assert.Contains("(1003)", output);
 			Assert.True(string.IsNullOrEmpty(data.Pref("__User_ID__")));
+		}
+	}
+
+	[Fact]
+	public void A_queued_request_that_fails_does_not_hold_up_the_requests_after_it()
+	{
+		using (new DataFolder())
+		{
+			var queue = new QUALARO_ConnectManager();
+			var finished = new List<bool>();
+			foreach (string url in new[] { URL.APP_SRV_ORIGIN + "api/missing.php", URL.API_URL })
+				queue.AddRequest(QUALARO_NetConnection.Create(QUALARO_NetConnection.RequestType.POST, url, new Dictionary<string, string> { { "mode", "CreateUser" } },
+					(QUALARO_NetConnection.EventType type, QUALARO_NetConnection target) => { if (type == QUALARO_NetConnection.EventType.FINISHED) finished.Add(target.isSuccess); }));
+			for (int frame = 0; frame < 100; frame++)
+			{
+				queue.Update();
+				Player.Run(0.05f);
+			}
+			Assert.Equal(new[] { false, true }, finished);
 		}
 	}
 

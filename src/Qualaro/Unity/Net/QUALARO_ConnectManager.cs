@@ -60,12 +60,9 @@ namespace Qualaro.Unity.Net
 		{
 			if(type == QUALARO_NetConnection.EventType.FINISHED)
 			{
-				// Only a successful FINISHED event clears the busy flag and lets the next request
-				// start.
-				if(target.isSuccess == true)
-				{
-					_isConnecting = false;
-				}
+				// Every FINISHED event, success, failure or timeout, clears the busy flag and lets the
+				// next request start.
+				_isConnecting = false;
 			}
 
 			if(_callback != null)
