@@ -48,6 +48,14 @@ public partial class PazzleManager : MonoBehaviour
                     // i picks the row and j the column offset.
                     index += i * fieldHeight + j;
 
+                    // A column past the left or right edge is skipped, so the square does not wrap
+                    // into the row beside it.
+                    int column = ( impactIndex + 16 ) % fieldWidth + j - 2;
+                    if( column < 0 || column >= fieldWidth )
+                    {
+                        continue;
+                    }
+
                     Field field = this.GetField( index );
 
                     // Cells for which GetField returns null are skipped. Only concrete or erosion
@@ -75,6 +83,12 @@ public partial class PazzleManager : MonoBehaviour
                 {
                     index = impactIndex;
                     index += i * fieldHeight + j;
+
+                    int column = ( impactIndex + 8 ) % fieldWidth + j - 1;
+                    if( column < 0 || column >= fieldWidth )
+                    {
+                        continue;
+                    }
 
                     Field field = this.GetField( index );
 
@@ -176,6 +190,13 @@ public partial class PazzleManager : MonoBehaviour
             // 縦方向.
             for( int i = -1; i < 2; i++ )
             {
+                // A column past the left or right edge is skipped, so it does not wrap to the far
+                // column.
+                if( ( beamIndex % 7 ) + i < 0 || ( beamIndex % 7 ) + i >= fieldWidth )
+                {
+                    continue;
+                }
+
                 for( int j = 0; j < fieldHeight; j++ )
                 {
                     // Column offset i shifts the column left and right. For example, beamIndex 17
@@ -630,6 +651,7 @@ public partial class PazzleManager : MonoBehaviour
 
             deletableHintInfoList.Add( deletableHintInfo );
 
+            deletablePieceIndexListTemporary.Clear();
             return;
         }
         else if( piece != null )
@@ -676,6 +698,7 @@ public partial class PazzleManager : MonoBehaviour
                     // 判定せずそのまま保留.
                     if( this.GetPieceBase( nextPieceIndex ) == null )
                     {
+                        deletablePieceIndexListTemporary.Clear();
                         continue;
                     }
 

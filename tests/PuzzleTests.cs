@@ -4,6 +4,7 @@
 // drags as a user does.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -308,6 +309,26 @@ public class PuzzleTests
 			game.Run("drag 8_4 15_2", "wait 5");
 			Assert.All(new[] { 1, 7, 9, 14, 16, 21, 22, 23 }, i => Assert.True(Gone(before[i])));
 			Assert.Equal(49, game.Pieces().Count(p => !Gone(p)));
+		}
+	}
+
+	[Fact]
+	public void The_hint_candidates_read_after_an_impact_piece_do_not_take_in_its_cell()
+	{
+		using (new DataFolder())
+		{
+			Copy game = ToBoard("Hint");
+			game.Colour((22, 1), (24, 1), (25, 1), (30, 1));
+			game.Run("drag 30_1 23_3", "wait 3");
+			game.Colour((25, 4));
+			object board = game.Find("PazzleManager");
+			Type info = board.GetType().GetNestedType("DeletableHintInfo", BindingFlags.NonPublic);
+			var args = new object[] { Activator.CreateInstance(typeof(List<>).MakeGenericType(info)) };
+			board.GetType().GetMethod("CheckDeletablePieceIndexReserve", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(board, args);
+			var candidates = ((IEnumerable)args[0]).Cast<object>().Select(c => (List<int>)info.GetField("deletablePieceIndexReserveList").GetValue(c)).ToList();
+			Assert.Equal("ImpactPiece", game.Pieces()[23].GetType().Name);
+			Assert.Contains(candidates, c => c.OrderBy(i => i).SequenceEqual(new[] { 24, 25 }));
+			Assert.All(candidates, c => Assert.True(c.Count == 1 || !c.Contains(23)));
 		}
 	}
 
