@@ -293,8 +293,11 @@ public class AlertDialog : SingletonMonoBehaviour<AlertDialog>
 		ItemGrids = new List<GameObject> ();
 		ItemPages = new List<GameObject> ();
 		// There are 10 fixed slots with 4 per page: i / 4 + 1 puts slots 1-4 on page 1, 5-8 on
-		// page 2 and 9-10 on page 3. Items past the tenth are ignored. itemnamelist must not be
-		// null, and itemcountlist must be at least as long as itemnamelist.
+		// page 2 and 9-10 on page 3. Items past the tenth are ignored. No item list means no items
+		// and no count list no counts; a count list must be at least as long as itemnamelist.
+		if (itemnamelist == null) {
+			itemnamelist = new List<string> ();
+		}
 		for(int i=0;i<10;i++){
 			itemgrid = _prefab.transform.GetChild (0).Find ("ItemScrollView/Grid/" + "ItemPage" + (i / 4 + 1).ToString () + "/" + "ItemGrid" + (i + 1).ToString ())
 				.gameObject;
@@ -306,7 +309,7 @@ public class AlertDialog : SingletonMonoBehaviour<AlertDialog>
 				(itemgrid.transform.Find ("ItemIcon")).GetComponent<UISprite> ().MakePixelPerfect ();
 				(itemgrid.transform.Find ("ItemIcon")).transform.localScale = Vector3.one*1.8f;
 				ItemGrids.Add (itemgrid);
-				if (itemcountlist [i] != null) {
+				if (itemcountlist != null && itemcountlist [i] != null) {
 					// Each character of the count becomes one digit sprite. For example, "12"
 					// gives sprites at x = 24 and x = 48. Any non-digit character makes int.Parse
 					// throw.

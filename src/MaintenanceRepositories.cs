@@ -109,9 +109,8 @@ public class MaintenanceRepositories : MonoBehaviour
 			{
 				if (www.text.Length > 0)
 				{
-					// Starts as ERROR and is raised to SUCCESS only by a "1" flag followed by at
-					// least one id; a non-numeric flag throws into the empty catch and leaves
-					// ERROR.
+					// Starts as ERROR and is raised to SUCCESS once the flag reads as a number; a
+					// non-numeric flag throws into the empty catch and leaves ERROR.
 					_currentStatus = CurrentStatus.ERROR;
 
 					try
@@ -132,26 +131,24 @@ public class MaintenanceRepositories : MonoBehaviour
 						if (stringList.Length > 0)
 						{
 							int isMaintenance = int.Parse(stringList[0]);
+							_currentStatus = CurrentStatus.SUCCESS;
 
 							// メンテナンス中
 							if (isMaintenance == 1)
 							{
 								_isMaintenance = true;
+								// Ids are kept as strings. The list stays null when there is no
+								// maintenance, and is empty when no id is let in.
+								_userIdList = new ArrayList();
 
 								// ユーザーID取得
 								if (stringList.Length > 1)
 								{
-									// Ids are kept as strings. The list stays null when there is
-									// no maintenance or no ids.
-									_userIdList = new ArrayList();
-
 									int idListCount = stringList.Length - 1;
 									for (int i = 0; i < idListCount; i++)
 									{
 										_userIdList.Add(stringList[i+1]);
 									}
-								
-									_currentStatus = CurrentStatus.SUCCESS;
 								}
 							}
 						}

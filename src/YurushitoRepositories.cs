@@ -92,7 +92,7 @@ public class YurushitoRepositories : Singleton<YurushitoRepositories> {
     public void AllLoadYurushitoData(Action callback) {
 		LoadYurushitoBaseDataList( null );
 		LoadYurushitoPlayerDataList( null );
-		// Throws if the player table was absent, because the list stays null.
+		// A merge whose tables were not saved yet leaves its list as it is.
 		MergeYurushitoPlayerData();
 		LoadYurushitoEnemyDataList( null );
         MergeYurushitoEnemyData();
@@ -265,6 +265,9 @@ public class YurushitoRepositories : Singleton<YurushitoRepositories> {
     /// ロードしたプレーヤー対象のゆるキャラの全データからジャンル別にゆるキャラデータを最新化
     /// </summary>
 	void MergeYurushitoPlayerData() {
+		if( YurushitoPlayerDataList == null || YurushitoBaseDataList == null ) {
+			return;
+		}
 		//	最新化
 		foreach (var item in YurushitoPlayerDataList)
 		{
@@ -287,6 +290,9 @@ public class YurushitoRepositories : Singleton<YurushitoRepositories> {
     /// ロードした敵用ゆるキャラの全データをゆるキャラデータで最新化
     /// </summary>
 	void MergeYurushitoEnemyData() {
+		if( YurushitoEnemyDataList == null || YurushitoBaseDataList == null ) {
+			return;
+		}
 		//	最新化
 		int id = 0;
 		foreach (var item in YurushitoEnemyDataList)
@@ -524,6 +530,10 @@ public class YurushitoRepositories : Singleton<YurushitoRepositories> {
 			UserYurushitoPlayerDataList = LoadUserYurushitoPlayerDataList();
 			if( UserYurushitoPlayerDataList == null ) {
 				UserYurushitoPlayerDataList = CreateUserYurushitoPlayerDataList();
+			}
+			// Without the player table no list can be made, so no character is selected yet.
+			if( UserYurushitoPlayerDataList == null ) {
+				return null;
 			}
 		}
 

@@ -26,7 +26,7 @@ namespace Framework.Utils
 		public static readonly int HOUR_MILLISECOND = (HOUR_SECOND * SECOND_MILLISECOND);
 		public static readonly int DAY_MILLISECOND = (DAY_SECOND * SECOND_MILLISECOND);
 		public static readonly int WEEK_MILLISECOND = (WEEK_SECOND * SECOND_MILLISECOND);
-		public static readonly int YEAR_MILLISECOND = (YEAR_SECOND * SECOND_MILLISECOND);
+		public static readonly long YEAR_MILLISECOND = ((long)YEAR_SECOND * SECOND_MILLISECOND);
 
         /// <summary>
         /// UNIX時間のデフォルトの値を取得する。

@@ -46,6 +46,14 @@ namespace Framework.Components.Helper
 		}
 
 		/// <summary>
+		/// Forgets the pages added so far, for a list that builds its pages again.
+		/// </summary>
+		public void ClearElements()
+		{
+			_elements.Clear();
+		}
+
+		/// <summary>
 		/// Sets the pager up for the pages added so far.
 		/// </summary>
 		public void SetPager()

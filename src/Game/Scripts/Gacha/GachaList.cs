@@ -179,6 +179,7 @@ namespace Game.Scripts.Gacha
         }
 
         _pages = new List<GachaListPage>();
+        _scrollViewHelper.ClearElements();
 
         _gachaListMst = GachaDataRepositories.Instance.GetGachaListMasterData();
         _scrollView = _scrollViewObject.GetComponent<UIScrollView>();

@@ -119,10 +119,15 @@ namespace Qualaro.Unity.Native
 		#region Link
 		/// <summary>
 		/// Sends the JSON message to the static Java bridge and returns its reply synchronously;
-		/// this relies on the Android Java classes, so it only works in an Android player.
+		/// in the editor, which has no Java side, the reply is a SUCCESS marked is_editor.
 		/// </summary>
 		public static string Unity2NativeEvent(QUALARO_LinkObject param)
 		{
+			if( Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor )
+			{
+				return QUALARO_LinkObject.CreateNoneResultJson(param.moduleId, param.command, true);
+			}
+
 			string json = param.ToJson();
 			string ret = string.Empty;
 

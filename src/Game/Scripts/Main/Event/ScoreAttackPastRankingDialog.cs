@@ -90,6 +90,11 @@ namespace Game.Scripts.Main.Event {
 		protected bool _isReady;
 
 		/// <summary>
+		/// The last load failed; Open gives up on it and the next Open loads again.
+		/// </summary>
+		protected bool _isFailed;
+
+		/// <summary>
 		/// 前日の日付
 		/// </summary>
 		protected DateTime _dayBefore;
@@ -147,11 +152,9 @@ namespace Game.Scripts.Main.Event {
 					_SetParameters();
                     _isReady = true;
                 }else{
-                    // A failed load retries on the next frame with no limit, so Open waits until
-                    // it succeeds.
-                    Singleton<CustomAction>.Instance.CallWaitForOneFrame(delegate() {
-                        _InitRankingList();
-                    });
+                    // A failed load is not sent again: _lastUpdateTime keeps the last successful
+                    // load, so the next Open loads again.
+                    _isFailed = true;
 				}
 			});
 		}
@@ -176,7 +179,8 @@ namespace Game.Scripts.Main.Event {
 		}
 
 		public void Open(){
-			// Touch stays locked until _OnOpened. The early return below releases the lock first.
+			// Touch stays locked until _OnOpened or a failed load. The early return below releases
+			// the lock first.
 			TouchInterceptor.Lock();
 			var nowTime = SingletonMonoBehaviour<AppDirector>.Instance.GetCurrentDateTime();
 			Debug.Log("nowTime => " + nowTime.DateTimeToDateString("yyyy-MM-dd HH:mm:ss"));
@@ -187,6 +191,7 @@ namespace Game.Scripts.Main.Event {
 					_rankingList.ResetList();
 				}
 				_isReady = false;
+				_isFailed = false;
 				_manager.UpdateEventData();
 				if(_manager.eventData != null) {
 					Init(_eventView);
@@ -199,8 +204,13 @@ namespace Game.Scripts.Main.Event {
 		}
 		
 		protected IEnumerator _OpenInner() {
-			// Polls every 0.5 s until the ranking list has loaded.
+			// Polls every 0.5 s until the ranking list has loaded; a failed load releases the touch
+			// lock and the dialog stays closed.
 			while(!_isReady){
+				if(_isFailed){
+					TouchInterceptor.Unlock();
+					yield break;
+				}
 				yield return new WaitForSeconds(0.5f);
 			}
 			ShowWithFadeUp(0.4f, 1);
