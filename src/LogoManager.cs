@@ -239,9 +239,9 @@ public class LogoManager : MonoBehaviour {
 			if (versioncontroller.GetStatus() == VersionRepositories.CurrentStatus.SUCCESS)
 			{
 				
-				// Versions are compared part by part, so "1.10" counts as newer than "1.9" and
-				// three-part versions like "1.2.3" compare as well.
-				if(new Version(versioncontroller.GetVersion()) > new Version(PluginManager.Instance.GetAppVersion()))
+				// Versions are compared as decimal numbers, so "1.10" counts as less than "1.9",
+				// and a three-part version like "1.2.3" throws.
+				if(double.Parse(versioncontroller.GetVersion()) > double.Parse(PluginManager.Instance.GetAppVersion()))
 				{
 					SingletonMonoBehaviour<AlertDialog>.Instance.OpenDialog(AlertDialogCloseCallback, AlertDialog.ButtonType.OK, "アプリを更新\nしてください。");
 					yield break;
@@ -280,7 +280,7 @@ public class LogoManager : MonoBehaviour {
 			yield return null;
 		}
 
-		if(new Version(PluginManager.Instance.GetAppVersion()) == new Version(LastVersion) && !LogoAnim.activeSelf) {
+		if(double.Parse(PluginManager.Instance.GetAppVersion()) == double.Parse(LastVersion) && !LogoAnim.activeSelf) {
 			LogoAnim.SetActive(true);
 			progless = 100;
 			DLLabel.text = "ロード完了！";
