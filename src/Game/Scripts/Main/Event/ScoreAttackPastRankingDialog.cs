@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using Framework;
 using Framework.Base;
 using Framework.Objects;
-using Framework.Action;
 using Framework.Net;
 using Framework.Utils;
 
